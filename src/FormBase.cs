@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Forms;
+using Dordarix.MidiController.Service;
+
+/// <summary>
+/// Base form binding tagged controls to the parameters of a controller.
+/// </summary>
+public partial class FormBase : Form
+{
+    private ParameterEntry _entry;
+    private string _appName = string.Empty;
+    private Dictionary<string, Control> _controlsMap = new Dictionary<string, Control>();
+
+    protected virtual string GetCaption()
+    {
+        return _appName;
+    }
+    protected virtual void SetCaption(string value)
+    {
+        _appName = value;
+    }
+    protected virtual Dictionary<string, Control> GetControlMap()
+    {
+        return _controlsMap;
+    }
+    protected virtual void Bind()
+    {
+        BindControlTree(this);
+        // Subscribes after the tree walk, so the control map is filled before any change
+        // notification is handled.
+        GetController().ParameterChanged += new EventHandler<ControllerBase.ParameterChange>(OnParameterChanged);
+    }
+    protected virtual void BindControlTree(Control n)
+    {
+        var b = n as IRadioSource;
+        if (b != null)
+        {
+            var tag = (string)n.Tag;
+            var route = GetController().FindParameter(tag);
+            if (route == null)
+            {
+                // A tag containing "_OT" that has no parameter is retried with "_MR" in its place.
+                tag = tag.Replace("_OT", "_MR");
+                route = GetController().FindParameter(tag);
+            }
+            if (route != null)
+            {
+                b.Minimum = route.Minimum;
+                b.Maximum = route.Maximum;
+                b.Divisor = route.Divisor;
+                b.Value = route.Value;
+                // Keyed by the original tag, not the fallback name, so later notifications match
+                // only the original tag. Dictionary.Add throws if two controls share a tag.
+                GetControlMap().Add(((string)n.Tag), n);
+                Logger.WriteLine(this, System.Diagnostics.TraceLevel.Verbose, string.Format("EnumerateControls: Adding name:{0} tag:{1} CCName:{2}", n.Name, n.Tag, tag));
+            }
+            else
+                Logger.WriteLine(this, System.Diagnostics.TraceLevel.Warning, string.Format("EnumerateControls: Route not found for CCName:{0}", tag));
+        }
+        // Children are visited even when the parent is not an IRadioSource, so nested containers
+        // are covered.
+        foreach (var c in n.Controls) BindControlTree((Control)c);
+    }
+    protected virtual void Unbind()
+    {
+        // A new delegate for the same target and method compares equal, so this removes the
+        // handler added in Bind.
+        GetController().ParameterChanged -= new EventHandler<ControllerBase.ParameterChange>(OnParameterChanged);
+        GetControlMap().Clear();
+    }
+    protected virtual void SendParameter(string action, int vel)
+    {
+        // Controller errors are logged as warnings and not rethrown.
+        try
+        {
+            GetController().SetParameter(action, vel);
+        }
+        catch (Exception ex)
+        {
+            Logger.WriteLine(this, System.Diagnostics.TraceLevel.Warning, DiagnosticReport.DescribeException(ex));
+        }
+    }
+    protected virtual void OnControlMouseDown(object sender, MouseEventArgs e) // CC: Begin.
+    {
+        var n = (Control)sender;
+        if (n != null)
+        {
+            var index = GetController().GetNameIndex()[(string)n.Tag];
+            GetController().SlideIndex(index);
+        }
+    }
+    protected virtual void OnControlMouseUp(object sender, MouseEventArgs e) // CC: End.
+    {
+        // Mouse-up always sends 128, whichever control was pressed.
+        GetController().SlideIndex(128);
+    }
+    protected virtual void ShutDown()
+    {
+        GetController().Stop();
+        GetController().Terminate();
+        Unbind();
+    }
+    /// <summary>
+    /// Tear down controls and controller bindings.
+    /// </summary>
+    /// <param name="e"></param>
+    protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+    {
+        // Shutdown runs before the Closing event is raised, whatever e.Cancel is set to
+        // afterwards.
+        ShutDown();
+        base.OnClosing(e);
+    }
+
+    /// <summary>
+    /// Actions to take place once a parameter of the controller has changed value.
+    /// </summary>
+    /// <param name="sender">Context this is invoked from. (Issuer of event.)</param>
+    /// <param name="e">The name and new value of the parameter.</param>
+    protected virtual void OnParameterChanged(object sender, ControllerBase.ParameterChange e)
+    {
+        Control n = null;
+        // Names bound under their fallback name, or not bound at all, land here and are logged.
+        if (GetControlMap().TryGetValue(e.Name, out n))
+        {
+            var b = n as IRadioSource;
+            if (b != null)
+            {
+                b.Value = e.Value;
+                Logger.WriteLine(this, System.Diagnostics.TraceLevel.Info, string.Format("HandleSeqChanged: {0} _out: {1}", e.Name, e.Value));
+            }
+        }
+        else
+            Logger.WriteLine(this, System.Diagnostics.TraceLevel.Warning, string.Format("HandleSeqChanged: {0} not found.", e.Name));
+    }
+}

@@ -1,0 +1,263 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+/// <summary>
+/// Sends each incoming message to one handler list per message kind. Lists are updated without
+/// locks, using compare-and-swap.
+/// </summary>
+[ComVisible(true)]
+public sealed class MidiEventRouter
+{
+  private EventHandler<ShortMessageEventArgs> channelEvent;
+  private EventHandler<ControlEventArgs> controlEvent;
+  private EventHandler<ProgramEventArgs> programEvent;
+  private EventHandler<SystemEventArgs> systemEvent;
+  private EventHandler<RealtimeEventArgs> realtimeEvent;
+
+  /// <summary>
+  /// Retries until the exchange succeeds. If another thread replaced the field between the read and
+  /// the swap, the loop repeats, so no concurrent add or remove is lost.
+  /// </summary>
+  public void AddChannelHandler(EventHandler<ShortMessageEventArgs> handler)
+  {
+    bool flag;
+    do
+    {
+      EventHandler<ShortMessageEventArgs> handler1 = channelEvent;
+      // Combine builds a new delegate. The old list is never changed, so a raise already holding
+      // it is unaffected.
+      EventHandler<ShortMessageEventArgs> obj1 = (EventHandler<ShortMessageEventArgs>) Delegate.Combine((Delegate) handler1, (Delegate) handler);
+      EventHandler<ShortMessageEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ShortMessageEventArgs>>(ref channelEvent, obj1, handler1);
+      // Compared by reference. The swap took effect only if the field still held the snapshot read
+      // above.
+      flag = (object) obj2 != (object) handler1;
+    }
+    while (flag);
+  }
+
+  /// <summary>
+  /// Removes the last occurrence of the handler. Removing a handler that is not in the list leaves
+  /// the list unchanged.
+  /// </summary>
+  public void RemoveChannelHandler(EventHandler<ShortMessageEventArgs> handler)
+  {
+    bool flag;
+    do
+    {
+      EventHandler<ShortMessageEventArgs> handler1 = channelEvent;
+      EventHandler<ShortMessageEventArgs> obj1 = (EventHandler<ShortMessageEventArgs>) Delegate.Remove((Delegate) handler1, (Delegate) handler);
+      EventHandler<ShortMessageEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ShortMessageEventArgs>>(ref channelEvent, obj1, handler1);
+      flag = (object) obj2 != (object) handler1;
+    }
+    while (flag);
+  }
+
+  /// <summary>
+  /// All overloads share one name. The handler's argument type alone selects the list, which here
+  /// is the control list.
+  /// </summary>
+  public void AddChannelHandler(EventHandler<ControlEventArgs> handler)
+  {
+    bool flag;
+    do
+    {
+      EventHandler<ControlEventArgs> handler1 = controlEvent;
+      EventHandler<ControlEventArgs> obj1 = (EventHandler<ControlEventArgs>) Delegate.Combine((Delegate) handler1, (Delegate) handler);
+      EventHandler<ControlEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ControlEventArgs>>(ref controlEvent, obj1, handler1);
+      flag = (object) obj2 != (object) handler1;
+    }
+    while (flag);
+  }
+
+  public void RemoveChannelHandler(EventHandler<ControlEventArgs> handler)
+  {
+    bool flag;
+    do
+    {
+      EventHandler<ControlEventArgs> handler1 = controlEvent;
+      EventHandler<ControlEventArgs> obj1 = (EventHandler<ControlEventArgs>) Delegate.Remove((Delegate) handler1, (Delegate) handler);
+      EventHandler<ControlEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ControlEventArgs>>(ref controlEvent, obj1, handler1);
+      flag = (object) obj2 != (object) handler1;
+    }
+    while (flag);
+  }
+
+  public void AddChannelHandler(EventHandler<ProgramEventArgs> handler)
+  {
+    bool flag;
+    do
+    {
+      EventHandler<ProgramEventArgs> handler1 = programEvent;
+      EventHandler<ProgramEventArgs> obj1 = (EventHandler<ProgramEventArgs>) Delegate.Combine((Delegate) handler1, (Delegate) handler);
+      EventHandler<ProgramEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ProgramEventArgs>>(ref programEvent, obj1, handler1);
+      flag = (object) obj2 != (object) handler1;
+    }
+    while (flag);
+  }
+
+  public void RemoveChannelHandler(EventHandler<ProgramEventArgs> handler)
+  {
+    bool flag;
+    do
+    {
+      EventHandler<ProgramEventArgs> handler1 = programEvent;
+      EventHandler<ProgramEventArgs> obj1 = (EventHandler<ProgramEventArgs>) Delegate.Remove((Delegate) handler1, (Delegate) handler);
+      EventHandler<ProgramEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ProgramEventArgs>>(ref programEvent, obj1, handler1);
+      flag = (object) obj2 != (object) handler1;
+    }
+    while (flag);
+  }
+
+  public void AddChannelHandler(EventHandler<SystemEventArgs> handler)
+  {
+    bool flag;
+    do
+    {
+      EventHandler<SystemEventArgs> handler1 = systemEvent;
+      EventHandler<SystemEventArgs> obj1 = (EventHandler<SystemEventArgs>) Delegate.Combine((Delegate) handler1, (Delegate) handler);
+      EventHandler<SystemEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<SystemEventArgs>>(ref systemEvent, obj1, handler1);
+      flag = (object) obj2 != (object) handler1;
+    }
+    while (flag);
+  }
+
+  public void RemoveChannelHandler(EventHandler<SystemEventArgs> handler)
+  {
+    bool flag;
+    do
+    {
+      EventHandler<SystemEventArgs> handler1 = systemEvent;
+      EventHandler<SystemEventArgs> obj1 = (EventHandler<SystemEventArgs>) Delegate.Remove((Delegate) handler1, (Delegate) handler);
+      EventHandler<SystemEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<SystemEventArgs>>(ref systemEvent, obj1, handler1);
+      flag = (object) obj2 != (object) handler1;
+    }
+    while (flag);
+  }
+
+  public void AddChannelHandler(EventHandler<RealtimeEventArgs> handler)
+  {
+    bool flag;
+    do
+    {
+      EventHandler<RealtimeEventArgs> handler1 = realtimeEvent;
+      EventHandler<RealtimeEventArgs> obj1 = (EventHandler<RealtimeEventArgs>) Delegate.Combine((Delegate) handler1, (Delegate) handler);
+      EventHandler<RealtimeEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<RealtimeEventArgs>>(ref realtimeEvent, obj1, handler1);
+      flag = (object) obj2 != (object) handler1;
+    }
+    while (flag);
+  }
+
+  public void RemoveChannelHandler(EventHandler<RealtimeEventArgs> handler)
+  {
+    bool flag;
+    do
+    {
+      EventHandler<RealtimeEventArgs> handler1 = realtimeEvent;
+      EventHandler<RealtimeEventArgs> obj1 = (EventHandler<RealtimeEventArgs>) Delegate.Remove((Delegate) handler1, (Delegate) handler);
+      EventHandler<RealtimeEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<RealtimeEventArgs>>(ref realtimeEvent, obj1, handler1);
+      flag = (object) obj2 != (object) handler1;
+    }
+    while (flag);
+  }
+
+  /// <summary>
+  /// The message must be non-null. ToBytes decides the kind, and each cast assumes the object's
+  /// class matches that kind. A mismatch throws InvalidCastException.
+  /// </summary>
+  public void Route(MessageBase message)
+  {
+    if (message == null)
+      throw new ArgumentNullException(StringResolver.ResolveString(-1191105466));
+    switch (message.ToBytes())
+    {
+      case MessageData.Channel:
+        RaiseChannel(new ShortMessageEventArgs((ShortMessage) message));
+        break;
+      // SysEx goes to the control list, Meta to the realtime list, and SystemCommon to the program
+      // list. Keep these in step with the argument types the handlers expect.
+      case MessageData.SysEx:
+        RaiseControl(new ControlEventArgs((SysExBytes) message));
+        break;
+      case MessageData.Meta:
+        RaiseRealtime(new RealtimeEventArgs((MidiMessage) message));
+        break;
+      case MessageData.SystemCommon:
+        RaiseProgram(new ProgramEventArgs((ProgramMessage) message));
+        break;
+      // Each realtime status maps to a shared static SystemEventArgs instance. Statuses not listed
+      // here, and message kinds not listed above, raise nothing.
+      case MessageData.SystemRealtime:
+        switch (((SystemMessage) message).GetSystemStatus())
+        {
+          case SystemStatus.ActiveSense:
+            RaiseSystem(SystemEventArgs.ActiveSense);
+            break;
+          case SystemStatus.Clock:
+            RaiseSystem(SystemEventArgs.Clock);
+            break;
+          case SystemStatus.Continue:
+            RaiseSystem(SystemEventArgs.Continue);
+            break;
+          case SystemStatus.Reset:
+            RaiseSystem(SystemEventArgs.Reset);
+            break;
+          case SystemStatus.Start:
+            RaiseSystem(SystemEventArgs.Start);
+            break;
+          case SystemStatus.Stop:
+            RaiseSystem(SystemEventArgs.Stop);
+            break;
+          case SystemStatus.Tick:
+            RaiseSystem(SystemEventArgs.Tick);
+            break;
+        }
+        break;
+    }
+  }
+
+  /// <summary>
+  /// The field is copied first, so a concurrent removal that empties the list cannot null it
+  /// between the check and the call. A handler removed after the copy may still run once. Handlers
+  /// run on the caller's thread, and an exception from one stops the later ones and leaves Route.
+  /// </summary>
+  protected void RaiseChannel(ShortMessageEventArgs e)
+  {
+    EventHandler<ShortMessageEventArgs> handler = channelEvent;
+    if (handler == null)
+      return;
+    handler((object) this, e);
+  }
+
+  protected void RaiseControl(ControlEventArgs e)
+  {
+    EventHandler<ControlEventArgs> handler = controlEvent;
+    if (handler == null)
+      return;
+    handler((object) this, e);
+  }
+
+  protected void RaiseProgram(ProgramEventArgs e)
+  {
+    EventHandler<ProgramEventArgs> handler = programEvent;
+    if (handler == null)
+      return;
+    handler((object) this, e);
+  }
+
+  protected void RaiseSystem(SystemEventArgs e)
+  {
+    EventHandler<SystemEventArgs> handler = systemEvent;
+    if (handler == null)
+      return;
+    handler((object) this, e);
+  }
+
+  protected void RaiseRealtime(RealtimeEventArgs e)
+  {
+    EventHandler<RealtimeEventArgs> handler = realtimeEvent;
+    if (handler == null)
+      return;
+    handler((object) this, e);
+  }
+}

@@ -1,0 +1,196 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Resources;
+using System.Windows.Forms;
+
+/// <summary>
+/// Collects what changed and sets a dirty flag. The actual text is only built in WriteStatusLine,
+/// so many changes between writes produce one update.
+/// </summary>
+internal sealed class StatusLineBuilder
+{
+    private ControllerBase controller;
+
+    private CanvasPanel programLogger;
+
+    private Func<string, string> getStringFromMarker;
+
+    private bool requiresSynchronize;
+
+    private bool initAutomatioNLog;
+
+    private IRadioSource uiParameter = null;
+
+    private IModulationSource uiParameterModMatrix = null;
+
+    private bool requiresNullNameSelected;
+
+    private StatusLineBuilder()
+    {
+    }
+
+    internal StatusLineBuilder(CanvasPanel programLogger, ControllerBase controller, Func<string, string> getStringFromMarker)
+    {
+        this.programLogger = programLogger;
+        this.controller = controller;
+        this.getStringFromMarker = getStringFromMarker;
+    }
+
+    internal void Refresh()
+    {
+        Refresh(null, null, false);
+    }
+
+    internal void RefreshFromControl(IRadioSource parameter)
+    {
+        Refresh(parameter, null, false);
+    }
+
+    internal void RefreshFromModulation(IModulationSource matrix, bool noneSelected)
+    {
+        Refresh(null, matrix, noneSelected);
+    }
+
+    /// <summary>
+    /// Only the latest call counts. A control and a modulation route are never both pending,
+    /// because each call clears the other.
+    /// </summary>
+    private void Refresh(IRadioSource parameter, IModulationSource matrix, bool noneSelected)
+    {
+        uiParameter = parameter;
+        uiParameterModMatrix = matrix;
+        requiresNullNameSelected = noneSelected;
+        requiresSynchronize = true;
+    }
+
+    /// <summary>
+    /// The next WriteStatusLine also blanks the panel before it writes.
+    /// </summary>
+    internal void MarkClearRequired()
+    {
+        requiresSynchronize = true;
+        initAutomatioNLog = true;
+    }
+
+    /// <summary>
+    /// Does nothing unless something was refreshed since the last write.
+    /// </summary>
+    internal void WriteStatusLine()
+    {
+        if (!requiresSynchronize)
+            return;
+
+        if (initAutomatioNLog)
+        {
+            programLogger.SetMessage(string.Empty);
+            initAutomatioNLog = false;
+        }
+
+        ResourceManager resourceManager = LocalizedResources.GetResourceManager();
+
+        // Assumes the controller is a SynthMatrixController. Any other type throws
+        // InvalidCastException.
+        SynthMatrixController matrixController = (SynthMatrixController)controller;
+        string programFormat = "Sound {0} {1}";
+        int programNumberValue = matrixController.GetVersionLabel();
+        // For example, program 7 gives "Sound 007 " followed by the store text.
+        string programNumber = string.Format(programFormat,
+            programNumberValue.ToString("D3", CultureInfo.InvariantCulture), matrixController.CreateStore());
+
+        string changedParameterName = string.Empty;
+        string changedParameterValue = string.Empty;
+
+        if (uiParameter != null)
+        {
+            string valueText = null;
+            if (uiParameter is DimmableCheckBox)
+            {
+                // A checkbox value of 1 is shown as "-", and any other value as "+".
+                valueText = uiParameter.Value() == 1 ? "-" : "+";
+            }
+            else if (uiParameter is ComboSelector)
+            {
+                TaggedValue selectedValue = (TaggedValue)((ComboSelector)uiParameter).SelectedItem;
+                valueText = selectedValue.ToString();
+            }
+            else if (uiParameter is GroupPanel)
+            {
+                GroupPanel group = (GroupPanel)uiParameter;
+                RadioButton checkedButton = group.Controls.OfType<RadioButton>().Where(button => button.Checked).FirstOrDefault();
+                if (checkedButton != null)
+                {
+                    valueText = checkedButton.Text;
+                }
+            }
+            else
+            {
+                int value = uiParameter.Value();
+                valueText = value.ToString("D3", CultureInfo.InvariantCulture);
+            }
+
+            // Falls back to the raw marker text when no localized resource exists for it.
+            string marker = getStringFromMarker((string)((Control)uiParameter).Tag);
+            string localizedText = resourceManager.GetString(marker);
+            string changedParameterText = string.IsNullOrEmpty(localizedText) ? marker : localizedText;
+            changedParameterName = string.Format(CultureInfo.InvariantCulture, StringResolver.ResolveString(-1191074013), changedParameterText, valueText);
+
+            // When name and value do not fit one field, the name goes in the second field and the
+            // value in the third.
+            if (changedParameterName.Length > programLogger.LogTextWidth())
+            {
+                changedParameterName = string.Format(CultureInfo.InvariantCulture, " {0} =", changedParameterText);
+                changedParameterValue = valueText;
+            }
+
+            // Pending sources are cleared once shown, so the next write without a refresh shows
+            // only the program.
+            uiParameter = null;
+        }
+        else if (uiParameterModMatrix != null)
+        {
+            var modMatrixSrcEnum = Enum.GetName(uiParameterModMatrix.GetModMatrixSourceEnum().GetType(),
+                                        uiParameterModMatrix.GetModMatrixSourceEnum());
+            var modMatrixSrcEnumName = Enum.GetName(typeof(ModulationEnums.EnumModulationSourcesModMatrix), ModulationEnums.EnumModulationSourcesModMatrix.NONE);
+            // Compared by enum name, so a source whose name is NONE takes the no-source path.
+            if (modMatrixSrcEnum != modMatrixSrcEnumName)
+            {
+               changedParameterName = string.Format(CultureInfo.InvariantCulture, " {0}:  {1}  =",
+                    EnumNameFormatter.GetEnumValueText(typeof(ModulationEnums.EnumModulationSourcesModMatrix),
+                    (int)uiParameterModMatrix.GetModMatrixSourceEnum(), resourceManager),
+                    EnumNameFormatter.GetEnumValueText(typeof(ModulationEnums.EnumModulationDestinations),
+                    (int)uiParameterModMatrix.GetModMatrixDestEnumValue(), resourceManager)
+                    );
+
+               // The amount is zero-padded to 3 digits. A sign value of 1 is shown as "-".
+               changedParameterValue = string.Format(CultureInfo.InvariantCulture, " {0}  {1}",
+                    uiParameterModMatrix.GetModMatrixAmountValue().ToString("D3"),
+                    uiParameterModMatrix.GetModMatrixAmountSign() == 1 ? "-" : "+");
+            }
+            else if (requiresNullNameSelected)
+            {
+               changedParameterName = string.Format(CultureInfo.InvariantCulture, " No Source");
+
+               changedParameterValue = string.Format(CultureInfo.InvariantCulture, " Endpoint: {0}",
+                    EnumNameFormatter.GetEnumValueText(typeof(ModulationEnums.EnumModulationDestinations),
+                    (int)uiParameterModMatrix.GetModMatrixDestEnumValue(), resourceManager));
+
+               // The no-source text appears once per RefreshFromModulation call that requests it.
+               requiresNullNameSelected = false;
+            }
+
+            uiParameterModMatrix = null;
+        }
+
+        CanvasPanel logger = this.programLogger;
+        string statusFormat = "{0}{1}{2}";
+        // Each of the three parts is padded to LogTextWidth, so they fill consecutive fixed-width
+        // fields. Text longer than the width is not cut.
+        logger.SetMessage(string.Format(CultureInfo.InvariantCulture, statusFormat,
+           programNumber.PadRight(programLogger.LogTextWidth()),
+           changedParameterName.PadRight(programLogger.LogTextWidth()),
+           changedParameterValue.PadRight(programLogger.LogTextWidth())));
+
+        requiresSynchronize = false;
+   }
+}
