@@ -16,7 +16,7 @@ public sealed class ChannelState {
 
 	bool[] sostenuto;
 
-	EventHandler<SnapshotEventArgs> changed;
+	EventHandler<CollectionEventArgs> changed;
 
 	MessageFactory factory = new MessageFactory();
 
@@ -32,24 +32,24 @@ public sealed class ChannelState {
 		this.sostenuto = new bool[maxDevices];
 	} // ChannelState
 
-	public void AddChangedHandler( EventHandler<SnapshotEventArgs> handler ) {
+	public void AddChangedHandler( EventHandler<CollectionEventArgs> handler ) {
 		// Lock-free add: the CompareExchange retries until no other thread has changed the
 		// delegate in between.
-		EventHandler<SnapshotEventArgs> eventHandler = this.changed;
-		EventHandler<SnapshotEventArgs> comparand;
+		EventHandler<CollectionEventArgs> eventHandler = this.changed;
+		EventHandler<CollectionEventArgs> comparand;
 		do {
 			comparand = eventHandler;
-			EventHandler<SnapshotEventArgs> value = (EventHandler<SnapshotEventArgs>)Delegate.Combine( comparand, handler );
+			EventHandler<CollectionEventArgs> value = (EventHandler<CollectionEventArgs>)Delegate.Combine( comparand, handler );
 			eventHandler = System.Threading.Interlocked.CompareExchange( ref this.changed, value, comparand );
 		} while ( eventHandler != comparand );
 	} // AddChangedHandler
 
-	public void RemoveChangedHandler( EventHandler<SnapshotEventArgs> handler ) {
-		EventHandler<SnapshotEventArgs> eventHandler = this.changed;
-		EventHandler<SnapshotEventArgs> comparand;
+	public void RemoveChangedHandler( EventHandler<CollectionEventArgs> handler ) {
+		EventHandler<CollectionEventArgs> eventHandler = this.changed;
+		EventHandler<CollectionEventArgs> comparand;
 		do {
 			comparand = eventHandler;
-			EventHandler<SnapshotEventArgs> value = (EventHandler<SnapshotEventArgs>)Delegate.Remove( comparand, handler );
+			EventHandler<CollectionEventArgs> value = (EventHandler<CollectionEventArgs>)Delegate.Remove( comparand, handler );
 			eventHandler = System.Threading.Interlocked.CompareExchange( ref this.changed, value, comparand );
 		} while ( eventHandler != comparand );
 	} // RemoveChangedHandler
@@ -141,7 +141,7 @@ public sealed class ChannelState {
 			}
 		}
 
-		this.OnChanged( new SnapshotEventArgs( messages ) );
+		this.OnChanged( new CollectionEventArgs( messages ) );
 	} // Snapshot
 
 	/// <summary>
@@ -158,10 +158,10 @@ public sealed class ChannelState {
 		}
 	} // Reset
 
-	protected void OnChanged( SnapshotEventArgs e ) {
+	protected void OnChanged( CollectionEventArgs e ) {
 		// The delegate is copied first, so a concurrent remove cannot null it between the check
 		// and the call.
-		EventHandler<SnapshotEventArgs> handler = this.changed;
+		EventHandler<CollectionEventArgs> handler = this.changed;
 		if ( handler != null ) {
 			handler( this, e );
 		}

@@ -235,7 +235,7 @@ public static class DiagnosticReport
                     codeMessage = string.Format(CultureInfo.CurrentCulture,
                                                 StringResolver.ResolveString(-1191113985), 
                                                 codedException.GetCode(), 
-                                                ErrorCatalog.GetDescription(codedException.GetCode()).ToUpper());
+                                                ErrorCatalog.GetErrorMessage(codedException.GetCode()).ToUpper());
                 }
 
                 // The builder is replaced only after the full string is formatted, so a failure

@@ -153,6 +153,12 @@ public sealed partial class FileLock : IDisposable
     {
         bool valid;
         FileStream handle; //--FileStream on locked file, if locked
+
+        public static LockState Invalid() { return default(LockState); }
+        public bool IsValid() { return valid; }
+        public void SetValid(bool value) { valid = value; }
+        public void SetHandle(FileStream value) { handle = value; }
+        public FileStream Handle() { return handle; }
     }
 
     #endregion

@@ -162,14 +162,14 @@ public sealed class MidiEventRouter
   }
 
   /// <summary>
-  /// The message must be non-null. ToBytes decides the kind, and each cast assumes the object's
+  /// The message must be non-null. MessageType decides the kind, and each cast assumes the object's
   /// class matches that kind. A mismatch throws InvalidCastException.
   /// </summary>
   public void Route(MessageBase message)
   {
     if (message == null)
       throw new ArgumentNullException(StringResolver.ResolveString(-1191105466));
-    switch (message.ToBytes())
+    switch (message.MessageType)
     {
       case MessageData.Channel:
         RaiseChannel(new ShortMessageEventArgs((ShortMessage) message));

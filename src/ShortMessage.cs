@@ -117,7 +117,7 @@ public sealed class ShortMessage : PackedMessage {
 	} // Channel
 
 	public void SetChannel( int value ) {
-		SetChannel( this.data, value );
+		this.data = SetChannel( this.data, value );
 	} // SetChannel
 
 	public int Data1() {
