@@ -27,9 +27,9 @@ public sealed class AdvancedPage : UserControl, ISettingsPanel
     /// <summary>
     /// Radio buttons are set as opposites, so exactly one is checked whatever the stored flag is.
     /// </summary>
-    public void ApplyState()
+    public void Initialize()
     {
-        knob.PointerColor = GetColor();
+        knob.PointerColor(GetColor());
         firstModeRadioButton.Checked = GetFirstModeSelected();
         secondModeRadioButton.Checked = !GetFirstModeSelected();
 
@@ -39,17 +39,22 @@ public sealed class AdvancedPage : UserControl, ISettingsPanel
     /// <summary>
     /// Any mode other than Linear is stored as the second mode.
     /// </summary>
-    public void ReadFromStrip()
+    public void SaveSettings()
     {
-        SetColor(knob.PointerColor);
-        SetFirstModeSelected(knob.Mode == DragMode.Linear);
+        SetColor(knob.PointerColor());
+        SetFirstModeSelected(knob.Mode() == DragMode.Linear);
     }
 
-    public bool IsApplied
+    public bool IsInitialized
     {
         get { return applied; }
         private set { applied = value; }
     }
+
+    /// <summary>
+    /// A light shade of the page's background colour, for text and borders drawn on it.
+    /// </summary>
+    public Color BackColorLight() { return ControlPaint.LightLight(BackColor); }
 
     public Color GetColor() { return color; }
 
@@ -64,11 +69,11 @@ public sealed class AdvancedPage : UserControl, ISettingsPanel
         colorDialog.AllowFullOpen = true;
         colorDialog.AnyColor = true;
         colorDialog.FullOpen = true;
-        colorDialog.Color = knob.PointerColor;
+        colorDialog.Color = knob.PointerColor();
 
         if (colorDialog.ShowDialog() == DialogResult.OK)
         {
-            knob.PointerColor = colorDialog.Color;
+            knob.PointerColor(colorDialog.Color);
             knob.Refresh();
         }
     }
@@ -81,11 +86,11 @@ public sealed class AdvancedPage : UserControl, ISettingsPanel
     {
         if (firstModeRadioButton.Checked)
         {
-            knob.Mode = DragMode.Linear;
+            knob.Mode(DragMode.Linear);
         }
         else
         {
-            knob.Mode = DragMode.Circular;
+            knob.Mode(DragMode.Circular);
         }
 
         knob.Refresh();
@@ -115,8 +120,8 @@ public sealed class AdvancedPage : UserControl, ISettingsPanel
         knob.Maximum = 255;
         knob.Minimum = 0;
         knob.Name = StringResolver.ResolveString(-1191073356);
-        knob.TickPositions = new int[] { 0, 29, 57, 85, 114, 142, 170, 199, 227, 255 };
-        knob.Mode = DragMode.Linear;
+        knob.TickPositions(new int[] { 0, 29, 57, 85, 114, 142, 170, 199, 227, 255 });
+        knob.Mode(DragMode.Linear);
         knob.Size = new Size(40, 40);
         knob.Step = 1;
         knob.TabIndex = 0;

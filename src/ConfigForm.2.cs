@@ -215,10 +215,10 @@ internal sealed partial class ConfigForm : FormBase
         using (ConfigDialog command = new ConfigDialog())
         {
             command.Text = StringResolver.ResolveString(-1191081743);
-            command.SetProgramNumber(information.GetVersionLabel());
+            command.SetSelectedVersion(information.ActiveBankNumber);
             if (command.ShowDialog() == DialogResult.OK)
             {
-                information.ApplyProgram(command.GetProgramNumber());
+                information.ApplyProgram(command.GetSelectedVersion());
             }
         }
     }

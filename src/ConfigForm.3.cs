@@ -10,6 +10,7 @@ using System.Security.Cryptography;
 using System.Collections;
 using System.Globalization;
 using Dordarix.MidiController;
+using Service = Dordarix.MidiController.Service;
 
 internal sealed partial class ConfigForm : FormBase
 {
@@ -24,10 +25,10 @@ internal sealed partial class ConfigForm : FormBase
         using (var dialog = new ConfigDialog())
         {
             dialog.Text = StringResolver.ResolveString(-1191081817);
-            dialog.SetValue(controller.GetVersionLabel());
+            dialog.SetSelectedVersion(controller.ActiveBankNumber);
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                controller.SendPatchSelect(dialog.GetValue());
+                controller.SendPatchSelect(dialog.GetSelectedVersion());
             }
         }
 
@@ -347,48 +348,48 @@ internal sealed partial class ConfigForm : FormBase
         try
         {
             var setup = new SetupForm();
-            setup.GetFirstPage().SetSynthOutputDevice(SettingsStore.GetSettings().SynthOutputDeviceName);
-            setup.GetFirstPage().SetAutomationInputDevice(SettingsStore.GetSettings().AutomationInputDeviceName);
-            setup.GetFirstPage().SetSynthInputDevice(SettingsStore.GetSettings().SynthInputDeviceName);
-            setup.GetFirstPage().SetSysexTransmitDelay(SettingsStore.GetSettings().SysexTransmitDelay);
-            setup.GetFirstPage().SetMidiChannel(SettingsStore.GetSettings().MidiChannel);
-            setup.GetFirstPage().SetEditingProgramNumber(SettingsStore.GetSettings().EditingProgramNumber);
-            setup.GetFirstPage().SetSynthTypeIsMatrix12(SettingsStore.GetSettings().SynthTypeIsMatrix12);
-            setup.GetFirstPage().SetSmartAllNotesOff(SettingsStore.GetSettings().SmartAllNotesOff);
+            setup.GetFirstPage().SetPrimaryName(SettingsStore.GetSettings().SynthOutputDeviceName);
+            setup.GetFirstPage().SetTertiaryName(SettingsStore.GetSettings().AutomationInputDeviceName);
+            setup.GetFirstPage().SetSecondaryName(SettingsStore.GetSettings().SynthInputDeviceName);
+            setup.GetFirstPage().SetDelay(SettingsStore.GetSettings().SysexTransmitDelay);
+            setup.GetFirstPage().SetChannel(SettingsStore.GetSettings().MidiChannel);
+            setup.GetFirstPage().SetMaxVelocity(SettingsStore.GetSettings().EditingProgramNumber);
+            setup.GetFirstPage().SetLegacyMode(SettingsStore.GetSettings().SynthTypeIsMatrix12);
+            setup.GetFirstPage().SetShowExtra(SettingsStore.GetSettings().SmartAllNotesOff);
             // The automation table is seeded from the controller's current store, not from
             // SettingsStore.AutomationTable. Edits are written back into the settings only on OK.
-            foreach (ParameterEntry entry in GetController().CreateStore())
+            foreach (ParameterEntry entry in GetController().GetAutomationTable())
             {
-                setup.GetFirstPage().GetAutomationTable().Add(entry.Name, entry.Number);
+                setup.GetFirstPage().GetEntries().Add(entry.Name, entry.Value);
             }
 
-            setup.GetSecondPage().SetKnobLedBorderColor(Color.FromArgb(SettingsStore.GetSettings().KnobLedBorderColor));
-            setup.GetSecondPage().SetKnobMovementIsLinear(SettingsStore.GetSettings().KnobMovementIsLinear);
+            setup.GetSecondPage().SetColor(Color.FromArgb(SettingsStore.GetSettings().KnobLedBorderColor));
+            setup.GetSecondPage().SetFirstModeSelected(SettingsStore.GetSettings().KnobMovementIsLinear);
 
             if (setup.ShowDialog() == DialogResult.OK)
             {
-                SettingsStore.GetSettings().SynthOutputDeviceName = setup.GetFirstPage().GetSynthOutputDevice();
-                SettingsStore.GetSettings().AutomationInputDeviceName = setup.GetFirstPage().GetAutomationInputDevice();
-                SettingsStore.GetSettings().SynthInputDeviceName = setup.GetFirstPage().GetSynthInputDevice();
-                SettingsStore.GetSettings().SysexTransmitDelay = setup.GetFirstPage().GetSysexTransmitDelay();
-                SettingsStore.GetSettings().MidiChannel = setup.GetFirstPage().GetMidiChannel();
-                SettingsStore.GetSettings().EditingProgramNumber = setup.GetFirstPage().GetEditingProgramNumber();
-                SettingsStore.GetSettings().SynthTypeIsMatrix12 = setup.GetFirstPage().GetSynthTypeIsMatrix12();
-                SettingsStore.GetSettings().SmartAllNotesOff = setup.GetFirstPage().GetSmartAllNotesOff();
+                SettingsStore.GetSettings().SynthOutputDeviceName = setup.GetFirstPage().GetPrimaryName();
+                SettingsStore.GetSettings().AutomationInputDeviceName = setup.GetFirstPage().GetTertiaryName();
+                SettingsStore.GetSettings().SynthInputDeviceName = setup.GetFirstPage().GetSecondaryName();
+                SettingsStore.GetSettings().SysexTransmitDelay = setup.GetFirstPage().GetDelay();
+                SettingsStore.GetSettings().MidiChannel = setup.GetFirstPage().GetChannel();
+                SettingsStore.GetSettings().EditingProgramNumber = setup.GetFirstPage().GetMaxVelocity();
+                SettingsStore.GetSettings().SynthTypeIsMatrix12 = setup.GetFirstPage().GetLegacyMode();
+                SettingsStore.GetSettings().SmartAllNotesOff = setup.GetFirstPage().GetShowExtra();
 
                 // The table is cleared and rebuilt so that entries removed in the dialog do not
                 // survive. Each entry is saved as one formatted string combining name and number.
                 SettingsStore.GetSettings().AutomationTable.Clear();
 
-                foreach (DictionaryEntry entry in setup.GetFirstPage().GetAutomationTable())
+                foreach (DictionaryEntry entry in setup.GetFirstPage().GetEntries())
                 {
                     SettingsStore.GetSettings().AutomationTable.Add(string.Format(StringResolver.ResolveString(-1191081645), (string)entry.Key, (int)entry.Value));
                 }
 
                 // The colour is stored as a packed ARGB int and turned back into a colour through
                 // Color.FromArgb when the dialog opens.
-                SettingsStore.GetSettings().KnobLedBorderColor = setup.GetSecondPage().GetKnobLedBorderColor().ToArgb();
-                SettingsStore.GetSettings().KnobMovementIsLinear = setup.GetSecondPage().GetKnobMovementIsLinear();
+                SettingsStore.GetSettings().KnobLedBorderColor = setup.GetSecondPage().GetColor().ToArgb();
+                SettingsStore.GetSettings().KnobMovementIsLinear = setup.GetSecondPage().GetFirstModeSelected();
                 SettingsStore.SaveSettings(SettingsStore.GetSettings());
                 changed = true;
             }
@@ -568,7 +569,7 @@ internal sealed partial class ConfigForm : FormBase
     private void RefreshCurrentProgram(object sender, EventArgs e)
     {
         SynthMatrixController controller = (SynthMatrixController)GetController();
-        controller.ApplyProgram(controller.GetVersionLabel());
+        controller.ApplyProgram(controller.ActiveBankNumber);
     }
 
     /// <summary>
@@ -580,7 +581,7 @@ internal sealed partial class ConfigForm : FormBase
         var controller = (SynthMatrixController)GetController();
         controller.SendPingSysex();
 
-        int current = controller.GetVersionLabel();
+        int current = controller.ActiveBankNumber;
 
         MessageBox.Show(StringResolver.ResolveString(-1191081517), StringResolver.ResolveString(-1191081491));
 

@@ -4,11 +4,11 @@ internal sealed partial class ConfigForm : FormBase
     {
         get
         {
-            if (this.bjk == null)
+            if (this.controllerService == null)
             {
-                this.bjk = new SynthMatrixController();
+                this.controllerService = new SynthMatrixController();
             }
-            return this.bjk;
+            return this.controllerService;
         }
     }
 
@@ -26,8 +26,8 @@ internal sealed partial class ConfigForm : FormBase
     {
         // Both maps are emptied before indexing, so running this again does not throw on duplicate
         // keys.
-        this.bjg.Clear();
-        this.bjh.Clear();
+        this.radioButtonsByTag.Clear();
+        this.knobsByTag.Clear();
         this.ForEachControl(new System.Action<System.Windows.Forms.Control, object>(this.IndexControl), null);
     }
 
@@ -41,12 +41,12 @@ internal sealed partial class ConfigForm : FormBase
         {
             // Dictionary.Add throws on a duplicate name, so names must be unique across the whole
             // control tree.
-            this.bjg.Add(radioButton.Name, radioButton);
+            this.radioButtonsByTag.Add(radioButton.Name, radioButton);
             return;
         }
         if (knob != null)
         {
-            this.bjh.Add(knob.Name, knob);
+            this.knobsByTag.Add(knob.Name, knob);
             return;
         }
         foreach (System.Windows.Forms.Control child in control.Controls)
@@ -60,8 +60,8 @@ internal sealed partial class ConfigForm : FormBase
         ConfigForm.ColorApplier applier = new ConfigForm.ColorApplier();
         applier.Color = color;
         applier.IsActive = isActive;
-        System.Linq.Enumerable.ToList<System.Windows.Forms.RadioButton>(this.bjg.Values).ForEach(new System.Action<System.Windows.Forms.RadioButton>(applier.Apply));
-        System.Linq.Enumerable.ToList<KnobControl>(this.bjh.Values).ForEach(new System.Action<KnobControl>(applier.Apply));
+        System.Linq.Enumerable.ToList<System.Windows.Forms.RadioButton>(this.radioButtonsByTag.Values).ForEach(new System.Action<System.Windows.Forms.RadioButton>(applier.Apply));
+        System.Linq.Enumerable.ToList<KnobControl>(this.knobsByTag.Values).ForEach(new System.Action<KnobControl>(applier.Apply));
     }
 
     /// <summary>
@@ -78,7 +78,7 @@ internal sealed partial class ConfigForm : FormBase
             {
                 string buttonName = result.Substring(0, 5).Replace('X', number.ToString()[0]);
                 // The indexer throws KeyNotFoundException if a numbered button was never indexed.
-                System.Windows.Forms.RadioButton button = bjg[buttonName];
+                System.Windows.Forms.RadioButton button = radioButtonsByTag[buttonName];
                 if (button.Checked)
                 {
                     result = result.Replace(StringResolver.ResolveString(-1191114559), string.Format(StringResolver.ResolveString(-1191078277), number.ToString()[0]));
@@ -93,7 +93,7 @@ internal sealed partial class ConfigForm : FormBase
                 for (int number = 1; number < 4; number++)
                 {
                     string buttonName = result.Substring(0, 7).Replace('X', number.ToString()[0]);
-                    System.Windows.Forms.RadioButton button = bjg[buttonName];
+                    System.Windows.Forms.RadioButton button = radioButtonsByTag[buttonName];
                     if (button.Checked)
                     {
                         result = result.Replace(StringResolver.ResolveString(-1191114559), string.Format(StringResolver.ResolveString(-1191078277), number.ToString()[0]));
@@ -108,7 +108,7 @@ internal sealed partial class ConfigForm : FormBase
                     for (int number = 1; number < 5; number++)
                     {
                         string buttonName = result.Substring(0, 6).Replace('X', number.ToString()[0]);
-                        System.Windows.Forms.RadioButton button = bjg[buttonName];
+                        System.Windows.Forms.RadioButton button = radioButtonsByTag[buttonName];
                         if (button.Checked)
                         {
                             result = result.Replace(StringResolver.ResolveString(-1191114559), string.Format(StringResolver.ResolveString(-1191078277), number.ToString()[0]));
@@ -159,10 +159,10 @@ internal sealed partial class ConfigForm : FormBase
     {
         string text = null;
         string text2 = null;
-        if (this.TrySplitKey(change.GetName(), out text, out text2))
+        if (this.TrySplitKey(change.Name, out text, out text2))
         {
             System.Windows.Forms.RadioButton radioButton = null;
-            this.bjg.TryGetValue(text2, out radioButton);
+            this.radioButtonsByTag.TryGetValue(text2, out radioButton);
             // A slot change reaches the shared control only while its slot's button is checked.
             // Changes for hidden slots are dropped without logging.
             if (radioButton != null && radioButton.Checked)
@@ -178,12 +178,12 @@ internal sealed partial class ConfigForm : FormBase
         else
         {
             System.Windows.Forms.Control control2 = null;
-            if (this.GetControlMap().TryGetValue(change.GetName(), out control2))
+            if (this.GetControlMap().TryGetValue(change.Name, out control2))
             {
                 this.ApplyChange(change, control2);
                 return;
             }
-            Dordarix.MidiController.Service.Logger.WriteLine(this, System.Diagnostics.TraceLevel.Warning, StringResolver.ResolveString(-1191078392) + change.GetName());
+            Dordarix.MidiController.Service.Logger.WriteLine(this, System.Diagnostics.TraceLevel.Warning, StringResolver.ResolveString(-1191078392) + change.Name);
         }
     }
 
@@ -192,16 +192,16 @@ internal sealed partial class ConfigForm : FormBase
         IRadioSource source = control as IRadioSource;
         if (source != null)
         {
-            source.Value = change.GetValue();
+            source.Value = change.Value;
             // Only knobs and combo selectors refresh the status line.
             if (source is KnobControl || source is ComboSelector)
             {
-                this.azp.RefreshFromControl(source);
+                this.controlBinder.RefreshFromControl(source);
             }
-            Dordarix.MidiController.Service.Logger.WriteLine(this, System.Diagnostics.TraceLevel.Verbose, string.Format(StringResolver.ResolveString(-1191078156), change.GetName(), change.GetValue()));
+            Dordarix.MidiController.Service.Logger.WriteLine(this, System.Diagnostics.TraceLevel.Verbose, string.Format(StringResolver.ResolveString(-1191078156), change.Name, change.Value));
             return;
         }
-        Dordarix.MidiController.Service.Logger.WriteLine(this, System.Diagnostics.TraceLevel.Warning, string.Format(StringResolver.ResolveString(-1191078210), change.GetName()));
+        Dordarix.MidiController.Service.Logger.WriteLine(this, System.Diagnostics.TraceLevel.Warning, string.Format(StringResolver.ResolveString(-1191078210), change.Name));
     }
 
     private string BuildTitle()
@@ -227,29 +227,29 @@ internal sealed partial class ConfigForm : FormBase
         {
             return;
         }
-        this.GetDocument().ShowStatus(StringResolver.ResolveString(-1191078091));
+        this.GetDocument().SetStatusText(StringResolver.ResolveString(-1191078091));
         // The controls must be indexed before the status-line builder is created and before the
         // controller is attached. ExpandLabel and OnParameterChanged look controls up in these
         // maps.
         this.IndexControls();
         this.ApplySettings();
         ((SynthMatrixController)this.Controller).SendPatchName(null);
-        // azp must exist before AttachController, because the events that controller raises
+        // controlBinder must exist before AttachController, because the events that controller raises
         // refresh it.
-        this.azp = new StatusLineBuilder(this.bdc, this.Controller, new System.Func<string, string>(this.ExpandLabel));
+        this.controlBinder = new StatusLineBuilder(this.deviceSource, this.Controller, new System.Func<string, string>(this.ExpandLabel));
         this.PopulateSelectors();
-        this.GetDocument().ShowStatus(StringResolver.ResolveString(-1191078102));
+        this.GetDocument().SetStatusText(StringResolver.ResolveString(-1191078102));
         this.AttachController();
         this.SetupKnobTicks();
         this.Text = this.BuildTitle();
-        this.biu.SegmentColors[0] = System.Drawing.Color.FromArgb(144, 255, 144);
-        this.biu.SegmentColors[1] = System.Drawing.Color.FromArgb(92, 171, 255);
-        this.biu.SegmentColors[2] = System.Drawing.Color.FromArgb(255, 64, 32);
+        this.colorPalette.SegmentColors()[0] = System.Drawing.Color.FromArgb(144, 255, 144);
+        this.colorPalette.SegmentColors()[1] = System.Drawing.Color.FromArgb(92, 171, 255);
+        this.colorPalette.SegmentColors()[2] = System.Drawing.Color.FromArgb(255, 64, 32);
         // The startup document is dismissed before the registration file is checked. A failure
         // there throws out of OnLoad after the splash is gone.
         if (this.GetDocument() != null)
         {
-            this.GetDocument().Dismiss();
+            this.GetDocument().CloseSplash();
             this.SetDocument(null);
         }
         byte[] nameBytes;
@@ -272,13 +272,13 @@ internal sealed partial class ConfigForm : FormBase
             };
             string path = System.Windows.Forms.Application.CommonAppDataPath;
             System.Text.Encoding ascii = System.Text.Encoding.ASCII;
-            if (bjz == null)
+            if (decodeBytes == null)
             {
-                bjz = new System.Func<byte, byte>(ConfigForm.DecodeNameByte);
+                decodeBytes = new System.Func<byte, byte>(ConfigForm.DecodeNameByte);
             }
             // Any failure to locate or read the file becomes a LoadException with an empty
             // message.
-            fileBytes = FileLoader.ReadFile(System.IO.Path.Combine(path, ascii.GetString(System.Linq.Enumerable.ToArray<byte>(System.Linq.Enumerable.Select<byte, byte>(nameBytes, bjz)))));
+            fileBytes = FileLoader.ReadFile(System.IO.Path.Combine(path, ascii.GetString(System.Linq.Enumerable.ToArray<byte>(System.Linq.Enumerable.Select<byte, byte>(nameBytes, decodeBytes)))));
         }
         catch
         {
@@ -531,7 +531,7 @@ internal sealed partial class ConfigForm : FormBase
         this.CheckScreenSize();
         this.LogImageInfo();
         // The timer is started only after every check has passed. OnShutdown stops it again.
-        this.bdd.Start();
+        this.refreshTimer.Start();
         this.Controller.EnsureInitialized();
         this.Activate();
     }
@@ -552,8 +552,8 @@ internal sealed partial class ConfigForm : FormBase
             36,
             63
         };
-        this.azr.TickPositions = ticks;
-        this.bac.TickPositions = ticks;
+        this.primaryToggles.TickPositions(ticks);
+        this.secondaryToggles.TickPositions(ticks);
     }
 
     private void CheckScreenSize()
@@ -561,16 +561,16 @@ internal sealed partial class ConfigForm : FormBase
         Dordarix.MidiController.Service.Logger.WriteLine(this, string.Format(System.Globalization.CultureInfo.InvariantCulture, StringResolver.ResolveString(-1191077945), new object[]
         {
             this.Size,
-            this.bjl
+            this.scaleFactor
         }));
         Dordarix.MidiController.Service.Logger.WriteLine(this, System.Diagnostics.TraceLevel.Info, DiagnosticReport.GetScreenInfo(this));
         bool tooSmallMinimum;
-        // The form counts as too small when its minimum size falls below bje in either dimension.
+        // The form counts as too small when its minimum size falls below minimumBaseSize in either dimension.
         // It also counts when it is larger than the screen that holds it.
-        if (this.MinimumSize.Width >= this.bje.Width)
+        if (this.MinimumSize.Width >= this.minimumBaseSize.Width)
         {
             System.Drawing.Size minimumSize = this.MinimumSize;
-            tooSmallMinimum = (minimumSize.Height < this.bje.Height);
+            tooSmallMinimum = (minimumSize.Height < this.minimumBaseSize.Height);
         }
         else
         {
@@ -582,7 +582,7 @@ internal sealed partial class ConfigForm : FormBase
         {
             string text = string.Format(System.Globalization.CultureInfo.InvariantCulture, StringResolver.ResolveString(-1191077998), new object[]
             {
-                this.bje
+                this.minimumBaseSize
             });
             Dordarix.MidiController.Service.Logger.WriteLine(this, System.Diagnostics.TraceLevel.Error, text);
             System.Windows.Forms.MessageBox.Show(text, StringResolver.ResolveString(-1191098346), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -598,45 +598,45 @@ internal sealed partial class ConfigForm : FormBase
     protected override void OnActivated(System.EventArgs e)
     {
         base.OnActivated(e);
-        this.azp.MarkClearRequired();
+        this.controlBinder.MarkClearRequired();
     }
 
     protected override void ScaleControl(System.Drawing.SizeF factor, System.Windows.Forms.BoundsSpecified specified)
     {
         base.ScaleControl(factor, specified);
-        // bjl gathers every scale factor applied to the form, so repeated scaling compounds. Two
+        // scaleFactor gathers every scale factor applied to the form, so repeated scaling compounds. Two
         // scalings by 1.5 each leave a factor of 2.25.
-        this.bjl = new System.Drawing.SizeF(this.bjl.Width * factor.Width, this.bjl.Height * factor.Height);
+        this.scaleFactor = new System.Drawing.SizeF(this.scaleFactor.Width * factor.Width, this.scaleFactor.Height * factor.Height);
     }
 
     protected override void OnPaint(System.Windows.Forms.PaintEventArgs e)
     {
         base.OnPaint(e);
         this.LoadBadge();
-        if (this.bjm != null)
+        if (this.backgroundImage != null)
         {
             // The badge's bottom-right corner is anchored at (1216, 65) in design units, and both
-            // the corner and the badge size are multiplied by the scale in bjl. With a scale of
+            // the corner and the badge size are multiplied by the scale in scaleFactor. With a scale of
             // 1.25, the corner lands at (1520, 81).
-            System.Drawing.Point location = new System.Drawing.Point((int)(1216f * this.bjl.Width), (int)(65f * this.bjl.Height));
-            int width = (int)((float)this.bjm.Width * this.bjl.Width);
-            int height = (int)((float)this.bjm.Height * this.bjl.Height);
+            System.Drawing.Point location = new System.Drawing.Point((int)(1216f * this.scaleFactor.Width), (int)(65f * this.scaleFactor.Height));
+            int width = (int)((float)this.backgroundImage.Width * this.scaleFactor.Width);
+            int height = (int)((float)this.backgroundImage.Height * this.scaleFactor.Height);
             location.X -= width;
             location.Y -= height;
-            e.Graphics.DrawImage(this.bjm, new System.Drawing.Rectangle(location.X, location.Y, width, height));
+            e.Graphics.DrawImage(this.backgroundImage, new System.Drawing.Rectangle(location.X, location.Y, width, height));
         }
-        if (this.bjo != this.bjn)
+        if (this.pendingImage != this.lastImage)
         {
-            this.bjo = this.bjn;
+            this.pendingImage = this.lastImage;
         }
     }
 
     private void LoadBadge()
     {
-        // The file is read only once: skip the work when the badge is already loaded or when bjf
+        // The file is read only once: skip the work when the badge is already loaded or when backgroundFlags
         // is zero. Because this runs from OnPaint, a LoadException thrown here surfaces during
         // painting.
-        if (this.bjm != null || this.bjf == 0)
+        if (this.backgroundImage != null || this.backgroundFlags == 0)
         {
             return;
         }
@@ -668,7 +668,7 @@ internal sealed partial class ConfigForm : FormBase
             };
             fileName = System.Text.Encoding.ASCII.GetString(System.Linq.Enumerable.ToArray<byte>(System.Linq.Enumerable.Select<byte, byte>(nameBytes, new System.Func<byte, byte>(mapper.Map))));
             fileBytes = FileLoader.ReadFile(System.IO.Path.Combine(System.Windows.Forms.Application.CommonAppDataPath, fileName));
-            this.bjn = this.bjo;
+            this.lastImage = this.pendingImage;
         }
         catch (System.Exception)
         {
@@ -690,9 +690,9 @@ internal sealed partial class ConfigForm : FormBase
         {
             ((System.IDisposable)sha256).Dispose();
         }
-        if (this.bjn != this.bjo)
+        if (this.lastImage != this.pendingImage)
         {
-            this.bjn = this.bjo;
+            this.lastImage = this.pendingImage;
         }
         if (!HashVerifier.Matches(storedHash, computedHash))
         {
@@ -711,7 +711,7 @@ internal sealed partial class ConfigForm : FormBase
             System.Array.Copy(payload, 4, imageBytes, 0, imageLength);
             using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream(imageBytes))
             {
-                this.bjm = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(memoryStream);
+                this.backgroundImage = (System.Drawing.Bitmap)System.Drawing.Image.FromStream(memoryStream);
                 memoryStream.Close();
             }
         }
@@ -725,90 +725,90 @@ internal sealed partial class ConfigForm : FormBase
     private void PopulateSelectors()
     {
         System.Resources.ResourceManager resourceManager = LocalizedResources.GetResourceManager();
-        this.bch.Populate(ModulationEnums.GetShapeValues(), resourceManager);
-        this.bci.Populate(ModulationEnums.GetShapeValues(), resourceManager);
-        this.bcl.Populate(ModulationEnums.GetModeValues(), resourceManager);
-        this.bcq.Populate(ModulationEnums.GetModeValues(), resourceManager);
-        this.bcw.Populate(ModulationEnums.GetRateValues(), resourceManager);
-        this.bcy.Populate(ModulationEnums.GetLevelValues(), resourceManager);
-        this.bcz.Populate(ModulationEnums.GetCurveValues(), resourceManager);
-        this.bda.Populate(ModulationEnums.GetShapeValues(), resourceManager);
-        this.bdg.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bdm.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bdp.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bds.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bdv.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bdy.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.beb.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bee.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.beh.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bek.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.ben.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.beq.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bet.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bew.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bez.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bfc.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bff.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bfi.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bfl.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bfo.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-        this.bdh.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bdn.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bdq.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bdt.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bdw.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bdz.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bec.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bef.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bei.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bel.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.beo.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.ber.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.beu.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bex.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bfa.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bfd.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bfg.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bfj.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bfm.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-        this.bfp.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox01.Populate(ModulationEnums.GetShapeValues(), resourceManager);
+        this.valueBox02.Populate(ModulationEnums.GetShapeValues(), resourceManager);
+        this.valueBox03.Populate(ModulationEnums.GetModeValues(), resourceManager);
+        this.valueBox04.Populate(ModulationEnums.GetModeValues(), resourceManager);
+        this.valueBox05.Populate(ModulationEnums.GetRateValues(), resourceManager);
+        this.valueBox06.Populate(ModulationEnums.GetLevelValues(), resourceManager);
+        this.valueBox07.Populate(ModulationEnums.GetCurveValues(), resourceManager);
+        this.valueBox08.Populate(ModulationEnums.GetShapeValues(), resourceManager);
+        this.valueBox09.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox11.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox13.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox15.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox17.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox19.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox21.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox23.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox25.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox27.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox29.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox31.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox33.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox35.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox37.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox39.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox41.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox43.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox45.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox47.Populate(ModulationEnums.GetSourceValues(), resourceManager);
+        this.valueBox10.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox12.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox14.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox16.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox18.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox20.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox22.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox24.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox26.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox28.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox30.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox32.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox34.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox36.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox38.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox40.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox42.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox44.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox46.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
+        this.valueBox48.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
     }
 
     protected override void OnShutdown()
     {
         // The timer is disabled and stopped before the base shutdown, so no tick runs while the
         // form is torn down.
-        this.bdd.Enabled = false;
-        this.bdd.Stop();
+        this.refreshTimer.Enabled = false;
+        this.refreshTimer.Stop();
         base.OnShutdown();
     }
 
     protected override void AttachController()
     {
         base.AttachController();
-        ((SynthMatrixController)this.Controller).AddPresetSnapshotHandler(new System.EventHandler<PresetSnapshotArgs>(this.OnPresetSnapshot));
-        ((SynthMatrixController)this.Controller).AddPatchChangeHandler(new System.EventHandler<PatchChangeArgs>(this.OnPatchChanged));
-        ((SynthMatrixController)this.Controller).AddRadioSelectionHandler(new System.EventHandler<RadioSelectionArgs>(this.OnRadioSelection));
-        ((SynthMatrixController)this.Controller).AddSequenceChangeHandler(new System.EventHandler<SequenceChangeArgs>(this.OnSequenceChanged));
-        ((SynthMatrixController)this.Controller).AddStatusHandler(new System.EventHandler<StatusArgs>(this.OnStatusChanged));
+        ((SynthMatrixController)this.Controller).AddModulationChangedHandler(new System.EventHandler<PresetSnapshotArgs>(this.OnPresetSnapshot));
+        ((SynthMatrixController)this.Controller).AddModulationChangedHandler(new System.EventHandler<PatchChangeArgs>(this.OnPatchChanged));
+        ((SynthMatrixController)this.Controller).AddModulationChangedHandler(new System.EventHandler<RadioSelectionArgs>(this.OnRadioSelection));
+        ((SynthMatrixController)this.Controller).AddModulationChangedHandler(new System.EventHandler<SequenceChangeArgs>(this.OnSequenceChanged));
+        ((SynthMatrixController)this.Controller).AddModulationChangedHandler(new System.EventHandler<StatusArgs>(this.OnStatusChanged));
     }
 
     protected override void DetachController()
     {
         base.DetachController();
-        ((SynthMatrixController)this.Controller).RemovePresetSnapshotHandler(new System.EventHandler<PresetSnapshotArgs>(this.OnPresetSnapshot));
-        ((SynthMatrixController)this.Controller).RemovePatchChangeHandler(new System.EventHandler<PatchChangeArgs>(this.OnPatchChanged));
-        ((SynthMatrixController)this.Controller).RemoveRadioSelectionHandler(new System.EventHandler<RadioSelectionArgs>(this.OnRadioSelection));
-        ((SynthMatrixController)this.Controller).RemoveSequenceChangeHandler(new System.EventHandler<SequenceChangeArgs>(this.OnSequenceChanged));
-        ((SynthMatrixController)this.Controller).RemoveStatusHandler(new System.EventHandler<StatusArgs>(this.OnStatusChanged));
+        ((SynthMatrixController)this.Controller).RemoveModulationChangedHandler(new System.EventHandler<PresetSnapshotArgs>(this.OnPresetSnapshot));
+        ((SynthMatrixController)this.Controller).RemoveModulationChangedHandler(new System.EventHandler<PatchChangeArgs>(this.OnPatchChanged));
+        ((SynthMatrixController)this.Controller).RemoveModulationChangedHandler(new System.EventHandler<RadioSelectionArgs>(this.OnRadioSelection));
+        ((SynthMatrixController)this.Controller).RemoveModulationChangedHandler(new System.EventHandler<SequenceChangeArgs>(this.OnSequenceChanged));
+        ((SynthMatrixController)this.Controller).RemoveModulationChangedHandler(new System.EventHandler<StatusArgs>(this.OnStatusChanged));
     }
 
     private void OnPresetSnapshot(object sender, PresetSnapshotArgs args)
     {
         // One change object is reused for every parameter to avoid allocating one per entry.
         ControllerBase.ParameterChange change = null;
-        foreach (System.Collections.Generic.KeyValuePair<string, int> parameter in args.GetParameters())
+        foreach (System.Collections.Generic.KeyValuePair<string, int> parameter in args.GetNames())
         {
             if (change == null)
             {
@@ -816,15 +816,14 @@ internal sealed partial class ConfigForm : FormBase
             }
             else
             {
-                change.SetName(parameter.Key);
-                change.SetValue(parameter.Value);
+                change = new ControllerBase.ParameterChange(parameter.Key, parameter.Value);
             }
             this.OnParameterChanged(this, change);
         }
         int row = 0;
         System.Resources.ResourceManager resourceManager = LocalizedResources.GetResourceManager();
         System.Collections.Generic.List<ComboSelector> list = new System.Collections.Generic.List<ComboSelector>();
-        foreach (IModulationSource modulation in args.GetModulations())
+        foreach (IModulationSource modulation in args.GetPages())
         {
             // Modulation rows map in order onto controls whose names end in 1, 2 and so on. More
             // modulations than named rows would give a null control and a NullReferenceException.
@@ -835,37 +834,37 @@ internal sealed partial class ConfigForm : FormBase
             // ended together below.
             sourceSelector.BeginUpdate();
             sourceSelector.Populate(ModulationEnums.GetSourceValues(), resourceManager);
-            sourceSelector.Value = (int)modulation.GetSource();
+            sourceSelector.Value = (int)modulation.Source;
             list.Add(sourceSelector);
             destinationSelector.BeginUpdate();
             destinationSelector.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-            destinationSelector.Value = (int)modulation.GetDestination();
+            destinationSelector.Value = (int)modulation.Destination;
             list.Add(destinationSelector);
             row++;
         }
-        if (bka == null)
+        if (refreshAction == null)
         {
-            bka = new System.Action<ComboSelector>(ConfigForm.EndSelectorUpdate);
+            refreshAction = new System.Action<ComboSelector>(ConfigForm.EndSelectorUpdate);
         }
-        list.ForEach(bka);
-        this.azp.Refresh();
+        list.ForEach(refreshAction);
+        this.controlBinder.Refresh();
     }
 
     private void OnPatchChanged(object sender, PatchChangeArgs args)
     {
-        string text = StringResolver.ResolveString(-1191078906) + args.GetRow().ToString();
-        string text2 = StringResolver.ResolveString(-1191078854) + args.GetRow().ToString();
-        string text3 = StringResolver.ResolveString(-1191078807) + args.GetRow().ToString();
-        string text4 = StringResolver.ResolveString(-1191078890) + args.GetRow().ToString();
+        string text = StringResolver.ResolveString(-1191078906) + args.GetIndex().ToString();
+        string text2 = StringResolver.ResolveString(-1191078854) + args.GetIndex().ToString();
+        string text3 = StringResolver.ResolveString(-1191078807) + args.GetIndex().ToString();
+        string text4 = StringResolver.ResolveString(-1191078890) + args.GetIndex().ToString();
         ControllerBase.ParameterChange change = null;
-        switch (args.GetKind())
+        switch (args.GetMode())
         {
             case UpdateKind.AmountChanged:
-                change = new ControllerBase.ParameterChange(text, args.GetModulation().GetAmount());
+                change = new ControllerBase.ParameterChange(text, args.GetTrack().Amount);
                 this.OnParameterChanged(this, change);
                 break;
             case UpdateKind.DepthChanged:
-                change = new ControllerBase.ParameterChange(text2, args.GetModulation().GetDepth());
+                change = new ControllerBase.ParameterChange(text2, args.GetTrack().Quantize);
                 this.OnParameterChanged(this, change);
                 break;
             // When a row is added or its routing changes, both selectors are refilled and its
@@ -879,25 +878,25 @@ internal sealed partial class ConfigForm : FormBase
                 System.Resources.ResourceManager resourceManager = LocalizedResources.GetResourceManager();
                 sourceSelector.Populate(ModulationEnums.GetSourceValues(), resourceManager);
                 destinationSelector.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-                sourceSelector.Value = (int)args.GetModulation().GetSource();
-                destinationSelector.Value = (int)args.GetModulation().GetDestination();
-                change = new ControllerBase.ParameterChange(text, args.GetModulation().GetAmount());
+                sourceSelector.Value = (int)args.GetTrack().Source;
+                destinationSelector.Value = (int)args.GetTrack().Destination;
+                change = new ControllerBase.ParameterChange(text, args.GetTrack().Amount);
                 this.OnParameterChanged(this, change);
-                change = new ControllerBase.ParameterChange(text2, args.GetModulation().GetDepth());
+                change = new ControllerBase.ParameterChange(text2, args.GetTrack().Quantize);
                 this.OnParameterChanged(this, change);
                 break;
             }
         }
         // The status line is refreshed for every kind of update, including kinds with no case
         // above.
-        this.azp.RefreshFromModulation(args.GetModulation(), false);
+        this.controlBinder.RefreshFromModulation(args.GetTrack(), false);
     }
 
     private void OnRadioSelection(object sender, RadioSelectionArgs args)
     {
-        string key = args.GetKey();
+        string key = args.GetPageName();
         System.Windows.Forms.RadioButton radioButton = null;
-        if (this.bjg.TryGetValue(key, out radioButton))
+        if (this.radioButtonsByTag.TryGetValue(key, out radioButton))
         {
             // Checking the button does not by itself show the matching page. The handler for its
             // prefix is called explicitly, and keys with other prefixes only check the button.

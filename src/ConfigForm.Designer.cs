@@ -546,9 +546,9 @@ internal sealed partial class ConfigForm : FormBase
         SetupKnob(resources, levelKnob20, -1191089795, -1191089795, SixBitTicks(), OnKnobLevelChanged);
         SetupComboBox(resources, valueBox12, -1191077474, 1, 0, PopulateDestinationList, OnKnobValueChanged);
         resources.ApplyResources(colorPalette, StringResolver.ResolveString(-1191077455));
-        colorPalette.BorderColor = Color.FromArgb(44, 44, 52);
-        colorPalette.SegmentCount = 3;
-        colorPalette.OffColor = Color.FromArgb(54, 54, 62);
+        colorPalette.BorderColor(Color.FromArgb(44, 44, 52));
+        colorPalette.SegmentCount(3);
+        colorPalette.OffColor(Color.FromArgb(54, 54, 62));
         colorPalette.Name = StringResolver.ResolveString(-1191077455);
 
         AllowDrop = true;
@@ -779,8 +779,8 @@ internal sealed partial class ConfigForm : FormBase
         knob.Maximum = ticks[ticks.Length - 1];
         knob.Minimum = ticks[0];
         knob.Name = name;
-        knob.TickPositions = ticks;
-        knob.Mode = DragMode.Vertical;
+        knob.TickPositions(ticks);
+        knob.Mode(DragMode.Vertical);
         knob.Step = 1;
         knob.Tag = StringResolver.ResolveString(tagKey);
         knob.Value = 0;

@@ -70,83 +70,83 @@ internal sealed partial class ConfigForm : FormBase
 
     private KnobControl knob27;
 
-    private BitmapPanel panel01;
+    private BitmapPanel bitmapPanel1;
 
-    private BitmapPanel panel02;
+    private BitmapPanel bitmapPanel2;
 
-    private BitmapPanel panel03;
+    private BitmapPanel bitmapPanel3;
 
-    private BitmapPanel panel04;
+    private BitmapPanel bitmapPanel4;
 
-    private DimmableCheckBox checkBox01;
+    private DimmableCheckBox sliderCheck01;
 
-    private DimmableCheckBox checkBox02;
+    private DimmableCheckBox sliderCheck02;
 
-    private DimmableCheckBox checkBox03;
+    private DimmableCheckBox sliderCheck03;
 
-    private DimmableCheckBox checkBox04;
+    private DimmableCheckBox sliderCheck04;
 
-    private DimmableCheckBox checkBox05;
+    private DimmableCheckBox sliderCheck05;
 
-    private DimmableCheckBox checkBox06;
+    private DimmableCheckBox sliderCheck06;
 
-    private DimmableCheckBox checkBox07;
+    private DimmableCheckBox sliderCheck07;
 
-    private BitmapPanel panel05;
+    private BitmapPanel bitmapPanel5;
 
     private Label label01;
 
-    private DimmableCheckBox checkBox08;
+    private DimmableCheckBox sliderCheck08;
 
-    private DimmableCheckBox checkBox09;
+    private DimmableCheckBox sliderCheck09;
 
-    private DimmableCheckBox checkBox10;
+    private DimmableCheckBox sliderCheck10;
 
-    private DimmableCheckBox checkBox11;
+    private DimmableCheckBox sliderCheck11;
 
-    private BitmapPanel panel06;
+    private BitmapPanel bitmapPanel6;
 
-    private DimmableCheckBox checkBox12;
+    private DimmableCheckBox sliderCheck12;
 
     private Label label02;
 
-    private DimmableCheckBox checkBox13;
+    private DimmableCheckBox sliderCheck13;
 
-    private DimmableCheckBox checkBox14;
+    private DimmableCheckBox sliderCheck14;
 
-    private DimmableCheckBox checkBox15;
+    private DimmableCheckBox sliderCheck15;
 
-    private DimmableCheckBox checkBox16;
+    private DimmableCheckBox sliderCheck16;
 
-    private BitmapPanel panel07;
+    private BitmapPanel pageOnePanel;
 
     private Label label03;
 
-    private DimmableCheckBox checkBox17;
+    private DimmableCheckBox sliderCheck17;
 
-    private DimmableCheckBox checkBox18;
+    private DimmableCheckBox sliderCheck18;
 
-    private DimmableCheckBox checkBox19;
+    private DimmableCheckBox sliderCheck19;
 
-    private DimmableCheckBox checkBox20;
+    private DimmableCheckBox sliderCheck20;
 
-    private DimmableCheckBox checkBox21;
+    private DimmableCheckBox controlCheck02;
 
-    private DimmableCheckBox checkBox22;
+    private DimmableCheckBox controlCheck08;
 
     private GroupPanel groupPanel1;
 
     private GroupPanel groupPanel2;
 
-    private BitmapPanel panel08;
+    private BitmapPanel pageTwoPanel;
 
     private Label label04;
 
-    private DimmableCheckBox checkBox23;
+    private DimmableCheckBox controlCheck03;
 
-    private DimmableCheckBox checkBox24;
+    private DimmableCheckBox controlCheck04;
 
-    private DimmableCheckBox checkBox25;
+    private DimmableCheckBox controlCheck05;
 
     private ComboSelector valueBox01;
 
@@ -154,29 +154,29 @@ internal sealed partial class ConfigForm : FormBase
 
     private GroupPanel groupPanel3;
 
-    private BitmapPanel panel09;
+    private BitmapPanel pageThreePanel;
 
     private ComboSelector valueBox03;
 
-    private DimmableCheckBox checkBox26;
+    private DimmableCheckBox controlCheck06;
 
-    private DimmableCheckBox checkBox27;
+    private DimmableCheckBox secondCheckBox;
 
-    private DimmableCheckBox checkBox28;
+    private DimmableCheckBox firstCheckBox;
 
-    private BitmapPanel panel10;
+    private BitmapPanel pageFourPanel;
 
     private ComboSelector valueBox04;
 
-    private DimmableCheckBox checkBox29;
+    private DimmableCheckBox controlCheck01;
 
-    private DimmableCheckBox checkBox30;
+    private DimmableCheckBox secondPairCheck;
 
-    private DimmableCheckBox checkBox31;
+    private DimmableCheckBox firstPairCheck;
 
     private GroupPanel groupPanel4;
 
-    private DimmableCheckBox checkBox32;
+    private DimmableCheckBox controlCheck07;
 
     private ComboSelector valueBox05;
 
@@ -196,7 +196,7 @@ internal sealed partial class ConfigForm : FormBase
 
     private ContextMenuStrip contextMenu;
 
-    private KnobControl knob28;
+    private KnobControl levelKnob01;
 
     private ComboSelector valueBox09;
 
@@ -208,303 +208,303 @@ internal sealed partial class ConfigForm : FormBase
 
     private Label label09;
 
-    private KnobControl knob29;
+    private KnobControl levelKnob02;
 
     private ComboSelector valueBox11;
 
     private ComboSelector valueBox12;
 
-    private KnobControl knob30;
+    private KnobControl levelKnob03;
 
     private ComboSelector valueBox13;
 
     private ComboSelector valueBox14;
 
-    private KnobControl knob31;
+    private KnobControl levelKnob04;
 
     private ComboSelector valueBox15;
 
     private ComboSelector valueBox16;
 
-    private KnobControl knob32;
+    private KnobControl levelKnob05;
 
     private ComboSelector valueBox17;
 
     private ComboSelector valueBox18;
 
-    private KnobControl knob33;
+    private KnobControl levelKnob06;
 
     private ComboSelector valueBox19;
 
     private ComboSelector valueBox20;
 
-    private KnobControl knob34;
+    private KnobControl levelKnob07;
 
     private ComboSelector valueBox21;
 
     private ComboSelector valueBox22;
 
-    private KnobControl knob35;
+    private KnobControl levelKnob08;
 
     private ComboSelector valueBox23;
 
     private ComboSelector valueBox24;
 
-    private KnobControl knob36;
+    private KnobControl levelKnob09;
 
     private ComboSelector valueBox25;
 
     private ComboSelector valueBox26;
 
-    private KnobControl knob37;
+    private KnobControl levelKnob10;
 
     private ComboSelector valueBox27;
 
     private ComboSelector valueBox28;
 
-    private KnobControl knob38;
+    private KnobControl levelKnob11;
 
     private ComboSelector valueBox29;
 
     private ComboSelector valueBox30;
 
-    private KnobControl knob39;
+    private KnobControl levelKnob12;
 
     private ComboSelector valueBox31;
 
     private ComboSelector valueBox32;
 
-    private KnobControl knob40;
+    private KnobControl levelKnob13;
 
     private ComboSelector valueBox33;
 
     private ComboSelector valueBox34;
 
-    private KnobControl knob41;
+    private KnobControl levelKnob14;
 
     private ComboSelector valueBox35;
 
     private ComboSelector valueBox36;
 
-    private KnobControl knob42;
+    private KnobControl levelKnob15;
 
     private ComboSelector valueBox37;
 
     private ComboSelector valueBox38;
 
-    private KnobControl knob43;
+    private KnobControl levelKnob16;
 
     private ComboSelector valueBox39;
 
     private ComboSelector valueBox40;
 
-    private KnobControl knob44;
+    private KnobControl levelKnob17;
 
     private ComboSelector valueBox41;
 
     private ComboSelector valueBox42;
 
-    private KnobControl knob45;
+    private KnobControl levelKnob18;
 
     private ComboSelector valueBox43;
 
     private ComboSelector valueBox44;
 
-    private KnobControl knob46;
+    private KnobControl levelKnob19;
 
     private ComboSelector valueBox45;
 
     private ComboSelector valueBox46;
 
-    private KnobControl knob47;
+    private KnobControl levelKnob20;
 
     private ComboSelector valueBox47;
 
     private ComboSelector valueBox48;
 
-    private DimmableCheckBox checkBox33;
+    private DimmableCheckBox controlCheck09;
 
     private Label label10;
 
-    private DimmableCheckBox checkBox34;
+    private DimmableCheckBox controlCheck10;
 
-    private DimmableCheckBox checkBox35;
+    private DimmableCheckBox controlCheck11;
 
-    private DimmableCheckBox checkBox36;
+    private DimmableCheckBox controlCheck12;
 
-    private DimmableCheckBox checkBox37;
+    private DimmableCheckBox controlCheck13;
 
-    private DimmableCheckBox checkBox38;
+    private DimmableCheckBox controlCheck14;
 
-    private DimmableCheckBox checkBox39;
+    private DimmableCheckBox controlCheck15;
 
-    private DimmableCheckBox checkBox40;
+    private DimmableCheckBox controlCheck16;
 
-    private DimmableCheckBox checkBox41;
+    private DimmableCheckBox controlCheck17;
 
-    private DimmableCheckBox checkBox42;
+    private DimmableCheckBox controlCheck18;
 
-    private DimmableCheckBox checkBox43;
+    private DimmableCheckBox controlCheck19;
 
-    private DimmableCheckBox checkBox44;
+    private DimmableCheckBox controlCheck20;
 
-    private DimmableCheckBox checkBox45;
+    private DimmableCheckBox controlCheck21;
 
-    private DimmableCheckBox checkBox46;
+    private DimmableCheckBox controlCheck22;
 
-    private DimmableCheckBox checkBox47;
+    private DimmableCheckBox controlCheck23;
 
-    private DimmableCheckBox checkBox48;
+    private DimmableCheckBox controlCheck24;
 
-    private DimmableCheckBox checkBox49;
+    private DimmableCheckBox controlCheck25;
 
-    private DimmableCheckBox checkBox50;
+    private DimmableCheckBox controlCheck26;
 
-    private DimmableCheckBox checkBox51;
+    private DimmableCheckBox controlCheck27;
 
-    private DimmableCheckBox checkBox52;
+    private DimmableCheckBox controlCheck28;
 
-    private ImageButton imageButton1;
+    private ImageButton aboutButton;
 
-    private ImageButton imageButton2;
+    private ImageButton stepBackButton;
 
-    private ImageButton imageButton3;
+    private ImageButton saveButton;
 
-    private ImageButton imageButton4;
+    private ImageButton openButton;
 
-    private ImageButton imageButton5;
+    private ImageButton resetButton;
 
-    private ImageButton imageButton6;
+    private ImageButton settingsButton;
 
-    private ImageButton imageButton7;
+    private ImageButton stepForwardButton;
 
-    private ImageButton imageButton8;
+    private ImageButton globalSettingsButton;
 
     private MenuStrip mainMenu;
 
-    private ToolStripMenuItem menuItem01;
+    private ToolStripMenuItem selectTagMenuItem;
 
-    private ToolStripMenuItem menuItem02;
+    private ToolStripMenuItem fileMenu;
 
-    private ToolStripMenuItem menuItem03;
+    private ToolStripMenuItem loadDefaultMenuItem;
 
-    private ToolStripSeparator separator1;
+    private ToolStripSeparator fileSeparator1;
 
-    private ToolStripMenuItem menuItem04;
+    private ToolStripMenuItem secondaryActionMenuItem;
 
-    private ToolStripMenuItem menuItem05;
+    private ToolStripMenuItem tertiaryActionMenuItem;
 
-    private ToolStripSeparator separator2;
+    private ToolStripSeparator fileSeparator2;
 
-    private ToolStripMenuItem menuItem06;
+    private ToolStripMenuItem saveAsMenuItem;
 
-    private ToolStripMenuItem menuItem07;
+    private ToolStripMenuItem closeMenuItem;
 
-    private ToolStripMenuItem menuItem08;
+    private ToolStripMenuItem editMenu;
 
-    private ToolStripMenuItem menuItem09;
+    private ToolStripMenuItem actionOneMenuItem;
 
-    private ToolStripSeparator separator3;
+    private ToolStripSeparator editSeparator;
 
-    private ToolStripMenuItem menuItem10;
+    private ToolStripMenuItem actionTwoMenuItem;
 
-    private ToolStripMenuItem menuItem11;
+    private ToolStripMenuItem actionThreeMenuItem;
 
-    private ToolStripMenuItem menuItem12;
+    private ToolStripMenuItem actionFourMenuItem;
 
-    private ToolStripMenuItem menuItem13;
+    private ToolStripMenuItem programListMenuItem;
 
-    private ToolStripMenuItem menuItem14;
+    private ToolStripMenuItem editAboutMenuItem;
 
-    private ToolStripSeparator separator4;
+    private ToolStripSeparator helpSeparator;
 
-    private ToolStripMenuItem menuItem15;
+    private ToolStripMenuItem refreshProgramMenuItem;
 
-    private ToolStripMenuItem menuItem16;
+    private ToolStripMenuItem settingsMenu;
 
-    private ToolStripMenuItem menuItem17;
+    private ToolStripMenuItem globalSettingsMenuItem;
 
     private ToolStripMenuItem assignMenuItem;
 
-    private RadioButton radioButton01;
+    private RadioButton pageOneButton1;
 
-    private RadioButton radioButton02;
+    private RadioButton pageOneButton2;
 
-    private RadioButton radioButton03;
+    private RadioButton pageOneButton3;
 
-    private RadioButton radioButton04;
+    private RadioButton pageOneButton4;
 
-    private RadioButton radioButton05;
+    private RadioButton pageOneButton5;
 
-    private RadioButton radioButton06;
+    private RadioButton pageTwoButton1;
 
-    private RadioButton radioButton07;
+    private RadioButton pageTwoButton2;
 
-    private RadioButton radioButton08;
+    private RadioButton pageTwoButton3;
 
-    private RadioButton radioButton09;
+    private RadioButton pageTwoButton4;
 
-    private RadioButton radioButton10;
+    private RadioButton pageTwoButton5;
 
-    private RadioButton radioButton11;
+    private RadioButton pageThreeButton1;
 
-    private RadioButton radioButton12;
+    private RadioButton pageThreeButton2;
 
-    private RadioButton radioButton13;
+    private RadioButton pageThreeButton3;
 
-    private RadioButton radioButton14;
+    private RadioButton pageThreeButton4;
 
-    private RadioButton radioButton15;
+    private RadioButton pageFourButton1;
 
-    private RadioButton radioButton16;
+    private RadioButton pageFourButton2;
 
-    private RadioButton radioButton17;
+    private RadioButton pageFourButton3;
 
-    private RadioOption option1;
+    private RadioOption tertiaryOptionA;
 
-    private RadioOption option2;
+    private RadioOption modeOptionA;
 
-    private RadioOption option3;
+    private RadioOption tertiaryOptionB;
 
-    private RadioOption option4;
+    private RadioOption quaternaryOptionA;
 
-    private RadioOption option5;
+    private RadioOption quaternaryOptionB;
 
-    private RadioOption option6;
+    private RadioOption secondaryOptionA;
 
-    private RadioOption option7;
+    private RadioOption secondaryOptionB;
 
-    private RadioOption option8;
+    private RadioOption modeOptionB;
 
     private ToolTip toolTip;
 
-    private ToolStripMenuItem menuItem18;
+    private ToolStripMenuItem resetRefreshMenuItem;
 
-    private ToolStripMenuItem menuItem19;
+    private ToolStripMenuItem licenseMenu;
 
-    private ToolStripMenuItem menuItem20;
+    private ToolStripMenuItem exportFolderMenuItem;
 
-    private ToolStripMenuItem menuItem21;
+    private ToolStripMenuItem validateLicenseMenuItem;
 
     private SegmentBarControl colorPalette;
 
-    private ToolStripMenuItem menuItem22;
+    private ToolStripMenuItem transferMenu;
 
-    private ToolStripMenuItem menuItem23;
+    private ToolStripMenuItem saveTransferMenuItem;
 
-    private ToolStripMenuItem menuItem24;
+    private ToolStripMenuItem importMenuItem;
 
-    private ToolStripMenuItem menuItem25;
+    private ToolStripMenuItem helpMenu;
 
-    private ToolStripMenuItem menuItem26;
+    private ToolStripMenuItem manualMenuItem;
 
-    private ToolStripMenuItem menuItem27;
+    private ToolStripMenuItem firstLinkMenuItem;
 
-    private ToolStripMenuItem menuItem28;
+    private ToolStripMenuItem secondLinkMenuItem;
 
-    private ToolStripMenuItem menuItem29;
+    private ToolStripMenuItem thirdLinkMenuItem;
 
-    private ToolStripMenuItem menuItem30;
+    private ToolStripMenuItem connectionMenuItem;
 
     private SynthMatrixController controllerService;
 
@@ -685,7 +685,7 @@ internal sealed partial class ConfigForm : FormBase
 
             // This runs only when nothing above threw, because an exception jumps past it to the
             // outer catch.
-            ApplyKnobAppearance(
+            ApplyColor(
                 Color.FromArgb(SettingsStore.GetSettings().KnobLedBorderColor),
                 SettingsStore.GetSettings().KnobMovementIsLinear);
         }
@@ -706,7 +706,7 @@ internal sealed partial class ConfigForm : FormBase
     }
 
     /// <summary>
-    /// Picking option2 makes checkBox21 dim when disabled, and any other radio clears that. The
+    /// Picking modeOptionA makes controlCheck02 dim when disabled, and any other radio clears that. The
     /// group panel always follows whichever radio raised the event.
     /// </summary>
     private void OnModeRadioChanged(object sender, EventArgs e)
@@ -714,16 +714,16 @@ internal sealed partial class ConfigForm : FormBase
         var b = sender as RadioButton;
         if (b != null)
         {
-            if (b == option2)
+            if (b == modeOptionA)
             {
-                checkBox21.DimWhenDisabled(true);
+                controlCheck02.DimWhenDisabled(true);
             }
             else
             {
-                checkBox21.DimWhenDisabled(false);
+                controlCheck02.DimWhenDisabled(false);
             }
 
-            groupPanel1.SelectByRadio(b);
+            groupPanel4.SelectByRadio(b);
         }
     }
 
@@ -732,7 +732,7 @@ internal sealed partial class ConfigForm : FormBase
         var b = sender as RadioButton;
         if (b != null)
         {
-            groupPanel2.SelectByRadio(b);
+            groupPanel3.SelectByRadio(b);
         }
     }
 
@@ -773,26 +773,26 @@ internal sealed partial class ConfigForm : FormBase
     }
 
     /// <summary>
-    /// checkBox28 and checkBox27 act as a pair that exclude each other: checking one unchecks the
-    /// other. valueBox03 is enabled only while checkBox27 is checked, and this handler always
-    /// disables it. checkBox26 dims while either box is checked.
+    /// firstCheckBox and secondCheckBox act as a pair that exclude each other: checking one unchecks the
+    /// other. valueBox03 is enabled only while secondCheckBox is checked, and this handler always
+    /// disables it. controlCheck06 dims while either box is checked.
     /// </summary>
     private void OnFirstCheckBoxChanged(object sender, EventArgs e)
     {
-        if (checkBox28.Checked)
+        if (firstCheckBox.Checked)
         {
             // Setting Checked here can raise the partner's handler. The parameter write for this
             // sender still happens last, in OnControlChanged.
-            checkBox27.Checked = false;
+            secondCheckBox.Checked = false;
             valueBox03.Enabled = false;
-            checkBox26.DimWhenDisabled(true);
+            controlCheck06.DimWhenDisabled(true);
         }
         else
         {
             valueBox03.Enabled = false;
-            if (!checkBox27.Checked)
+            if (!secondCheckBox.Checked)
             {
-                checkBox26.DimWhenDisabled(false);
+                controlCheck06.DimWhenDisabled(false);
             }
         }
 
@@ -801,18 +801,18 @@ internal sealed partial class ConfigForm : FormBase
 
     private void OnSecondCheckBoxChanged(object sender, EventArgs e)
     {
-        if (checkBox27.Checked)
+        if (secondCheckBox.Checked)
         {
-            checkBox28.Checked = false;
+            firstCheckBox.Checked = false;
             valueBox03.Enabled = true;
-            checkBox26.DimWhenDisabled(true);
+            controlCheck06.DimWhenDisabled(true);
         }
         else
         {
             valueBox03.Enabled = false;
-            if (!checkBox28.Checked)
+            if (!firstCheckBox.Checked)
             {
-                checkBox26.DimWhenDisabled(false);
+                controlCheck06.DimWhenDisabled(false);
             }
         }
 
@@ -824,7 +824,7 @@ internal sealed partial class ConfigForm : FormBase
         var b = sender as RadioButton;
         if (b != null)
         {
-            groupPanel3.SelectByRadio(b);
+            groupPanel1.SelectByRadio(b);
         }
     }
 
@@ -833,28 +833,28 @@ internal sealed partial class ConfigForm : FormBase
         var rb = sender as RadioButton;
         if (rb != null)
         {
-            groupPanel4.SelectByRadio(rb);
+            groupPanel2.SelectByRadio(rb);
         }
     }
 
     /// <summary>
-    /// This is the same exclusive pair logic for checkBox31 and checkBox30, which gate valueBox04
-    /// and dim checkBox29.
+    /// This is the same exclusive pair logic for firstPairCheck and secondPairCheck, which gate valueBox04
+    /// and dim controlCheck01.
     /// </summary>
     private void OnFirstPairCheckChanged(object sender, EventArgs e)
     {
-        if (checkBox31.Checked)
+        if (firstPairCheck.Checked)
         {
-            checkBox30.Checked = false;
+            secondPairCheck.Checked = false;
             valueBox04.Enabled = false;
-            checkBox29.DimWhenDisabled(true);
+            controlCheck01.DimWhenDisabled(true);
         }
         else
         {
             valueBox04.Enabled = false;
-            if (!checkBox30.Checked)
+            if (!secondPairCheck.Checked)
             {
-                checkBox29.DimWhenDisabled(false);
+                controlCheck01.DimWhenDisabled(false);
             }
         }
 
@@ -863,18 +863,18 @@ internal sealed partial class ConfigForm : FormBase
 
     private void OnSecondPairCheckChanged(object sender, EventArgs e)
     {
-        if (checkBox30.Checked)
+        if (secondPairCheck.Checked)
         {
-            checkBox31.Checked = false;
+            firstPairCheck.Checked = false;
             valueBox04.Enabled = true;
-            checkBox29.DimWhenDisabled(true);
+            controlCheck01.DimWhenDisabled(true);
         }
         else
         {
             valueBox04.Enabled = false;
-            if (!checkBox31.Checked)
+            if (!firstPairCheck.Checked)
             {
-                checkBox29.DimWhenDisabled(false);
+                controlCheck01.DimWhenDisabled(false);
             }
         }
 
@@ -892,7 +892,7 @@ internal sealed partial class ConfigForm : FormBase
         var n = b as IRadioSource;
         if (c != null && n != null)
         {
-            base.SetParameterValue(GetParameterName((string)c.Tag), n.Value());
+            base.SetParameterValue(ExpandLabel((string)c.Tag), n.Value);
             controlBinder.RefreshFromControl(n);
         }
     }
@@ -925,47 +925,47 @@ internal sealed partial class ConfigForm : FormBase
             ((SynthMatrixController)GetController()).SetPageFromName((string)b.Tag);
         }
 
-        var resultAbStat = GetParameterName((string)knob12.Tag);
-        knob12.Value(GetController().GetParameter(resultAbStat).GetValue());
+        var resultAbStat = ExpandLabel((string)knob12.Tag);
+        knob12.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob13.Tag);
-        knob13.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob13.Tag);
+        knob13.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob11.Tag);
-        knob11.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob11.Tag);
+        knob11.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)checkBox23.Tag);
-        checkBox23.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)controlCheck03.Tag);
+        controlCheck03.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)checkBox24.Tag);
-        checkBox24.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)controlCheck04.Tag);
+        controlCheck04.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)checkBox25.Tag);
-        checkBox25.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)controlCheck05.Tag);
+        controlCheck05.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob15.Tag);
-        knob15.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob15.Tag);
+        knob15.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob14.Tag);
-        knob14.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob14.Tag);
+        knob14.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)checkBox28.Tag);
-        checkBox28.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)firstCheckBox.Tag);
+        firstCheckBox.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)checkBox26.Tag);
-        checkBox26.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)controlCheck06.Tag);
+        controlCheck06.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)checkBox27.Tag);
-        checkBox27.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)secondCheckBox.Tag);
+        secondCheckBox.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)valueBox03.Tag);
-        valueBox03.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)valueBox03.Tag);
+        valueBox03.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)groupPanel3.Tag);
-        groupPanel3.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)groupPanel3.Tag);
+        groupPanel3.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob16.Tag);
-        knob16.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob16.Tag);
+        knob16.Value = GetController().GetParameter(resultAbStat).Value;
 
         // Only one control of the page is passed to the binder, which is enough for it to refresh.
         controlBinder.RefreshFromControl((IRadioSource)knob16);
@@ -984,26 +984,26 @@ internal sealed partial class ConfigForm : FormBase
             ((SynthMatrixController)GetController()).SetPageFromName((string)b.Tag);
         }
 
-        var resultAbStat = GetParameterName((string)knob26.Tag);
-        knob26.Value(GetController().GetParameter(resultAbStat).GetValue());
+        var resultAbStat = ExpandLabel((string)knob26.Tag);
+        knob26.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)checkBox32.Tag);
-        checkBox32.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)controlCheck07.Tag);
+        controlCheck07.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob25.Tag);
-        knob25.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob25.Tag);
+        knob25.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)valueBox05.Tag);
-        valueBox05.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)valueBox05.Tag);
+        valueBox05.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)valueBox08.Tag);
-        valueBox08.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)valueBox08.Tag);
+        valueBox08.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob24.Tag);
-        knob24.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob24.Tag);
+        knob24.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)valueBox07.Tag);
-        valueBox07.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)valueBox07.Tag);
+        valueBox07.Value = GetController().GetParameter(resultAbStat).Value;
 
         controlBinder.RefreshFromControl((IRadioSource)knob26);
     }
@@ -1021,26 +1021,26 @@ internal sealed partial class ConfigForm : FormBase
             ((SynthMatrixController)GetController()).SetPageFromName((string)b.Tag);
         }
 
-        var resultAbStat = GetParameterName((string)knob27.Tag);
-        knob27.Value(GetController().GetParameter(resultAbStat).GetValue());
+        var resultAbStat = ExpandLabel((string)knob27.Tag);
+        knob27.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)checkBox31.Tag);
-        checkBox31.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)firstPairCheck.Tag);
+        firstPairCheck.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)checkBox29.Tag);
-        checkBox29.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)controlCheck01.Tag);
+        controlCheck01.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)valueBox04.Tag);
-        valueBox04.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)valueBox04.Tag);
+        valueBox04.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)checkBox30.Tag);
-        checkBox30.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)secondPairCheck.Tag);
+        secondPairCheck.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)valueBox04.Tag);
-        valueBox04.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)valueBox04.Tag);
+        valueBox04.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)groupPanel4.Tag);
-        groupPanel4.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)groupPanel4.Tag);
+        groupPanel4.Value = GetController().GetParameter(resultAbStat).Value;
 
         controlBinder.RefreshFromControl((IRadioSource)knob27);
     }
@@ -1058,23 +1058,23 @@ internal sealed partial class ConfigForm : FormBase
             ((SynthMatrixController)GetController()).SetPageFromName((string)b.Tag);
         }
 
-        var resultAbStat = GetParameterName((string)valueBox01.Tag);
-        valueBox01.Value(GetController().GetParameter(resultAbStat).GetValue());
+        var resultAbStat = ExpandLabel((string)valueBox01.Tag);
+        valueBox01.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob21.Tag);
-        knob21.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob21.Tag);
+        knob21.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob20.Tag);
-        knob20.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob20.Tag);
+        knob20.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob19.Tag);
-        knob19.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob19.Tag);
+        knob19.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob18.Tag);
-        knob18.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob18.Tag);
+        knob18.Value = GetController().GetParameter(resultAbStat).Value;
 
-        resultAbStat = GetParameterName((string)knob17.Tag);
-        knob17.Value(GetController().GetParameter(resultAbStat).GetValue());
+        resultAbStat = ExpandLabel((string)knob17.Tag);
+        knob17.Value = GetController().GetParameter(resultAbStat).Value;
 
         controlBinder.RefreshFromControl((IRadioSource)valueBox01);
     }
@@ -1110,18 +1110,18 @@ internal sealed partial class ConfigForm : FormBase
             // PopulateDestinationList. If it does not parse, resultG keeps the current value and
             // nothing is sent. The controller is updated only when the previous and new
             // destinations differ.
-            var resultG = combo.Value();
+            var resultG = combo.Value;
             int.TryParse(combo.ValueMember, out resultG);
-            if (resultG != combo.Value())
+            if (resultG != combo.Value)
             {
                 var u = (SynthMatrixController)GetController();
                 u.SetParameter(
-                    source.Value(),
-                    knob.Value(),
-                    check.Value(),
-                    resultG,
-                    combo.Value(),
-                    n);
+                    source.Value,
+                    knob.Value,
+                    check.Value,
+                    combo.Value,
+                    n,
+                    resultG);
                 controlBinder.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(n), false);
             }
         }
@@ -1171,7 +1171,7 @@ internal sealed partial class ConfigForm : FormBase
                         n)];
 
             SynthMatrixController u = (SynthMatrixController)GetController();
-            u.SetParameter(source.Value(), knob.Value(), check.Value(), destination.Value(), n);
+            u.SetParameter(source.Value, knob.Value, check.Value, destination.Value, n);
             controlBinder.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(n), false);
         }
     }
@@ -1202,7 +1202,7 @@ internal sealed partial class ConfigForm : FormBase
                     n)];
 
             var u = (SynthMatrixController)GetController();
-            u.SetParameter(source.Value(), knob.Value(), destination.Value(), n);
+            u.SetParameter(source.Value, knob.Value, destination.Value, n);
             controlBinder.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(n), false);
         }
     }
@@ -1239,7 +1239,7 @@ internal sealed partial class ConfigForm : FormBase
                     resultInt)];
 
             var u = (SynthMatrixController)GetController();
-            u.SetParameterQuantized(source.Value(), destination.Value(), c.Value(), resultInt);
+            u.SetParameterQuantized(source.Value, destination.Value, c.Value, resultInt);
             controlBinder.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(resultInt), false);
         }
     }
@@ -1252,7 +1252,7 @@ internal sealed partial class ConfigForm : FormBase
     private void PopulateDestinationList(object e, EventArgs ea)
     {
         var g = (ComboSelector)e;
-        g.ValueMember = g.Value().ToString();
+        g.ValueMember = g.Value.ToString();
         int n = ParseTrailingNumber((string)((Control)e).Tag);
         SynthMatrixController u = (SynthMatrixController)GetController();
         IEnumerable<ModulationEnums.EnumModulationDestinations> destinations = u.GetAvailableDestinations(n);
@@ -1326,5 +1326,80 @@ internal sealed partial class ConfigForm : FormBase
         }
 
         g.EndUpdate();
+    }
+    private string fileName;
+
+    private string GetFileName()
+    {
+        return fileName;
+    }
+
+    private void SetFileName(string value)
+    {
+        fileName = value;
+    }
+
+    /// <summary>
+    /// The window title without the document: the program's name.
+    /// </summary>
+    private string GetTitlePrefix()
+    {
+        return BuildTitle();
+    }
+
+    private static bool IsCheckedRadio(RadioButton button)
+    {
+        return button.Checked;
+    }
+
+    private static bool IsSelectedRadio(RadioButton button)
+    {
+        return IsCheckedRadio(button);
+    }
+
+    private static void EndSelectorUpdate(ComboSelector selector)
+    {
+        selector.EndUpdate();
+    }
+
+    /// <summary>
+    /// Lights the activity light of the status change; OnSlotTick turns it off after knobCount
+    /// milliseconds.
+    /// </summary>
+    private void OnStatusChanged(object sender, StatusArgs e)
+    {
+        knobChannels[(int)e.GetNode()] = knobCount;
+    }
+
+    /// <summary>
+    /// A message of a bank transfer arrived: the synth's activity light shows it.
+    /// </summary>
+    private void OnSequenceChanged(object sender, SequenceChangeArgs e)
+    {
+        knobChannels[(int)StatusArgs.NodeInfo.SynthActivity] = knobCount;
+    }
+
+    /// <summary>
+    /// Applies the knob colour to the page buttons and the knobs, and the knobs' movement: vertical
+    /// when active, rotational otherwise.
+    /// </summary>
+    private sealed class ColorApplier
+    {
+        public Color Color;
+
+        public bool IsActive;
+
+        public void Apply(RadioButton button)
+        {
+            button.ForeColor = Color;
+            button.FlatAppearance.BorderColor = Color;
+        }
+
+        public void Apply(KnobControl knob)
+        {
+            knob.PointerColor(Color);
+            knob.Mode(IsActive ? DragMode.Linear : DragMode.Circular);
+            knob.Refresh();
+        }
     }
 }

@@ -24,12 +24,12 @@ public abstract partial class ControllerBase
     protected ControllerCatalog tertiaryTarget;
 
     /// <summary>
-    /// Finds the mappings of patches for the given pair of names.
+    /// Writes each patch of a bundle file to its own file in a folder.
     /// </summary>
-    /// <param name="SongName">The first name to look up.</param>
-    /// <param name="ProgramID">The second name to look up.</param>
+    /// <param name="SongName">The bundle file.</param>
+    /// <param name="ProgramID">The folder.</param>
     /// <returns>Enumeration of names and their patches.</returns>
-    public abstract IEnumerable<Tuple<string, Patch>> FindMappings(string SongName, string ProgramID);
+    public abstract IEnumerable<Tuple<string, Patch>> ExtractPagesToDirectory(string SongName, string ProgramID);
 
     public ControllerBase()
     {

@@ -173,7 +173,6 @@ internal sealed partial class CopyFileDialog
         // innerActionChange
         // 
         innerActionChange.BackColor = System.Drawing.SystemColors.Control;
-        innerActionChange.DialogResult = System.Windows.Forms.DialogResult.OK;
         innerActionChange.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
         innerActionChange.Location = new System.Drawing.Point(316, 240);
         innerActionChange.Name = "button2";

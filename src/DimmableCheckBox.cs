@@ -127,6 +127,8 @@ public sealed class DimmableCheckBox : CheckBox, IRadioSource
         set { }
     }
 
+    public int Divisor { get; set; }
+
     #endregion
 
     protected override void Dispose(bool disposing)

@@ -393,8 +393,8 @@ sealed class SetupForm : Form
         newControl.Dock = DockStyle.Fill;
         // Every page passed in must implement ISettingsPanel, or this dereferences null.
         var settingsPanel = newControl as ISettingsPanel;
-        if (!settingsPanel.IsInitialized())
-            settingsPanel.IsInitialized();
+        if (!settingsPanel.IsInitialized)
+            settingsPanel.Initialize();
         newControl.Visible = true;
         newControl.ResumeLayout();
 

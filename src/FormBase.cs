@@ -14,6 +14,19 @@ public partial class FormBase : Form
     private string _appName = string.Empty;
     private Dictionary<string, Control> _controlsMap = new Dictionary<string, Control>();
 
+    /// <summary>
+    /// The controller the form's controls are bound to.
+    /// </summary>
+    protected virtual ControllerBase Controller
+    {
+        get { return null; }
+    }
+
+    protected ControllerBase GetController()
+    {
+        return Controller;
+    }
+
     protected virtual string GetCaption()
     {
         return _appName;
@@ -26,7 +39,7 @@ public partial class FormBase : Form
     {
         return _controlsMap;
     }
-    protected virtual void Bind()
+    protected virtual void AttachController()
     {
         BindControlTree(this);
         // Subscribes after the tree walk, so the control map is filled before any change
@@ -64,14 +77,14 @@ public partial class FormBase : Form
         // are covered.
         foreach (var c in n.Controls) BindControlTree((Control)c);
     }
-    protected virtual void Unbind()
+    protected virtual void DetachController()
     {
         // A new delegate for the same target and method compares equal, so this removes the
         // handler added in Bind.
         GetController().ParameterChanged -= new EventHandler<ControllerBase.ParameterChange>(OnParameterChanged);
         GetControlMap().Clear();
     }
-    protected virtual void SendParameter(string action, int vel)
+    protected virtual void SetParameterValue(string action, int vel)
     {
         // Controller errors are logged as warnings and not rethrown.
         try
@@ -83,7 +96,7 @@ public partial class FormBase : Form
             Logger.WriteLine(this, System.Diagnostics.TraceLevel.Warning, DiagnosticReport.DescribeException(ex));
         }
     }
-    protected virtual void OnControlMouseDown(object sender, MouseEventArgs e) // CC: Begin.
+    protected virtual void HandleMouseDown(object sender, MouseEventArgs e) // CC: Begin.
     {
         var n = (Control)sender;
         if (n != null)
@@ -92,16 +105,16 @@ public partial class FormBase : Form
             GetController().SlideIndex(index);
         }
     }
-    protected virtual void OnControlMouseUp(object sender, MouseEventArgs e) // CC: End.
+    protected virtual void HandleMouseUp(object sender, MouseEventArgs e) // CC: End.
     {
         // Mouse-up always sends 128, whichever control was pressed.
         GetController().SlideIndex(128);
     }
-    protected virtual void ShutDown()
+    protected virtual void OnShutdown()
     {
         GetController().Stop();
         GetController().Terminate();
-        Unbind();
+        DetachController();
     }
     /// <summary>
     /// Tear down controls and controller bindings.
@@ -111,7 +124,7 @@ public partial class FormBase : Form
     {
         // Shutdown runs before the Closing event is raised, whatever e.Cancel is set to
         // afterwards.
-        ShutDown();
+        OnShutdown();
         base.OnClosing(e);
     }
 

@@ -124,6 +124,14 @@ internal class IntParameter : Parameter
     }
   }
 
+  /// <summary>
+  /// Sets the value kept within the range, without marking the parameter for sending.
+  /// </summary>
+  public void SetClampedValue(int value)
+  {
+    this.SetIndex(System.Math.Max(this.Minimum, System.Math.Min(this.Maximum, value)));
+  }
+
   public int GetPart()
   {
     return this.part;

@@ -269,6 +269,8 @@ public sealed class KnobControl : UserControl, IRadioSource
         }
     }
 
+    public int Divisor { get; set; }
+
     public int Value
     {
         get
@@ -443,6 +445,7 @@ public sealed class KnobControl : UserControl, IRadioSource
     }
     protected override void OnMouseDown(MouseEventArgs e)
     {
+        base.OnMouseDown(e);
         if (ContainsPoint(new Point(e.X, e.Y), this.ClientRectangle))
         {
             MouseHold = true;
@@ -457,6 +460,7 @@ public sealed class KnobControl : UserControl, IRadioSource
 
     protected override void OnMouseUp(MouseEventArgs e)
     {
+        base.OnMouseUp(e);
         MouseHold = false;
         // Rotational release outside the client area keeps the previous value, while vertical mode
         // always commits where the pointer ended.

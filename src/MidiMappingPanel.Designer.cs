@@ -154,9 +154,9 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
     private static string FormatNote(int note) {
         string text = null;
         if (note < 128) {
-            text = string.Format(StringResolver.ResolveString(-1191079620), note.ToString(), NoteNames.Names[note]);
+            text = string.Format(StringResolver.ResolveString(-1191079620), note.ToString(), NoteNames.MessageNames[note]);
         } else {
-            text = string.Format(StringResolver.ResolveString(-1191079636), NoteNames.Names[note]);
+            text = string.Format(StringResolver.ResolveString(-1191079636), NoteNames.MessageNames[note]);
         }
         return text;
     }
@@ -253,7 +253,7 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
             item.Tag = entry.Value;
             item.SubItems.Add(FormatNote((int)entry.Value));
         }
-        for (int note = 0; note < NoteNames.Names.Length; note++) {
+        for (int note = 0; note < NoteNames.MessageNames.Length; note++) {
             comboNoteEditor.Items.Add(FormatNote(note));
         }
         comboNoteEditor.SelectedIndexChanged += new EventHandler(OnNoteSelected);

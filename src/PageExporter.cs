@@ -91,9 +91,9 @@ internal sealed class PageExporter  {
         foreach ( string name in pages ) {
             // The casts throw if the page set is not a Patch or the entry is not an IntParameter.
             // TryExport catches and logs this.
-            IntParameter page = (IntParameter)( (Patch)this.settings.GetPageSet() ).Channel()[name];
+            IntParameter page = (IntParameter)( (Patch)this.settings.GetPageSet() ).GetAllParameters()[name];
             // The invariant culture keeps number formatting the same on every locale.
-            this.writer.Write( string.Format( CultureInfo.InvariantCulture, StringResolver.ResolveString( -1191101693 ), page.Name(), page.Description(), page.Value(), name != lastName ? StringResolver.ResolveString( -1191101640 ) : string.Empty ) );
+            this.writer.Write( string.Format( CultureInfo.InvariantCulture, StringResolver.ResolveString( -1191101693 ), page.Name, page.Description(), page.Value, name != lastName ? StringResolver.ResolveString( -1191101640 ) : string.Empty ) );
         }
     } // WritePages
 

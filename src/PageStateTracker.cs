@@ -19,6 +19,11 @@ internal sealed class PageStateTracker {
 	int key = -1;
 
 	/// <summary>
+	/// Whether the last SetCurrent moved to another page.
+	/// </summary>
+	bool changed;
+
+	/// <summary>
 	/// Keyed by (group, key). Tuple compares by value, so a freshly built tuple finds an existing
 	/// entry.
 	/// </summary>
@@ -83,10 +88,17 @@ internal sealed class PageStateTracker {
 
 	internal void SetCurrent( int group, int key ) {
 		lock ( this.sync ) {
+			this.changed = this.group != group || this.key != key;
 			this.group = group;
 			this.key = key;
 		}
 	} // SetCurrent
+
+	internal bool HasPageChanged() {
+		lock ( this.sync ) {
+			return this.changed;
+		}
+	} // HasPageChanged
 
 	/// <summary>
 	/// Both values are read under one lock, so the pair always comes from the same update.

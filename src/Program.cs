@@ -187,6 +187,28 @@ sealed class ScreenLayout : Form
         statusLabel.Text = text;
     }
 
+    public void SetTitle(string text)
+    {
+        if (InvokeRequired)
+        {
+            Invoke((MethodInvoker)delegate
+            {
+                titleLabel.Text = text;
+            });
+            return;
+        }
+
+        titleLabel.Text = text;
+    }
+
+    /// <summary>
+    /// Shows the name of the synth's port as a message.
+    /// </summary>
+    public void SetDeviceName(string name)
+    {
+        ShowMessage(name);
+    }
+
     public int GetProgress()
     {
         return progress;

@@ -48,6 +48,8 @@ public sealed partial class SliderControl : UserControl, IRadioSource
         }
     }
 
+    public int Divisor { get; set; }
+
     static SliderControl()
     {
     }

@@ -16,4 +16,13 @@ sealed partial class StatusArgs : EventArgs {
 	public StatusArgs.NodeInfo GetNode() {
 		return this.node;
 	} // GetNode
+
+	/// <summary>
+	/// Which activity light a status change drives.
+	/// </summary>
+	internal enum NodeInfo {
+		ControllerActivity,
+		SynthActivity,
+		OutputActivity
+	} // NodeInfo
 } // StatusArgs

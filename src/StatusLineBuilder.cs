@@ -93,10 +93,10 @@ internal sealed class StatusLineBuilder
         // InvalidCastException.
         SynthMatrixController matrixController = (SynthMatrixController)controller;
         string programFormat = "Sound {0} {1}";
-        int programNumberValue = matrixController.GetVersionLabel();
+        int programNumberValue = matrixController.ActiveBankNumber;
         // For example, program 7 gives "Sound 007 " followed by the store text.
         string programNumber = string.Format(programFormat,
-            programNumberValue.ToString("D3", CultureInfo.InvariantCulture), matrixController.CreateStore());
+            programNumberValue.ToString("D3", CultureInfo.InvariantCulture), matrixController.GetActiveSoundBankName());
 
         string changedParameterName = string.Empty;
         string changedParameterValue = string.Empty;
@@ -107,7 +107,7 @@ internal sealed class StatusLineBuilder
             if (uiParameter is DimmableCheckBox)
             {
                 // A checkbox value of 1 is shown as "-", and any other value as "+".
-                valueText = uiParameter.Value() == 1 ? "-" : "+";
+                valueText = uiParameter.Value == 1 ? "-" : "+";
             }
             else if (uiParameter is ComboSelector)
             {
@@ -125,7 +125,7 @@ internal sealed class StatusLineBuilder
             }
             else
             {
-                int value = uiParameter.Value();
+                int value = uiParameter.Value;
                 valueText = value.ToString("D3", CultureInfo.InvariantCulture);
             }
 
@@ -149,23 +149,23 @@ internal sealed class StatusLineBuilder
         }
         else if (uiParameterModMatrix != null)
         {
-            var modMatrixSrcEnum = Enum.GetName(uiParameterModMatrix.GetModMatrixSourceEnum().GetType(),
-                                        uiParameterModMatrix.GetModMatrixSourceEnum());
+            var modMatrixSrcEnum = Enum.GetName(uiParameterModMatrix.Source.GetType(),
+                                        uiParameterModMatrix.Source);
             var modMatrixSrcEnumName = Enum.GetName(typeof(ModulationEnums.EnumModulationSourcesModMatrix), ModulationEnums.EnumModulationSourcesModMatrix.NONE);
             // Compared by enum name, so a source whose name is NONE takes the no-source path.
             if (modMatrixSrcEnum != modMatrixSrcEnumName)
             {
                changedParameterName = string.Format(CultureInfo.InvariantCulture, " {0}:  {1}  =",
                     EnumNameFormatter.GetEnumValueText(typeof(ModulationEnums.EnumModulationSourcesModMatrix),
-                    (int)uiParameterModMatrix.GetModMatrixSourceEnum(), resourceManager),
+                    (int)uiParameterModMatrix.Source, resourceManager),
                     EnumNameFormatter.GetEnumValueText(typeof(ModulationEnums.EnumModulationDestinations),
-                    (int)uiParameterModMatrix.GetModMatrixDestEnumValue(), resourceManager)
+                    (int)uiParameterModMatrix.Destination, resourceManager)
                     );
 
                // The amount is zero-padded to 3 digits. A sign value of 1 is shown as "-".
                changedParameterValue = string.Format(CultureInfo.InvariantCulture, " {0}  {1}",
-                    uiParameterModMatrix.GetModMatrixAmountValue().ToString("D3"),
-                    uiParameterModMatrix.GetModMatrixAmountSign() == 1 ? "-" : "+");
+                    Math.Abs(uiParameterModMatrix.Amount).ToString("D3"),
+                    uiParameterModMatrix.Amount < 0 ? "-" : "+");
             }
             else if (requiresNullNameSelected)
             {
@@ -173,7 +173,7 @@ internal sealed class StatusLineBuilder
 
                changedParameterValue = string.Format(CultureInfo.InvariantCulture, " Endpoint: {0}",
                     EnumNameFormatter.GetEnumValueText(typeof(ModulationEnums.EnumModulationDestinations),
-                    (int)uiParameterModMatrix.GetModMatrixDestEnumValue(), resourceManager));
+                    (int)uiParameterModMatrix.Destination, resourceManager));
 
                // The no-source text appears once per RefreshFromModulation call that requests it.
                requiresNullNameSelected = false;

@@ -15,7 +15,7 @@ internal sealed class SynthMatrixController : ControllerBase
     private static readonly SysExBytes SyxUserMessageRequestPart0;
     private static readonly SysExBytes SyxUserMessageRequestPart1;
 
-    private PanelState panelState = new PanelState();
+    private PageStateTracker panelState = new PageStateTracker();
     private bool firstInitialization = true;
     private TransferState transferState = new TransferState();
     private string lastControlName;
@@ -42,7 +42,7 @@ internal sealed class SynthMatrixController : ControllerBase
         SyxUserMessageRequestPart1 = new SysExBytes(part1);
     }
 
-    protected override Patch CreateStore()
+    public override Patch CreateStore()
     {
         return new ModMatrixEditor();
     }
@@ -345,7 +345,7 @@ internal sealed class SynthMatrixController : ControllerBase
         {
             using (BinaryReader reader = new BinaryReader(File.Open(sFileName, FileMode.Open, FileAccess.Read)))
             {
-                SysexStreamSplitter splitter = new SysexStreamSplitter(reader.BaseStream);
+                StreamEnumeratorBase splitter = new StreamEnumeratorBase(reader.BaseStream);
                 List<byte[]> messages = new List<byte[]>(splitter);
                 reader.Close();
 
@@ -683,19 +683,19 @@ internal sealed class SynthMatrixController : ControllerBase
     private void Send(SysExBytes message)
     {
         OutputDevice.Send(message);
-        RaiseStatus(StatusArgs.StatusKind.OutputActivity);
+        RaiseStatus(StatusArgs.NodeInfo.OutputActivity);
     }
 
-    private void Send(SysCommonMessage message)
+    private void Send(ProgramMessage message)
     {
         OutputDevice.Send(message);
-        RaiseStatus(StatusArgs.StatusKind.OutputActivity);
+        RaiseStatus(StatusArgs.NodeInfo.OutputActivity);
     }
 
-    private void Send(ChannelMessage message)
+    private void Send(ShortMessage message)
     {
         OutputDevice.Send(message);
-        RaiseStatus(StatusArgs.StatusKind.OutputActivity);
+        RaiseStatus(StatusArgs.NodeInfo.OutputActivity);
     }
 
     private void SendPatchToProgram(int prog)
@@ -747,7 +747,7 @@ internal sealed class SynthMatrixController : ControllerBase
         if (IsConnected)
         {
             // Controller 0x7B is the standard MIDI All Notes Off message.
-            ChannelMessage message = new ChannelMessage(ChannelCommand.Controller, SettingsStore.GetSettings().MidiChannel, 0x7B);
+            ShortMessage message = new ShortMessage(StatusType.ControlChange, Model.Channel, 0x7B);
             Send(message);
         }
     }
@@ -767,12 +767,12 @@ internal sealed class SynthMatrixController : ControllerBase
         {
             // After a program change, the panel is forced to screen 32, page 0, and panelState is
             // kept in step so that later page-relative edits resolve correctly.
-            Send(new ChannelMessage(ChannelCommand.ProgramChange, Model.Channel, prog));
+            Send(new ShortMessage(StatusType.ProgramChange, Model.Channel, prog));
             Thread.Sleep(100);
             int screenNumber = 32;
             int screenPage = 0;
             SendPatchModificationStatus(screenNumber, screenPage);
-            panelState.SetPage(screenNumber, screenPage);
+            panelState.SetCurrent(screenNumber, screenPage);
         }
     }
 
@@ -848,7 +848,7 @@ internal sealed class SynthMatrixController : ControllerBase
     internal void SyncPageSelection()
     {
         int screenNumber, screenPage;
-        panelState.GetPage(out screenNumber, out screenPage);
+        panelState.GetCurrent(out screenNumber, out screenPage);
         this.SendPatchModificationStatus(screenNumber, screenPage);
     }
 
@@ -861,7 +861,7 @@ internal sealed class SynthMatrixController : ControllerBase
         if (IsConnected)
             Send(sysexMessage);
 
-        panelState.SetPage(screenNumber, screenPage);
+        panelState.SetCurrent(screenNumber, screenPage);
     }
 
     /// <summary>
@@ -1016,29 +1016,29 @@ internal sealed class SynthMatrixController : ControllerBase
         StatusChanged -= handler;
     }
 
-    private void RaiseStatus(StatusArgs.StatusKind kind)
+    private void RaiseStatus(StatusArgs.NodeInfo kind)
     {
         EventHandler<StatusArgs> handler = StatusChanged;
         if (handler != null)
             handler(this, new StatusArgs(kind));
     }
 
-    protected override void HandleReset(object sender, SysExMessageEventArgs e)
+    protected override void HandleReset(object sender, ControlEventArgs e)
     {
-        RaiseStatus(StatusArgs.StatusKind.ControllerActivity);
+        RaiseStatus(StatusArgs.NodeInfo.ControllerActivity);
     }
 
     /// <summary>
     /// A mapped controller is scaled into each linked parameter's range. Unmapped controllers are
     /// forwarded to the synth after reverse lookup.
     /// </summary>
-    protected override void HandleControlMessage(object sender, ChannelMessageEventArgs e)
+    protected override void HandleControlMessage(object sender, ShortMessageEventArgs e)
     {
-        if (e.Message.Command == ChannelCommand.Controller)
+        if (e.GetMessage().GetStatusType() == StatusType.ControlChange)
         {
-            if (e.Message.Data1 != this.IgnoredControllerNumber)
+            if (e.GetMessage().Data1() != this.IgnoredControllerNumber)
             {
-                List<string> CCpropertiesList = this.ActiveBank.GetCCPropertiesList(e.Message.Data1);
+                List<string> CCpropertiesList = this.ActiveBank.GetCCPropertiesList(e.GetMessage().Data1());
                 if (CCpropertiesList != null)
                 {
                     for (int i = 0; i < CCpropertiesList.Count; i++)
@@ -1048,7 +1048,7 @@ internal sealed class SynthMatrixController : ControllerBase
                         // RealVolume is the width of the range. For example, a range of -63..63
                         // gives 126, and Data2 = 64 gives (int)(64/127*126) - 63 = 0.
                         double RealVolume = controlPROPERTY.Maximum + Math.Abs(controlPROPERTY.Minimum);
-                        double d = e.Message.Data2;
+                        double d = e.GetMessage().Data2();
                         // For an on/off parameter with width 1, the upper half of the controller
                         // range (64 and above) snaps to full scale, so it reads as 1 instead of
                         // rounding down to 0.
@@ -1062,58 +1062,56 @@ internal sealed class SynthMatrixController : ControllerBase
                 }
                 else
                 {
-                    e.Message.BackwardsLookUp(Model.GetAllParameters());
                     if (this.IsConnected)
-                        this.Send(e.Message);
+                        this.Send(e.GetMessage());
                 }
             }
         }
-        else if (e.Message.Command == ChannelCommand.ProgramChange)
+        else if (e.GetMessage().GetStatusType() == StatusType.ProgramChange)
         {
             // Only programs 0 to 99 are accepted; other program change numbers are ignored.
-            if (e.Message.Data1 >= 0 && e.Message.Data1 <= 99)
+            if (e.GetMessage().Data1() >= 0 && e.GetMessage().Data1() <= 99)
             {
                 ModMatrixEditor model = (ModMatrixEditor)Model;
-                model.SetProgramIndex(e.Message.Data1);
+                model.SetProgramIndex(e.GetMessage().Data1());
                 ApplyProgram(model.GetProgramIndex());
             }
         }
         else if (this.IsConnected)
         {
-            e.Message.BackwardsLookUp(Model.GetAllParameters());
-            this.Send(e.Message);
+            this.Send(e.GetMessage());
         }
-        RaiseStatus(StatusArgs.StatusKind.ControllerActivity);
+        RaiseStatus(StatusArgs.NodeInfo.ControllerActivity);
     }
 
-    protected override void HandleResetAck(object sender, SysRealtimeMessageEventArgs e)
+    protected override void HandleResetAck(object sender, SystemEventArgs e)
     {
-        RaiseStatus(StatusArgs.StatusKind.SynthActivity);
+        RaiseStatus(StatusArgs.NodeInfo.SynthActivity);
     }
 
-    protected override void HandleProgramMessage(object sender, ChannelMessageEventArgs e)
+    protected override void HandleProgramMessage(object sender, ShortMessageEventArgs e)
     {
-        if (e.Message.Command == ChannelCommand.ProgramChange)
+        if (e.GetMessage().GetStatusType() == StatusType.ProgramChange)
         {
             if (SettingsStore.GetSettings().SmartAllNotesOff)
                 SendAllNotesOff();
 
-            ((ModMatrixEditor)Model).SetProgramIndex(e.Message.Data1);
-            SendPatchRecall(e.Message.Data1);
+            ((ModMatrixEditor)Model).SetProgramIndex(e.GetMessage().Data1());
+            SendPatchRecall(e.GetMessage().Data1());
         }
-        RaiseStatus(StatusArgs.StatusKind.SynthActivity);
+        RaiseStatus(StatusArgs.NodeInfo.SynthActivity);
     }
 
-    protected override void HandleAck(object sender, SysCommonMessageEventArgs e)
+    protected override void HandleAck(object sender, ProgramEventArgs e)
     {
-        RaiseStatus(StatusArgs.StatusKind.SynthActivity);
+        RaiseStatus(StatusArgs.NodeInfo.SynthActivity);
     }
 
     /// <summary>
     /// Messages are tested in this order, and the first match wins, so a patch dump is never
     /// treated as any of the shorter patterns below.
     /// </summary>
-    protected override void HandleSysexMessage(object sender, SysExMessageEventArgs e)
+    protected override void HandleSysexMessage(object sender, ControlEventArgs e)
     {
         int screenNumber = -1;
         int screenPage = -1;
@@ -1185,7 +1183,7 @@ internal sealed class SynthMatrixController : ControllerBase
             messageProcessed = true;
             Logger.WriteLine(this, TraceLevel.Info, String.Format("Received {0} message.", e.Message.ToString()));
 
-            panelState.SetPage(screenNumber, screenPage);
+            panelState.SetCurrent(screenNumber, screenPage);
 
             // Listeners hear only about real page changes, not repeats of the same page.
             if (panelState.HasPageChanged())
@@ -1202,7 +1200,7 @@ internal sealed class SynthMatrixController : ControllerBase
             // Value changes are relative to the page currently shown on the panel, so panelState
             // must already be up to date.
             int writable0, writable1;
-            panelState.GetPage(out writable0, out writable1);
+            panelState.GetCurrent(out writable0, out writable1);
             parameter = FindParameter(writable0, writable1, parameterIndex);
 
             if (parameter != null)
@@ -1227,7 +1225,7 @@ internal sealed class SynthMatrixController : ControllerBase
         }
 
         if (messageProcessed)
-            RaiseStatus(StatusArgs.StatusKind.SynthActivity);
+            RaiseStatus(StatusArgs.NodeInfo.SynthActivity);
     }
 
     /// <summary>
@@ -1299,7 +1297,7 @@ internal sealed class SynthMatrixController : ControllerBase
     private void ApplyModulationEdit(int modulationNumber, ModulationEnums.EnumModulationEditCommands command, int value)
     {
         int screenNumber, screenPage;
-        panelState.GetPage(out screenNumber, out screenPage);
+        panelState.GetCurrent(out screenNumber, out screenPage);
 
         Logger.WriteLine(this, TraceLevel.Verbose, string.Format("Modulation edit on page {0} ({1}): {2}, modulation {3}, value {4}",
             Enum.GetName(typeof(ModulationEnums.EnumPages), screenNumber),
@@ -1325,26 +1323,26 @@ internal sealed class SynthMatrixController : ControllerBase
                                 // row is 0-based while the model expects 1-based rows, hence row +
                                 // 1 throughout.
                                 model.ApplySourceChange(value, modulation.Amount, modulation.Quantize, (int)modulation.Destination, row + 1, null);
-                                RaisePatchChanged(modulation, row + 1, UpdateKind.Source);
+                                RaisePatchChanged(modulation, row + 1, UpdateKind.SourceChanged);
                                 break;
                             }
                         case ModulationEnums.EnumModulationEditCommands.DELETESOURCE:
                             {
                                 // Deleting sets the source to value 27.
                                 model.ApplySourceChange(27, modulation.Amount, modulation.Quantize, (int)modulation.Destination, row + 1, null);
-                                RaisePatchChanged(modulation, row + 1, UpdateKind.Source);
+                                RaisePatchChanged(modulation, row + 1, UpdateKind.SourceChanged);
                                 break;
                             }
                         case ModulationEnums.EnumModulationEditCommands.DIALVALUEAMOUNTOFCHANGE:
                             {
                                 model.ApplyDestinationChange((int)modulation.Source, modulation.Amount + value, (int)modulation.Destination, row + 1, null);
-                                RaisePatchChanged(modulation, row + 1, UpdateKind.Amount);
+                                RaisePatchChanged(modulation, row + 1, UpdateKind.AmountChanged);
                                 break;
                             }
                         case ModulationEnums.EnumModulationEditCommands.SETQUANTIZE:
                             {
                                 model.ApplyAmountChange((int)modulation.Source, (int)modulation.Destination, value, row + 1, null);
-                                RaisePatchChanged(modulation, row + 1, UpdateKind.Quantize);
+                                RaisePatchChanged(modulation, row + 1, UpdateKind.DepthChanged);
                                 break;
                             }
                         case ModulationEnums.EnumModulationEditCommands.SETSIGN:
@@ -1356,7 +1354,7 @@ internal sealed class SynthMatrixController : ControllerBase
                                 if (currentSign != requestedSign)
                                 {
                                     model.ApplyDestinationChange((int)modulation.Source, modulation.Amount * -1, (int)modulation.Destination, row + 1, null);
-                                    RaisePatchChanged(modulation, row + 1, UpdateKind.Amount);
+                                    RaisePatchChanged(modulation, row + 1, UpdateKind.AmountChanged);
                                 }
                                 break;
                             }
@@ -1364,14 +1362,14 @@ internal sealed class SynthMatrixController : ControllerBase
                             {
                                 int currentSign = modulation.Amount < 0 ? -1 : 1;
                                 model.ApplyDestinationChange((int)modulation.Source, value * currentSign, (int)modulation.Destination, row + 1, null);
-                                RaisePatchChanged(modulation, row + 1, UpdateKind.Amount);
+                                RaisePatchChanged(modulation, row + 1, UpdateKind.AmountChanged);
                                 break;
                             }
                         case ModulationEnums.EnumModulationEditCommands.TOGGLEQUANTIZE:
                             {
                                 int quantize = modulation.Quantize == 1 ? 0 : 1;
                                 model.ApplyAmountChange((int)modulation.Source, (int)modulation.Destination, quantize, row + 1, null);
-                                RaisePatchChanged(modulation, row + 1, UpdateKind.Quantize);
+                                RaisePatchChanged(modulation, row + 1, UpdateKind.DepthChanged);
                                 break;
                             }
                         default:
@@ -1439,7 +1437,7 @@ internal sealed class SynthMatrixController : ControllerBase
         IntParameter returnValue = null;
         foreach (IntParameter parameter in Model.GetAllParameters().Values)
         {
-            if (parameter.PageType == screenNumber && parameter.PageIndex == screenPage && parameter.ParameterIndex == parameterIndex)
+            if (parameter.GetPart() == screenNumber && parameter.GetGroup() == screenPage && parameter.GetOffset() == parameterIndex)
                 return parameter;
         }
 
@@ -1450,7 +1448,7 @@ internal sealed class SynthMatrixController : ControllerBase
 
     private bool IsPatchDump(SysExBytes sysExMessageData)
     {
-        return PatchDumpDetector.IsPatchDump(sysExMessageData.GetBytes());
+        return HeaderMatchingReader.HasHeaderSignature(sysExMessageData.GetBytes());
     }
 
     private bool IsTransferMessage(SysExBytes sysExMessageData)
@@ -1558,12 +1556,12 @@ internal sealed class SynthMatrixController : ControllerBase
         if (parameterIndex >= 24)
         {
             int screenNumber, screenPage;
-            panelState.GetPage(out screenNumber, out screenPage);
+            panelState.GetCurrent(out screenNumber, out screenPage);
 
-            if (!panelState.IsMatrixParameter((ModulationEnums.EnumParameterIds)parameterIndex))
+            if (!panelState.IsAllowed((ModulationEnums.ControlKind)parameterIndex))
                 return false;
 
-            if (!panelState.IsPrimaryColumn(screenNumber, screenPage, parameterIndex))
+            if (!panelState.IsAllowedMessage(screenNumber, screenPage, parameterIndex))
                 parameterIndex = parameterIndex - 16;
 
             isRelative = true;
@@ -1694,13 +1692,13 @@ internal sealed class SynthMatrixController : ControllerBase
                     if (IsConnected)
                     {
                         int screenNumber, screenPage;
-                        panelState.GetPage(out screenNumber, out screenPage);
+                        panelState.GetCurrent(out screenNumber, out screenPage);
 
                         IntParameter intParameter = (IntParameter)pending;
-                        if (screenNumber != intParameter.PageType || screenPage != intParameter.PageIndex)
+                        if (screenNumber != intParameter.GetPart() || screenPage != intParameter.GetGroup())
                         {
-                            Send(intParameter.CreatePageSelectMessage());
-                            panelState.SetPage(intParameter.PageType, intParameter.PageIndex);
+                            Send(intParameter.BuildSysEx());
+                            panelState.SetCurrent(intParameter.GetPart(), intParameter.GetGroup());
                             Thread.Sleep(SysexThrottleDelay);
                         }
 

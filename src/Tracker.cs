@@ -177,6 +177,43 @@ public sealed partial class NameIndex : ICollection<ParameterEntry>, IEnumerator
         }
     }
 
+    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+    {
+        return GetEnumerator();
+    }
+
+    object System.Collections.IEnumerator.Current
+    {
+        get { return Current; }
+    }
+
+    /// <summary>
+    /// The value of an entry; 128, which no controller number has, when the name has no entry.
+    /// </summary>
+    public int this[string name]
+    {
+        get
+        {
+            lock (_lock)
+            {
+                int value;
+                return _recordsCache.TryGetValue(name, out value) ? value : 128;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The names of the entries with this value, or null when there are none.
+    /// </summary>
+    public List<string> GetCCPropertiesList(int value)
+    {
+        lock (_lock)
+        {
+            List<string> records;
+            return _ProgramTimeCache.TryGetValue(value, out records) && records.Count > 0 ? new List<string>(records) : null;
+        }
+    }
+
     /// <summary>
     /// IEnumerable convenience accessor to the overlay entry.
     /// </summary>
