@@ -627,6 +627,11 @@ sealed class ConfigDialog : Form
             throw new LoadException(fp);
         }
 
+        FillVersions();
+    }
+
+    void FillVersions()
+    {
         bool id = false;
 
         // Fills versions 1 to 99 and preselects the stored version. A stored value outside that

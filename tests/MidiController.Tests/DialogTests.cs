@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Dordarix.MidiController;
+using Xunit;
+
+public class DialogTests
+{
+    static T Get<T>(object target, string field)
+    {
+        return (T)StandIn.Field(target, field);
+    }
+
+    [Fact]
+    public void TheSettingsPagesFillFromTheirValuesAndGiveBackTheEdits()
+    {
+        using (SetupForm setup = new SetupForm())
+        {
+            MidiMappingPanel ports = setup.GetFirstPage();
+            ports.SetPrimaryName("Stand-in MIDI Out");
+            ports.SetSecondaryName("Stand-in MIDI In 1");
+            ports.SetTertiaryName("Stand-in MIDI In 2");
+            ports.SetDelay(45);
+            ports.SetChannel(3);
+            ports.SetMaxVelocity(17);
+            ports.SetLegacyMode(false);
+            ports.SetShowExtra(true);
+            ports.GetEntries().Add("entry", 12);
+            AdvancedPage knobs = setup.GetSecondPage();
+            knobs.SetColor(Color.Red);
+            knobs.SetFirstModeSelected(false);
+            setup.Show();
+
+            foreach (UserControl page in new UserControl[] { ports, knobs, setup.GetThirdPage(), ports })
+            {
+                StandIn.Call(setup, "SwitchControl", page);
+                Assert.True(page.Visible);
+                Assert.True(((ISettingsPanel)page).IsInitialized || page is PlaceholderPanel);
+            }
+            Assert.False(knobs.Visible);
+
+            Assert.Equal("Stand-in MIDI Out", Get<ComboBox>(ports, "comboPrimary").Text);
+            Assert.Equal("Stand-in MIDI In 1", Get<ComboBox>(ports, "comboSecondary").Text);
+            Assert.Equal(45, Get<NumericUpDown>(ports, "numericDelay").Value);
+            Assert.True(Get<RadioButton>(ports, "radioStandardMode").Checked);
+            Assert.Equal("entry", Get<ListView>(ports, "listViewEntries").Items[0].Name);
+
+            Get<ComboBox>(ports, "comboSecondary").Text = "Stand-in MIDI In 2";
+            Get<NumericUpDown>(ports, "numericChannel").Value = 4;
+            Get<RadioButton>(ports, "radioLegacyMode").Checked = true;
+            Get<RadioButton>(knobs, "firstModeRadioButton").Checked = true;
+            StandIn.Call(setup, "OkClicked", setup, EventArgs.Empty);
+
+            Assert.Equal("Stand-in MIDI In 2", ports.GetSecondaryName());
+            Assert.Equal(100, ports.GetDelay());
+            Assert.Equal(4, ports.GetChannel());
+            Assert.Equal(17, ports.GetMaxVelocity());
+            Assert.True(ports.GetLegacyMode());
+            Assert.Equal(12, ports.GetEntries()["entry"]);
+            Assert.True(knobs.GetFirstModeSelected());
+            Assert.Equal(Color.Red.ToArgb(), knobs.GetColor().ToArgb());
+        }
+    }
+
+    [Fact]
+    public void TheLicenceChecksOfTheDialogsThrowWithoutALicence()
+    {
+        using (SetupForm setup = new SetupForm())
+            Assert.Throws<LoadException>(() => StandIn.Call(setup, "OnLoad", EventArgs.Empty));
+        using (ConfigDialog dialog = new ConfigDialog())
+            Assert.Throws<LoadException>(() => StandIn.Call(dialog, "OnDialogLoad", dialog, EventArgs.Empty));
+    }
+
+    [Fact]
+    public void TheProgramDialogListsOneToNinetyNineWithTheStoredProgramSelected()
+    {
+        using (ConfigDialog dialog = new ConfigDialog())
+        {
+            dialog.SetSelectedVersion(42);
+            StandIn.Call(dialog, "FillVersions");
+            ComboBox versions = Get<ComboBox>(dialog, "versionComboBox");
+            Assert.Equal(Enumerable.Range(1, 99).Cast<object>(), versions.Items.Cast<object>());
+            Assert.Equal(42, versions.SelectedItem);
+            StandIn.Call(dialog, "OnOkClick", dialog, EventArgs.Empty);
+            Assert.Equal(42, dialog.GetSelectedVersion());
+        }
+        using (ConfigDialog dialog = new ConfigDialog())
+        {
+            dialog.SetSelectedVersion(150);
+            StandIn.Call(dialog, "FillVersions");
+            Assert.Equal(1, Get<ComboBox>(dialog, "versionComboBox").SelectedItem);
+        }
+    }
+
+    [Fact]
+    public void TheSplashShowsAStatusAndClosesFromAnotherThread()
+    {
+        ScreenLayout splash = new ScreenLayout();
+        Thread thread = new Thread(() => Application.Run(splash));
+        thread.Start();
+        Assert.True(StandIn.Wait(() => splash.IsHandleCreated && splash.Visible));
+
+        splash.SetStatusText("loading");
+        splash.SetTitle("title");
+        splash.SetDeviceName("device");
+        Assert.Equal("loading", splash.GetStatusText());
+        splash.CloseSplash();
+
+        Assert.True(thread.Join(5000));
+        Assert.True(splash.IsDisposed);
+    }
+
+    [Fact]
+    public void TheLicenceInstallDialogRefusesAMissingFileAndCopiesAnExistingOne()
+    {
+        string[] before = Directory.GetFiles(Application.CommonAppDataPath);
+        using (CopyFileDialog dialog = new CopyFileDialog())
+        {
+            dialog.Show();
+            Get<TextBox>(dialog, "innerActionChangeText").Text = "/no/such/file";
+            System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 200 };
+            List<string> boxes = new List<string>();
+            closer.Tick += (s, e) =>
+            {
+                foreach (Form open in Application.OpenForms.Cast<Form>().Where(f => f != dialog).ToList())
+                {
+                    boxes.Add(open.GetType().Name);
+                    open.Close();
+                }
+            };
+            closer.Start();
+            Get<Button>(dialog, "innerActionChange").PerformClick();
+            closer.Stop();
+            Assert.NotEmpty(boxes);
+            Assert.Equal(DialogResult.None, dialog.DialogResult);
+            Assert.Equal(before, Directory.GetFiles(Application.CommonAppDataPath));
+
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "licence");
+            Get<TextBox>(dialog, "innerActionChangeText").Text = file;
+            Get<Button>(dialog, "innerActionChange").PerformClick();
+            Assert.Equal(DialogResult.OK, dialog.DialogResult);
+            string copied = Directory.GetFiles(Application.CommonAppDataPath).Except(before).Single();
+            Assert.Equal("licence", File.ReadAllText(copied));
+            File.Delete(copied);
+            File.Delete(file);
+        }
+    }
+
+    [Fact]
+    public void TheBundleDialogReturnsTheFileAndFolderChosen()
+    {
+        using (SetupDialog dialog = new SetupDialog())
+        {
+            Get<TextBox>(dialog, "fileText").Text = "/tmp/bundle";
+            Get<TextBox>(dialog, "folderText").Text = "/tmp/folder";
+            Assert.Equal("/tmp/bundle", dialog.GetSelectedFilePath());
+            Assert.Equal("/tmp/folder", dialog.GetSelectedFolderPath());
+        }
+    }
+
+    [Fact]
+    public void TheProgressDialogShowsProgressAndCloses()
+    {
+        using (Form owner = new Form())
+        {
+            owner.Show();
+            DataImportProgress progress = ProgressDialogs.CreateProgressControl(owner);
+            progress.Show(owner);
+            progress.Progress(1, 3);
+            ProgressBar bar = (ProgressBar)progress.Controls[0];
+            Assert.Equal(3, bar.Maximum);
+            Assert.Equal(2, bar.Value);
+            ProgressDialogs.DestroyProgressControl();
+            Assert.True(progress.IsDisposed);
+        }
+    }
+
+    [Fact]
+    public void TheProgramListDialogReturnsTheCheckedParametersWithTheirValues()
+    {
+        ModMatrixEditor patch = new ModMatrixEditor();
+        using (ProgramListDialog dialog = new ProgramListDialog())
+        {
+            dialog.SetPrograms(patch);
+            ListView list = Get<ListView>(dialog, "list");
+            Assert.Equal(patch.GetAllParameters().Count, list.Items.Count);
+            list.Items["modmatrix3"].Checked = true;
+            Assert.Equal(new Dictionary<string, string> { { "modmatrix3", "27" } }, dialog.GetPrograms());
+        }
+    }
+}
