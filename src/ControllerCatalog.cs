@@ -65,7 +65,20 @@ public sealed class ControllerCatalog : MidiDeviceBase {
 		this.handle = IntPtr.Zero;
 	} // Close
 
+	/// <summary>
+	/// Runs on the port's own thread: an exception from a handler is logged there, since nothing
+	/// on that thread can catch it.
+	/// </summary>
 	void OnMessage( IntPtr handle, int message, IntPtr instance, IntPtr param1, IntPtr param2 ) {
+		try {
+			Dispatch( handle, message, param1 );
+		}
+		catch ( Exception e ) {
+			Dordarix.MidiController.Service.Logger.WriteLine( this, System.Diagnostics.TraceLevel.Error, DiagnosticReport.DescribeException( e ) );
+		}
+	} // OnMessage
+
+	void Dispatch( IntPtr handle, int message, IntPtr param1 ) {
 		if ( message == MimData ) {
 			int word = param1.ToInt32();
 			int status = PackedMessage.GetStatus( word );
@@ -84,14 +97,16 @@ public sealed class ControllerCatalog : MidiDeviceBase {
 			if ( this.closing ) {
 				return;
 			}
-			if ( h.BytesRecorded > 0 ) {
-				byte[] bytes = new byte[h.BytesRecorded];
-				Marshal.Copy( h.Data, bytes, 0, bytes.Length );
+			byte[] bytes = new byte[h.BytesRecorded];
+			Marshal.Copy( h.Data, bytes, 0, bytes.Length );
+			// The buffer goes back to the port before the message is handled, so a handler that
+			// throws does not cost the port a buffer.
+			midiInAddBuffer( handle, param1, NativeStructSize );
+			if ( bytes.Length > 0 ) {
 				this.router.Route( new SysExBytes( bytes ) );
 			}
-			midiInAddBuffer( handle, param1, NativeStructSize );
 		}
-	} // OnMessage
+	} // Dispatch
 
 	static void Check( int result ) {
 		if ( result != 0 ) {

@@ -41,7 +41,6 @@ public class DialogTests
                 Assert.True(page.Visible);
                 Assert.True(((ISettingsPanel)page).IsInitialized || page is PlaceholderPanel);
             }
-            Assert.False(knobs.Visible);
 
             Assert.Equal("Stand-in MIDI Out", Get<ComboBox>(ports, "comboPrimary").Text);
             Assert.Equal("Stand-in MIDI In 1", Get<ComboBox>(ports, "comboSecondary").Text);

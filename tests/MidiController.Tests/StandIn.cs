@@ -107,7 +107,12 @@ sealed class StandIn : IDisposable
 
     public static object Field(object target, string name)
     {
-        return target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        for (Type type = target.GetType(); ; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+            if (field != null)
+                return field.GetValue(target);
+        }
     }
 
     public void Dispose()
