@@ -48,7 +48,7 @@ internal sealed class ModRoutingParameter : IntParameter
   /// </summary>
   public override string ToString()
   {
-    ModulationEnums.EnumModulationSources modulationSources = (ModulationEnums.EnumModulationSources) this.Curve.GetByte(ModRoutingParameter.source);
+    ModulationEnums.EnumModulationSourcesModMatrix modulationSources = (ModulationEnums.EnumModulationSourcesModMatrix) this.Curve.GetByte(ModRoutingParameter.source);
     // The destination comes from part and group, not from any byte of the curve.
     ModulationEnums.EnumModulationDestinations modDest = ModulationEnums.GetModDest(this.GetPart(), this.GetGroup());
     ModulationEnums.EnumModulationEditCommands modulationEditCommands = (ModulationEnums.EnumModulationEditCommands) this.Curve.GetByte(ModRoutingParameter.command);

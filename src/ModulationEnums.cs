@@ -63,20 +63,6 @@ internal static class ModulationEnums
     }
 
     /// <summary>
-    /// The sources as the modulation edit messages name them.
-    /// </summary>
-    internal enum EnumModulationSources
-    {
-        ENVELOPE1, ENVELOPE2, ENVELOPE3, ENVELOPE4, ENVELOPE5,
-        LFO1, LFO2, LFO3, LFO4, LFO5,
-        RAMP1, RAMP2, RAMP3,
-        TRACK1, TRACK2, TRACK3, TRACK4,
-        VELOCITY, RELEASEVELOCITY, PRESSURE, KEYBOARD, PITCHBEND, MODWHEEL,
-        PEDAL1, PEDAL2, LEVER1, LEVER2,
-        NONE
-    }
-
-    /// <summary>
     /// The destinations a modulation row can take: one for each panel page, in the order of
     /// DestinationPages.
     /// </summary>
@@ -162,7 +148,7 @@ internal static class ModulationEnums
 
     public static Type GetSourceType() { return typeof(EnumModulationSourcesModMatrix); }
 
-    public static Type GetEnumModulationSourcesSource() { return typeof(EnumModulationSources); }
+    public static Type GetEnumModulationSourcesSource() { return typeof(EnumModulationSourcesModMatrix); }
 
     public static Type GetDestinationType() { return typeof(EnumModulationDestinations); }
 
