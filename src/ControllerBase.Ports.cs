@@ -8,7 +8,6 @@ using System.Threading;
 /// </summary>
 public abstract partial class ControllerBase
 {
-    private const int NoControllerNumber = 128;
     private readonly object queueLock = new object();
     private int sysexThrottleDelay = 30;
     private bool editable = true;

@@ -118,7 +118,6 @@ static int copy_error_text(int code, char *text, uint32_t size)
 }
 
 int midiInGetErrorText(int code, char *text, uint32_t size) { return copy_error_text(code, text, size); }
-int midiOutGetErrorText(int code, char *text, uint32_t size) { return copy_error_text(code, text, size); }
 
 /* The stand-in has no ports to connect: connecting any pair is accepted and does nothing. */
 int midiConnect(void *out, void *in, void *reserved) { return MMSYSERR_NOERROR; }
@@ -349,7 +348,7 @@ static void *read_input(void *arg)
     void *handle = (void *)(uintptr_t)(p - in_ports + 1);
     char name[32];
     snprintf(name, sizeof name, "MIDI_STANDIN_IN%d", (int)(p - in_ports) + 1);
-    static unsigned char bytes[65536];
+    unsigned char bytes[sizeof p->line / 2];
     while (p->started) {
         if (p->file == NULL) {
             const char *path = getenv(name);
