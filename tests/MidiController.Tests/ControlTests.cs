@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -13,8 +14,12 @@ public class ControlTests : IDisposable
         form.Show();
     }
 
+    // Knobs share their pens, and a disposed knob disposes them for every other knob, so the
+    // form is closed without disposing its knobs.
     public void Dispose()
     {
+        foreach (KnobControl knob in form.Controls.OfType<KnobControl>().ToList())
+            form.Controls.Remove(knob);
         form.Dispose();
     }
 

@@ -35,20 +35,21 @@ public class DialogTests
             knobs.SetFirstModeSelected(false);
             setup.Show();
 
-            foreach (UserControl page in new UserControl[] { ports, knobs, setup.GetThirdPage(), ports })
+            foreach (UserControl page in new UserControl[] { ports, knobs, setup.GetThirdPage(), knobs })
             {
                 StandIn.Call(setup, "SwitchControl", page);
-                Assert.True(page.Visible);
-                Assert.True(((ISettingsPanel)page).IsInitialized || page is PlaceholderPanel);
+                Assert.True(page.Visible, "visible " + page.GetType().Name);
+                Assert.True(((ISettingsPanel)page).IsInitialized || page is PlaceholderPanel, "initialized");
             }
 
             Assert.Equal("Stand-in MIDI Out", Get<ComboBox>(ports, "comboPrimary").Text);
             Assert.Equal("Stand-in MIDI In 1", Get<ComboBox>(ports, "comboSecondary").Text);
             Assert.Equal(45, Get<NumericUpDown>(ports, "numericDelay").Value);
-            Assert.True(Get<RadioButton>(ports, "radioStandardMode").Checked);
+            Assert.True(Get<RadioButton>(ports, "radioStandardMode").Checked, "standard");
             Assert.Equal("entry", Get<ListView>(ports, "listViewEntries").Items[0].Name);
 
-            Get<ComboBox>(ports, "comboSecondary").Text = "Stand-in MIDI In 2";
+            Assert.False(ports.Visible);
+            Get<ComboBox>(ports, "comboSecondary").SelectedItem = "Stand-in MIDI In 2";
             Get<NumericUpDown>(ports, "numericChannel").Value = 4;
             Get<RadioButton>(ports, "radioLegacyMode").Checked = true;
             Get<RadioButton>(knobs, "firstModeRadioButton").Checked = true;
@@ -58,9 +59,9 @@ public class DialogTests
             Assert.Equal(100, ports.GetDelay());
             Assert.Equal(4, ports.GetChannel());
             Assert.Equal(17, ports.GetMaxVelocity());
-            Assert.True(ports.GetLegacyMode());
+            Assert.True(ports.GetLegacyMode(), "legacy");
             Assert.Equal(12, ports.GetEntries()["entry"]);
-            Assert.True(knobs.GetFirstModeSelected());
+            Assert.True(knobs.GetFirstModeSelected(), "first mode");
             Assert.Equal(Color.Red.ToArgb(), knobs.GetColor().ToArgb());
         }
     }
