@@ -15,11 +15,6 @@ public class CanvasPanel : Control
         Font = new Font(FontFamily.GenericMonospace, 10f);
     }
 
-    public string GetMessage()
-    {
-        return message;
-    }
-
     public void SetMessage(string value)
     {
         message = value ?? string.Empty;

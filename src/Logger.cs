@@ -16,7 +16,7 @@ namespace Dordarix.MidiController.Service
         private static readonly object syncRoot = new object();
         private static StreamWriter writer;
 
-        public static string LogFilePath
+        private static string LogFilePath
         {
             get { return Path.Combine(Application.CommonAppDataPath, "Program.log"); }
         }

@@ -53,7 +53,7 @@ public class MainWindowTests : IDisposable
         StandIn.Call(form, "OnSlotTick", null, EventArgs.Empty);
         status.SetMessage(string.Empty);
         StandIn.Call(form, "OnSlotTick", null, EventArgs.Empty);
-        Assert.Equal(string.Empty, status.GetMessage());
+        Assert.Equal(string.Empty, StandIn.Field(status, "message"));
 
         StandIn.Call(knob, "OnMouseDown", Mouse(30));
         Assert.Equal(7, StandIn.Field(controller, "_seqRateMin"));
@@ -64,8 +64,8 @@ public class MainWindowTests : IDisposable
         Assert.True(standIn.WaitForSent(line => line == "F0 10 02 0A 00 00 00 00 00 14 00 F7"));
         Assert.Contains("F0 10 02 0B 28 00 F7", standIn.Sent());
         StandIn.Call(form, "OnSlotTick", null, EventArgs.Empty);
-        Assert.Contains(StringResolver.ResolveString(-1191074013), status.GetMessage());
-        Assert.StartsWith("Sound 099", status.GetMessage());
+        Assert.Contains(StringResolver.ResolveString(-1191074013), (string)StandIn.Field(status, "message"));
+        Assert.StartsWith("Sound 099", (string)StandIn.Field(status, "message"));
     }
 
     [Fact]
