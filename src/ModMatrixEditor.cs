@@ -104,6 +104,7 @@ internal sealed class ModMatrixEditor : Patch
         new ParameterInfo(-1191075984, 0, 1, ModulationEnums.EnumPages.AMPLIFIER),
     };
 
+    private readonly List<Parameter> panelParameters = new List<Parameter>();
     private readonly List<IModulationSource> rows = new List<IModulationSource>();
     private readonly List<ModRoutingParameter> rowParameters = new List<ModRoutingParameter>();
     private int bankIndex;
@@ -118,7 +119,9 @@ internal sealed class ModMatrixEditor : Patch
             indexes.TryGetValue(info.Page, out index);
             indexes[info.Page] = index + 1;
             byte[] curve = { 0xF0, 0x10, 0x02, 0x0A, 0x00, (byte)index, 0x00, 0x00, 0x00, 0x00, 0x00, 0xF7 };
-            Add(new IntParameter(StringResolver.ResolveString(info.Key), (int)info.Page, 0, info.Minimum, info.Maximum, info.Minimum, new SysExBytes(curve), info.Key));
+            IntParameter parameter = new IntParameter(StringResolver.ResolveString(info.Key), (int)info.Page, 0, info.Minimum, info.Maximum, info.Minimum, new SysExBytes(curve), info.Key);
+            panelParameters.Add(parameter);
+            Add(parameter);
         }
         for (int row = 1; row <= RowCount; row++)
         {
@@ -280,9 +283,8 @@ internal sealed class ModMatrixEditor : Patch
         dump.Add((byte)bankIndex);
         dump.Add((byte)programIndex);
         dump.AddRange(Encoding.ASCII.GetBytes((Name ?? string.Empty).PadRight(NameLength).Substring(0, NameLength)));
-        foreach (ParameterInfo info in Parameters)
+        foreach (Parameter parameter in panelParameters)
         {
-            Parameter parameter = (Parameter)GetAllParameters()[StringResolver.ResolveString(info.Key)];
             dump.Add((byte)(parameter.Value - parameter.Minimum));
         }
         foreach (IModulationSource row in rows)
@@ -310,9 +312,8 @@ internal sealed class ModMatrixEditor : Patch
         programIndex = dump[position++];
         Rename(ReadName(dump));
         position += NameLength;
-        foreach (ParameterInfo info in Parameters)
+        foreach (Parameter parameter in panelParameters)
         {
-            Parameter parameter = (Parameter)GetAllParameters()[StringResolver.ResolveString(info.Key)];
             parameter.Value = Math.Min(parameter.Maximum, parameter.Minimum + dump[position++]);
         }
         for (int row = 1; row <= RowCount; row++, position += 4)
