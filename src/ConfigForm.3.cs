@@ -393,6 +393,7 @@ internal sealed partial class ConfigForm : FormBase
                 SettingsStore.SaveSettings(SettingsStore.GetSettings());
                 changed = true;
             }
+            setup.Dispose();
         }
         finally
         {
@@ -452,7 +453,8 @@ internal sealed partial class ConfigForm : FormBase
     }
 
     /// <summary>
-    /// The file is loaded through LoadEncryptedPresets and then opened as the current document.
+    /// The patch is written to the file through LoadEncryptedPresets, which is then opened as the
+    /// current document.
     /// This runs after the dialog returns OK, and failures are logged and shown, not rethrown.
     /// </summary>
     private void SavePatchAs(object sender, EventArgs e)

@@ -1110,8 +1110,9 @@ internal sealed partial class ConfigForm : FormBase
             // PopulateDestinationList. If it does not parse, resultG keeps the current value and
             // nothing is sent. The controller is updated only when the previous and new
             // destinations differ.
-            var resultG = combo.Value;
-            int.TryParse(combo.ValueMember, out resultG);
+            int resultG;
+            if (!int.TryParse(combo.ValueMember, out resultG))
+                resultG = combo.Value;
             if (resultG != combo.Value)
             {
                 var u = (SynthMatrixController)GetController();

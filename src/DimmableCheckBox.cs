@@ -46,6 +46,12 @@ public sealed class DimmableCheckBox : CheckBox, IRadioSource
         this.enabled = value;
         if (!this.enabled)
         {
+            // An inherited colour raised no change, so it is kept here before it is darkened.
+            if (this.foreColorBeforeDisable == Color.Empty)
+            {
+                this.foreColorBeforeDisable = this.ForeColor;
+            }
+
             // Each channel drops by 100 and stops at 0, e.g. (200, 80, 150) becomes (100, 0, 50);
             // alpha stays the same.
             const int colorChange = 100;

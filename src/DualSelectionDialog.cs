@@ -60,12 +60,12 @@ public sealed class DualSelectionDialog : Form
    /// </summary>
    protected override void OnShown(EventArgs e)
    {
-      if (ControllerCatalog.GetCount() > 0)
+      if (sourceComboBox.Items.Count > 0)
       {
          sourceComboBox.SelectedIndex = sourceIndex;
       }
 
-      if (MappingCatalog.GetCount() > 0)
+      if (profileComboBox.Items.Count > 0)
       {
          profileComboBox.SelectedIndex = profileIndex;
       }
@@ -74,16 +74,16 @@ public sealed class DualSelectionDialog : Form
    }
 
    /// <summary>
-   /// An empty catalog leaves its index untouched, since SelectedIndex would be -1 there.
+   /// An empty list leaves its index untouched, since SelectedIndex would be -1 there.
    /// </summary>
    private void OnOkClick(object sender, EventArgs e)
    {
-      if (ControllerCatalog.GetCount() > 0)
+      if (sourceComboBox.Items.Count > 0)
       {
          sourceIndex = sourceComboBox.SelectedIndex;
       }
 
-      if (MappingCatalog.GetCount() > 0)
+      if (profileComboBox.Items.Count > 0)
       {
          profileIndex = profileComboBox.SelectedIndex;
       }

@@ -28,11 +28,11 @@ public sealed partial class FileLock : IDisposable
             // Only one lock is taken at a time; calling again while locked does nothing.
             if (!this.lockState.IsValid())
             {
-                // The stream is null when the file is locked elsewhere, and the state is still
-                // marked valid. CommitFile skips a null handle, so that state is never reset.
+                // The stream is null when the file is locked elsewhere; the state then stays
+                // invalid, so a later call tries again.
                 FileStream stream = FileLock.LockFileForWriting(this.FullPath());
                 LockState state = default(LockState);
-                state.SetValid(true);
+                state.SetValid(stream != null);
                 state.SetHandle(stream);
                 this.lockState = state;
             }

@@ -65,9 +65,9 @@ public partial class FormBase : Form
                 b.Maximum = route.Maximum;
                 b.Divisor = route.Divisor;
                 b.Value = route.Value;
-                // Keyed by the original tag, not the fallback name, so later notifications match
-                // only the original tag. Dictionary.Add throws if two controls share a tag.
-                GetControlMap().Add(((string)n.Tag), n);
+                // Keyed by the name the control is bound under, which change notifications carry.
+                // Dictionary.Add throws if two controls share a name.
+                GetControlMap().Add(tag, n);
                 Logger.WriteLine(this, System.Diagnostics.TraceLevel.Verbose, string.Format("EnumerateControls: Adding name:{0} tag:{1} CCName:{2}", n.Name, n.Tag, tag));
             }
             else
@@ -136,7 +136,7 @@ public partial class FormBase : Form
     protected virtual void OnParameterChanged(object sender, ControllerBase.ParameterChange e)
     {
         Control n = null;
-        // Names bound under their fallback name, or not bound at all, land here and are logged.
+        // Names not bound to a control land here and are logged.
         if (GetControlMap().TryGetValue(e.Name, out n))
         {
             var b = n as IRadioSource;

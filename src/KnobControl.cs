@@ -37,8 +37,8 @@ public sealed class KnobControl : UserControl, IRadioSource
     private static List<int> supportedKeysForValueLabels = new List<int> { (int)Keys.D1, (int)Keys.D2, (int)Keys.D3, (int)Keys.D4, (int)Keys.D5, (int)Keys.D6, (int)Keys.D7, (int)Keys.D8, (int)Keys.D9, (int)Keys.D0, (int)Keys.OemOpenBrackets };
 
     /// <summary>
-    /// Shared by every knob and created once in CreateEssentialObjects, so disposing one knob
-    /// disposes the pens the other knobs still draw with.
+    /// Shared by every knob and created in CreateEssentialObjects; a disposed knob disposes them,
+    /// and the next knob to paint creates them again.
     /// </summary>
     private static Pen penBG = null;
     private static Pen penHandleBar = null;
@@ -141,6 +141,8 @@ public sealed class KnobControl : UserControl, IRadioSource
             EnumNameFormatter.DisposeResource(this.bmBackBmp);
             EnumNameFormatter.DisposeResource(penBG);
             EnumNameFormatter.DisposeResource(penHandleBar);
+            penBG = null;
+            penHandleBar = null;
         }
         base.Dispose(disposing);
     }
@@ -391,6 +393,7 @@ public sealed class KnobControl : UserControl, IRadioSource
     protected override void OnPaint(PaintEventArgs e)
     {
         Graphics graph = e.Graphics;
+        this.CreateEssentialObjects();
 
         if (ProcessGuard.IsRunningProcess())
         {
@@ -427,11 +430,12 @@ public sealed class KnobControl : UserControl, IRadioSource
                     trueEllipse.Y -= penede.Width;
                     trueEllipse.Width += penede.Width * 2;
                     trueEllipse.Height += penede.Width * 2;
-                    // The 270 degree sweep starts at 135 degrees. For 0..255 with Value 128 it
+                    // The 270 degree dial starts at 135 degrees, and the arc runs from zero, or from
+                    // the minimum when the range lies above zero. For 0..255 with Value 128 it
                     // spans 270*128/255 = 135 degrees, and the integer division happens before the
                     // conversion to float.
-                    float sweepangle = 270 * this.Value / Math.Abs(this.Maximum - this.Minimum);
-                    float startAngle = 135 + 270 * ((1 / ((float)(this.Maximum - this.Minimum))) * (-1 * (float)this.Minimum));
+                    float sweepangle = 270 * (this.Value - Math.Max(this.Minimum, 0)) / Math.Abs(this.Maximum - this.Minimum);
+                    float startAngle = 135 + 270 * ((1 / ((float)(this.Maximum - this.Minimum))) * (-1 * (float)Math.Min(this.Minimum, 0)));
                     grfxBkGnd.DrawEllipse(penHandleColor, trueEllipse);
                     grfxBkGnd.DrawArc(penede, trueEllipse, startAngle, sweepangle);
                 }
@@ -580,9 +584,9 @@ public sealed class KnobControl : UserControl, IRadioSource
 
     private Point GetDot()
     {
-        // Same angle mapping as the arc: 0 sits at 135 degrees and the maximum 270 degrees further
-        // on.
-        double angle = 270 * lastValue / (this.maxValue - this.minValue);
+        // Same angle mapping as the dial: the minimum sits at 135 degrees and the maximum 270
+        // degrees further on.
+        double angle = 270 * (lastValue - this.minValue) / (this.maxValue - this.minValue);
         angle = ((angle + 135) * Math.PI) / 180;
 
         return new Point()
@@ -606,14 +610,14 @@ public sealed class KnobControl : UserControl, IRadioSource
                 degree = (ptsCenter.Y - p.Y) / (ptsCenter.X - p.X);
                 degree = Math.Atan(degree);
                 degree = ((degree * 180) / Math.PI) + 45;
-                value = (int)((degree * (maxValue - minValue)) / 270);
+                value = (int)((degree * (maxValue - minValue)) / 270) + minValue;
             }
             else if (p.X > ptsCenter.X)
             {
                 degree = (p.Y - ptsCenter.Y) / (p.X - ptsCenter.X);
                 degree = Math.Atan(degree);
                 degree = 225 + ((degree * 180) / Math.PI);
-                value = (int)((degree * (maxValue - minValue)) / 270);
+                value = (int)((degree * (maxValue - minValue)) / 270) + minValue;
             }
         }
         else
@@ -670,8 +674,8 @@ public sealed class KnobControl : UserControl, IRadioSource
 
     /// <summary>
     /// Copies the part of the parent's background image (or the grandparent's, when the parent is
-    /// transparent) that lies under this control, scaled from the parent's client size to the image
-    /// size and corrected for DPI.
+    /// transparent) that lies under this control, scaled from the client size of the control that
+    /// holds the image to the image size and corrected for DPI.
     /// </summary>
     private void GrabParentBitmap()
     {
@@ -681,6 +685,7 @@ public sealed class KnobControl : UserControl, IRadioSource
         {
             Point parentLocation = Point.Empty;
             Image targetImage = null;
+            Size imageHolderSize = parent.ClientSize;
 
             if (parent.BackgroundImage != null)
             {
@@ -690,6 +695,7 @@ public sealed class KnobControl : UserControl, IRadioSource
             else if ((parent.BackColor == Color.Transparent) && (parent.Parent != null) && (parent.Parent.BackgroundImage != null))
             {
                 targetImage = parent.Parent.BackgroundImage;
+                imageHolderSize = parent.Parent.ClientSize;
                 Point cp = parent.Location;
                 parentLocation = new Point(cp.X + this.Location.X, parent.Location.Y + this.Location.Y);
             }
@@ -710,9 +716,9 @@ public sealed class KnobControl : UserControl, IRadioSource
                     }
 
                     // Maps client coordinates to image pixels when the background image is
-                    // stretched across the parent.
-                    float vertLocationScale = (1 / (float)this.Parent.ClientSize.Height) * targetImage.Height;
-                    float horzLocationScale = (1 / (float)this.Parent.ClientSize.Width) * targetImage.Width;
+                    // stretched across the control that holds it.
+                    float vertLocationScale = (1 / (float)imageHolderSize.Height) * targetImage.Height;
+                    float horzLocationScale = (1 / (float)imageHolderSize.Width) * targetImage.Width;
 
                     RectangleF srcRc = new RectangleF(0, 0, newbounds.Width, newbounds.Height);
 

@@ -109,11 +109,13 @@ public sealed class MessageFactory : MessageBuilderBase {
 
 	public void Commit() {
 		// An identical word reuses the cached instance, so equal settings yield the very same
-		// object.
-		this.message = (ShortMessage)cache[this.word];
-		if ( this.message == null ) {
-			this.message = new ShortMessage( this.word );
-			cache.Add( this.word, this.message );
+		// object. The lookup and the add are one step, so two factories never add the same word.
+		lock ( cache.SyncRoot ) {
+			this.message = (ShortMessage)cache[this.word];
+			if ( this.message == null ) {
+				this.message = new ShortMessage( this.word );
+				cache.Add( this.word, this.message );
+			}
 		}
 	} // Commit
 

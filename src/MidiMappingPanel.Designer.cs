@@ -258,7 +258,6 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
         }
         comboNoteEditor.SelectedIndexChanged += new EventHandler(OnNoteSelected);
 
-        numericDelay.Value = GetDelay();
         numericMaxVelocity.Value = GetMaxVelocity();
         numericChannel.Value = GetChannel();
         if (GetLegacyMode()) {
@@ -268,6 +267,8 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
             radioLegacyMode.Checked = false;
             radioStandardMode.Checked = true;
         }
+        // After the mode, whose handler puts its own delay in the box.
+        numericDelay.Value = GetDelay();
         listViewEntries.Columns[1].Width = listViewEntries.Width - listViewEntries.Columns[0].Width - SystemInformation.VerticalScrollBarWidth;
         checkShowExtra.Checked = GetShowExtra();
         IsInitialized = true;

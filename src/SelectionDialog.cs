@@ -41,7 +41,7 @@ public sealed class SelectionDialog : Form
    /// </summary>
    protected override void OnShown(EventArgs e)
    {
-      if (MappingCatalog.GetCount() > 0)
+      if (profileComboBox.Items.Count > 0)
       {
          profileComboBox.SelectedIndex = selectedIndex;
       }
@@ -50,11 +50,11 @@ public sealed class SelectionDialog : Form
    }
 
    /// <summary>
-   /// Keeps the old index when the catalog is empty rather than storing -1.
+   /// Keeps the old index when the list is empty rather than storing -1.
    /// </summary>
    private void OnOkClick(object sender, EventArgs e)
    {
-      if (MappingCatalog.GetCount() > 0)
+      if (profileComboBox.Items.Count > 0)
       {
          selectedIndex = profileComboBox.SelectedIndex;
       }

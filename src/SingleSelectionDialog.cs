@@ -42,7 +42,7 @@ public sealed class SingleSelectionDialog : Form
    /// </summary>
    protected override void OnShown(EventArgs e)
    {
-      if (ControllerCatalog.GetCount() > 0)
+      if (sourceComboBox.Items.Count > 0)
       {
          sourceComboBox.SelectedIndex = selectedIndex;
       }
@@ -51,11 +51,11 @@ public sealed class SingleSelectionDialog : Form
    }
 
    /// <summary>
-   /// Keeps the old index when the catalog is empty rather than storing -1.
+   /// Keeps the old index when the list is empty rather than storing -1.
    /// </summary>
    private void OnOkClick(object sender, EventArgs e)
    {
-      if (ControllerCatalog.GetCount() > 0)
+      if (sourceComboBox.Items.Count > 0)
       {
          selectedIndex = sourceComboBox.SelectedIndex;
       }

@@ -13,10 +13,9 @@ public sealed partial class SliderControl : UserControl, IRadioSource
     private double valueActual = 50.0;
     private bool mouseIsDown = false;
     /// <summary>
-    /// Static, so it is shared by every slider: a move on one slider can suppress the change notice
-    /// of another that lands on the same value.
+    /// The value this slider last reported, so a move within the same value is not reported again.
     /// </summary>
-    private static int lastValue;
+    private int lastValue;
     private EventHandler valueChanged;
 
     public SliderControl()
@@ -317,11 +316,11 @@ public sealed partial class SliderControl : UserControl, IRadioSource
         this.Value = finalreturn;
 
         // Don't invoke every pixel move.
-        if (SliderControl.lastValue != finalreturn)
+        if (this.lastValue != finalreturn)
         {
             this.Invalidate();
             this.onValueChanged();
-            SliderControl.lastValue = finalreturn;
+            this.lastValue = finalreturn;
         }
     }
 

@@ -14,7 +14,7 @@ public sealed class SubItemListView : ListView
     private struct NotifyHeader
     {
         public IntPtr HwndFrom;
-        public int IdFrom;
+        public IntPtr IdFrom;
         public int Code;
     }
 

@@ -376,8 +376,8 @@ internal sealed class SynthMatrixController : ControllerBase
     }
 
     /// <summary>
-    /// Same licence checks as ImportBundle, but the file is then loaded through SysexFileFormat via
-    /// LoadFromFile.
+    /// Same licence checks as ImportBundle, but the patch is then written to the file through
+    /// SysexFileFormat via LoadFromFile.
     /// </summary>
     public void LoadEncryptedPresets(string fileName)
     {
@@ -756,7 +756,7 @@ internal sealed class SynthMatrixController : ControllerBase
     {
         if (IsConnected)
         {
-            SysExBytes syx = new SysExBytes(new byte[] { 0xF0, 0xF0, 0x10, 0x02, 0x0D, 0x01, 0x00, 0xF7 });
+            SysExBytes syx = new SysExBytes(new byte[] { 0xF0, 0x10, 0x02, 0x0D, 0x01, 0x00, 0xF7 });
             Send(syx);
         }
     }

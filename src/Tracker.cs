@@ -151,11 +151,14 @@ public sealed partial class NameIndex : ICollection<ParameterEntry>, IEnumerator
         // keeps an empty list in the reverse map.
         lock(_lock)
         {
+            int value;
+            // The reverse list is looked up by the value the name was added with, whatever the
+            // value on the given record.
+            if (!_recordsCache.TryGetValue(record.Name, out value))
+                value = record.Value;
             _recordsCache.Remove(record.Name);
             List<string> records;
-            // The reverse list is looked up by the value on the given record, so that value must
-            // match the one the name was added with.
-            if (_ProgramTimeCache.TryGetValue(record.Value, out records))
+            if (_ProgramTimeCache.TryGetValue(value, out records))
                 records.Remove(record.Name);
             return true;
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Xunit;
 
@@ -14,12 +15,8 @@ public class ControlTests : IDisposable
         form.Show();
     }
 
-    // Knobs share their pens, and a disposed knob disposes them for every other knob, so the
-    // form is closed without disposing its knobs.
     public void Dispose()
     {
-        foreach (KnobControl knob in form.Controls.OfType<KnobControl>().ToList())
-            form.Controls.Remove(knob);
         form.Dispose();
     }
 
@@ -50,6 +47,32 @@ public class ControlTests : IDisposable
 
         Assert.Equal(63, knob.Value);
         Assert.Equal(new[] { "down", "changed 25", "changed 63", "up", "changed 63" }, seen.ToArray());
+
+        // Knobs share their pens: another knob still paints once this one is disposed.
+        KnobControl other = new KnobControl { Size = new Size(40, 40) };
+        form.Controls.Add(other);
+        knob.Dispose();
+        using (Bitmap bitmap = new Bitmap(40, 40))
+        using (Graphics graphics = Graphics.FromImage(bitmap))
+            StandIn.Call(other, "OnPaint", new PaintEventArgs(graphics, other.ClientRectangle));
+    }
+
+    [Fact]
+    public void ARotatedKnobWithAPositiveMinimumReachesItsMaximumAtTheDialEnd()
+    {
+        KnobControl knob = new KnobControl { Size = new Size(40, 40) };
+        KnobControl fromZero = new KnobControl { Size = new Size(40, 40), Maximum = 100, Value = 100 };
+        form.Controls.Add(knob);
+        knob.Maximum = 200;
+        knob.Minimum = 100;
+        knob.Mode(DragMode.Rotational);
+
+        StandIn.Call(knob, "OnMouseDown", Mouse(20, 20));
+        StandIn.Call(knob, "OnMouseMove", Mouse(10, 30));
+        Assert.Equal(100, knob.Value);
+        StandIn.Call(knob, "OnMouseMove", Mouse(30, 30));
+        Assert.Equal(200, knob.Value);
+        Assert.Equal(StandIn.Call(fromZero, "GetDot"), StandIn.Call(knob, "GetDot"));
     }
 
     [Fact]
@@ -100,10 +123,12 @@ public class ControlTests : IDisposable
         box.Value = 0;
         Assert.False(box.Checked);
 
+        Color undimmed = box.ForeColor;
         box.DimWhenDisabled(false);
         StandIn.Call(box, "OnClick", EventArgs.Empty);
         Assert.False(box.Checked);
         box.DimWhenDisabled(true);
+        Assert.Equal(undimmed, box.ForeColor);
         StandIn.Call(box, "OnClick", EventArgs.Empty);
         Assert.True(box.Checked);
     }
@@ -143,6 +168,17 @@ public class ControlTests : IDisposable
 
         Assert.Equal(new[] { "d#2" }, ended.ToArray());
         Assert.Equal("D#2", list.Items[0].SubItems[1].Text);
+        Assert.False(editor.Visible);
+
+        // A column dragged in the header (HDN_BEGINDRAG in the system's NMHDR) closes the editor.
+        list.BeginEdit(editor, list.Items[0], 1);
+        IntPtr header = Marshal.AllocHGlobal(IntPtr.Size * 3);
+        Marshal.WriteIntPtr(header, 0, IntPtr.Zero);
+        Marshal.WriteIntPtr(header, IntPtr.Size, IntPtr.Zero);
+        Marshal.WriteInt32(header, IntPtr.Size * 2, -310);
+        Message notify = Message.Create(list.Handle, 0x004E, IntPtr.Zero, header);
+        StandIn.Call(list, "WndProc", notify);
+        Marshal.FreeHGlobal(header);
         Assert.False(editor.Visible);
     }
 }

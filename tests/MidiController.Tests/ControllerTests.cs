@@ -146,6 +146,22 @@ public class ControllerTests : IDisposable
         StandIn.Feed(standIn.AutomationInput, "B0 07 00", "B0 0B 01");
         Assert.True(standIn.WaitForSent(line => line == "B0 0B 01"));
         Assert.Equal(31, controller.GetParameter(EnvelopeParameter).Value);
+
+        // A parameter mapped again to another controller leaves its old one.
+        controller.SlideIndex(128);
+        controller.GetAutomationTable().Add(new ParameterEntry(EnvelopeParameter, 9));
+        StandIn.Feed(standIn.AutomationInput, "B0 09 7F", "B0 07 00");
+        Assert.True(StandIn.Wait(() => controller.GetParameter(SwitchParameter).Value == 0));
+        Assert.Equal(63, controller.GetParameter(EnvelopeParameter).Value);
+    }
+
+    [Fact]
+    public void TheConnectionDialogsQueryGoesOutAsOneSysex()
+    {
+        using (Dordarix.MidiController.AboutForm about = new Dordarix.MidiController.AboutForm(controller))
+            StandIn.Call(about, "OnQueryClick", about, EventArgs.Empty);
+        Assert.True(standIn.WaitForSent(line => line.EndsWith("0D 01 00 F7")));
+        Assert.Contains("F0 10 02 0D 01 00 F7", standIn.Sent());
     }
 
     [Fact]

@@ -27,7 +27,7 @@ public class DialogTests
             ports.SetDelay(45);
             ports.SetChannel(3);
             ports.SetMaxVelocity(17);
-            ports.SetLegacyMode(false);
+            ports.SetLegacyMode(true);
             ports.SetShowExtra(true);
             ports.GetEntries().Add("entry", 12);
             AdvancedPage knobs = setup.GetSecondPage();
@@ -45,12 +45,14 @@ public class DialogTests
             Assert.Equal("Stand-in MIDI Out", Get<ComboBox>(ports, "comboPrimary").Text);
             Assert.Equal("Stand-in MIDI In 1", Get<ComboBox>(ports, "comboSecondary").Text);
             Assert.Equal(45, Get<NumericUpDown>(ports, "numericDelay").Value);
-            Assert.True(Get<RadioButton>(ports, "radioStandardMode").Checked, "standard");
+            Assert.True(Get<RadioButton>(ports, "radioLegacyMode").Checked, "legacy");
             Assert.Equal("entry", Get<ListView>(ports, "listViewEntries").Items[0].Name);
 
             Assert.False(ports.Visible);
             Get<ComboBox>(ports, "comboSecondary").SelectedItem = "Stand-in MIDI In 2";
             Get<NumericUpDown>(ports, "numericChannel").Value = 4;
+            StandIn.Call(Get<RadioButton>(ports, "radioStandardMode"), "OnClick", EventArgs.Empty);
+            Assert.Equal(30, Get<NumericUpDown>(ports, "numericDelay").Value);
             Get<RadioButton>(ports, "radioLegacyMode").Checked = true;
             Get<RadioButton>(knobs, "firstModeRadioButton").Checked = true;
             StandIn.Call(setup, "OkClicked", setup, EventArgs.Empty);

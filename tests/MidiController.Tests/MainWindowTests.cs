@@ -31,8 +31,8 @@ public class MainWindowTests : IDisposable
 
     public void Dispose()
     {
-        // Closed but not disposed: a disposed knob disposes the pens every other knob draws with.
         StandIn.Call(form, "OnClosing", new CancelEventArgs());
+        form.Dispose();
         standIn.Dispose();
     }
 

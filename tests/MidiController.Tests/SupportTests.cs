@@ -46,6 +46,13 @@ public class SupportTests
             Assert.True(second.IsFileInUse());
             first.CommitFile();
             Assert.False(second.IsFileInUse());
+
+            // A lock refused while the file is held elsewhere is taken once it is free.
+            first.OpenFile();
+            second.OpenFile();
+            first.CommitFile();
+            second.OpenFile();
+            Assert.True(first.IsFileInUse());
         }
     }
 
