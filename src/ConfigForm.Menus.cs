@@ -25,7 +25,7 @@ internal sealed partial class ConfigForm : FormBase
         using (var dialog = new ConfigDialog())
         {
             dialog.Text = StringResolver.ResolveString(-1191081817);
-            dialog.SetSelectedVersion(controller.ActiveBankNumber);
+            dialog.SetSelectedVersion(controller.ActiveProgramNumber);
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 controller.SendPatchSelect(dialog.GetSelectedVersion());
@@ -453,7 +453,7 @@ internal sealed partial class ConfigForm : FormBase
     }
 
     /// <summary>
-    /// The patch is written to the file through LoadEncryptedPresets, which is then opened as the
+    /// The patch is written to the file through SavePatchFile, which is then opened as the
     /// current document.
     /// This runs after the dialog returns OK, and failures are logged and shown, not rethrown.
     /// </summary>
@@ -468,7 +468,7 @@ internal sealed partial class ConfigForm : FormBase
         {
             try
             {
-                ((SynthMatrixController)GetController()).LoadEncryptedPresets(dialog.FileName);
+                ((SynthMatrixController)GetController()).SavePatchFile(dialog.FileName);
                 LoadDocument(dialog.FileName);
             }
             catch (Exception ex)
@@ -554,10 +554,10 @@ internal sealed partial class ConfigForm : FormBase
         var controller = (SynthMatrixController)GetController();
         using (var dialog = new ProgramListDialog())
         {
-            dialog.SetPrograms(controller.CreateStore());
+            dialog.SetPrograms(controller.CreatePatch());
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                controller.LoadFromDictionary(dialog.GetPrograms());
+                controller.Randomize(dialog.GetPrograms());
                 controlBinder.Refresh();
             }
         }
@@ -571,7 +571,7 @@ internal sealed partial class ConfigForm : FormBase
     private void RefreshCurrentProgram(object sender, EventArgs e)
     {
         SynthMatrixController controller = (SynthMatrixController)GetController();
-        controller.ApplyProgram(controller.ActiveBankNumber);
+        controller.ApplyProgram(controller.ActiveProgramNumber);
     }
 
     /// <summary>
@@ -583,7 +583,7 @@ internal sealed partial class ConfigForm : FormBase
         var controller = (SynthMatrixController)GetController();
         controller.SendPingSysex();
 
-        int current = controller.ActiveBankNumber;
+        int current = controller.ActiveProgramNumber;
 
         MessageBox.Show(StringResolver.ResolveString(-1191081517), StringResolver.ResolveString(-1191081491));
 
@@ -940,9 +940,9 @@ internal sealed partial class ConfigForm : FormBase
                 var controller = (SynthMatrixController)GetController();
                 try
                 {
-                    // ExtractPagesToDirectory returns the extracted pages. A count of zero gets a
+                    // ExtractBundleToDirectory returns the extracted pages. A count of zero gets a
                     // warning instead of the success message with the count and folder.
-                    var pages = controller.ExtractPagesToDirectory(dialog.GetSelectedFilePath(), dialog.GetSelectedFolderPath());
+                    var pages = controller.ExtractBundleToDirectory(dialog.GetSelectedFilePath(), dialog.GetSelectedFolderPath());
                     int count = pages.Count();
                     if (count == 0)
                     {

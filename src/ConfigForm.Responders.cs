@@ -215,7 +215,7 @@ internal sealed partial class ConfigForm : FormBase
         using (ConfigDialog command = new ConfigDialog())
         {
             command.Text = StringResolver.ResolveString(-1191081743);
-            command.SetSelectedVersion(information.ActiveBankNumber);
+            command.SetSelectedVersion(information.ActiveProgramNumber);
             if (command.ShowDialog() == DialogResult.OK)
             {
                 information.ApplyProgram(command.GetSelectedVersion());
@@ -231,7 +231,7 @@ internal sealed partial class ConfigForm : FormBase
         SynthMatrixController information = (SynthMatrixController)GetController();
         // An empty dictionary sets every value to whatever the controller uses when a key is
         // absent.
-        information.LoadFromDictionary(new Dictionary<String, String>());
+        information.Randomize(new Dictionary<String, String>());
     }
 
     /// <summary>
@@ -398,7 +398,7 @@ internal sealed partial class ConfigForm : FormBase
             try
             {
                 SynthMatrixController information = (SynthMatrixController)GetController();
-                information.LoadEncryptedPresets(filename);
+                information.SavePatchFile(filename);
             }
             catch (Exception ex)
             {

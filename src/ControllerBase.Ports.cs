@@ -19,29 +19,29 @@ public abstract partial class ControllerBase
     /// </summary>
     protected Patch Model
     {
-        get { return _routingPolicy; }
+        get { return _model; }
     }
 
     /// <summary>
     /// A new patch of the kind the controller edits.
     /// </summary>
-    public abstract Patch CreateStore();
+    public abstract Patch CreatePatch();
 
-    protected virtual Patch GenerateRoutingPolicy()
+    protected virtual Patch CreateModel()
     {
-        return CreateStore();
+        return CreatePatch();
     }
 
-    public abstract void SaveToFile(string fileName, PatchReader reader);
+    public abstract void LoadFromFile(string fileName, PatchReader reader);
 
-    public abstract void LoadFromDictionary(Dictionary<string, string> settings);
+    public abstract void Randomize(Dictionary<string, string> settings);
 
     public abstract string GetVersionLabel();
 
     /// <summary>
     /// The number of the program being edited.
     /// </summary>
-    public abstract int ActiveBankNumber { get; }
+    public abstract int ActiveProgramNumber { get; }
 
     public virtual string SoundBankName
     {
@@ -70,7 +70,7 @@ public abstract partial class ControllerBase
     /// <summary>
     /// Writes the patch to a file in the given format.
     /// </summary>
-    protected void LoadFromFile(string fileName, PatchFileFormat format)
+    protected void SaveToFile(string fileName, PatchFileFormat format)
     {
         format.Save(fileName, Model);
     }
@@ -79,12 +79,12 @@ public abstract partial class ControllerBase
 
     protected ControllerTarget OutputDevice
     {
-        get { return primaryTarget; }
+        get { return outputPort; }
     }
 
     protected bool IsConnected
     {
-        get { return primaryTarget != null; }
+        get { return outputPort != null; }
     }
 
     /// <summary>
@@ -92,14 +92,14 @@ public abstract partial class ControllerBase
     /// </summary>
     public void SetOutputDevice(string deviceName)
     {
-        if (primaryTarget != null)
+        if (outputPort != null)
         {
-            primaryTarget.Close();
-            primaryTarget = null;
+            outputPort.Close();
+            outputPort = null;
         }
         if (!string.IsNullOrEmpty(deviceName))
         {
-            primaryTarget = new ControllerTarget(deviceName);
+            outputPort = new ControllerTarget(deviceName);
         }
     }
 
@@ -109,16 +109,16 @@ public abstract partial class ControllerBase
     /// </summary>
     public void SetInputDevice(string deviceName)
     {
-        CloseInput(ref secondaryTarget);
+        CloseInput(ref synthInputPort);
         if (!string.IsNullOrEmpty(deviceName))
         {
-            secondaryTarget = new ControllerCatalog(deviceName);
-            MidiEventRouter router = secondaryTarget.GetRouter();
-            router.AddChannelHandler(new EventHandler<ShortMessageEventArgs>(HandleProgramMessage));
-            router.AddChannelHandler(new EventHandler<ControlEventArgs>(HandleSysexMessage));
-            router.AddChannelHandler(new EventHandler<ProgramEventArgs>(HandleAck));
-            router.AddChannelHandler(new EventHandler<SystemEventArgs>(HandleResetAck));
-            StartInput(secondaryTarget);
+            synthInputPort = new ControllerCatalog(deviceName);
+            MidiEventRouter router = synthInputPort.GetRouter();
+            router.AddChannelHandler(new EventHandler<ShortMessageEventArgs>(HandleSynthChannelMessage));
+            router.AddChannelHandler(new EventHandler<ControlEventArgs>(HandleSynthSysex));
+            router.AddChannelHandler(new EventHandler<ProgramEventArgs>(HandleSynthSystemCommon));
+            router.AddChannelHandler(new EventHandler<SystemEventArgs>(HandleSynthRealtime));
+            StartInput(synthInputPort);
         }
     }
 
@@ -128,14 +128,14 @@ public abstract partial class ControllerBase
     /// </summary>
     public void SetAutomationInputDevice(string deviceName)
     {
-        CloseInput(ref tertiaryTarget);
+        CloseInput(ref automationInputPort);
         if (!string.IsNullOrEmpty(deviceName))
         {
-            tertiaryTarget = new ControllerCatalog(deviceName);
-            MidiEventRouter router = tertiaryTarget.GetRouter();
-            router.AddChannelHandler(new EventHandler<ShortMessageEventArgs>(HandleControlMessage));
-            router.AddChannelHandler(new EventHandler<ControlEventArgs>(HandleReset));
-            StartInput(tertiaryTarget);
+            automationInputPort = new ControllerCatalog(deviceName);
+            MidiEventRouter router = automationInputPort.GetRouter();
+            router.AddChannelHandler(new EventHandler<ShortMessageEventArgs>(HandleAutomationMessage));
+            router.AddChannelHandler(new EventHandler<ControlEventArgs>(HandleAutomationSysex));
+            StartInput(automationInputPort);
         }
     }
 
@@ -145,8 +145,8 @@ public abstract partial class ControllerBase
     protected void SetReceiveThreadsRunning()
     {
         receiving = true;
-        StartInput(secondaryTarget);
-        StartInput(tertiaryTarget);
+        StartInput(synthInputPort);
+        StartInput(automationInputPort);
     }
 
     /// <summary>
@@ -156,13 +156,13 @@ public abstract partial class ControllerBase
     {
         StopPolling();
         receiving = false;
-        if (secondaryTarget != null)
+        if (synthInputPort != null)
         {
-            secondaryTarget.Stop();
+            synthInputPort.Stop();
         }
-        if (tertiaryTarget != null)
+        if (automationInputPort != null)
         {
-            tertiaryTarget.Stop();
+            automationInputPort.Stop();
         }
     }
 
@@ -183,27 +183,27 @@ public abstract partial class ControllerBase
         }
     }
 
-    protected virtual void HandleReset(object sender, ControlEventArgs e)
+    protected virtual void HandleAutomationSysex(object sender, ControlEventArgs e)
     {
     }
 
-    protected virtual void HandleControlMessage(object sender, ShortMessageEventArgs e)
+    protected virtual void HandleAutomationMessage(object sender, ShortMessageEventArgs e)
     {
     }
 
-    protected virtual void HandleResetAck(object sender, SystemEventArgs e)
+    protected virtual void HandleSynthRealtime(object sender, SystemEventArgs e)
     {
     }
 
-    protected virtual void HandleProgramMessage(object sender, ShortMessageEventArgs e)
+    protected virtual void HandleSynthChannelMessage(object sender, ShortMessageEventArgs e)
     {
     }
 
-    protected virtual void HandleAck(object sender, ProgramEventArgs e)
+    protected virtual void HandleSynthSystemCommon(object sender, ProgramEventArgs e)
     {
     }
 
-    protected virtual void HandleSysexMessage(object sender, ControlEventArgs e)
+    protected virtual void HandleSynthSysex(object sender, ControlEventArgs e)
     {
     }
 
@@ -298,8 +298,8 @@ public abstract partial class ControllerBase
     /// </summary>
     public void Terminate()
     {
-        CloseInput(ref secondaryTarget);
-        CloseInput(ref tertiaryTarget);
+        CloseInput(ref synthInputPort);
+        CloseInput(ref automationInputPort);
         SetOutputDevice(null);
     }
 
@@ -349,7 +349,7 @@ public abstract partial class ControllerBase
     /// <summary>
     /// Turns off edits from the view while the controller updates it, and on again after.
     /// </summary>
-    protected void EnableViewUpdates(bool enable)
+    protected void EnableViewEdits(bool enable)
     {
         editable = enable;
     }
@@ -368,17 +368,17 @@ public abstract partial class ControllerBase
     /// </summary>
     public NameIndex GetAutomationTable()
     {
-        return _cache;
+        return _automationTable;
     }
 
     public NameIndex GetNameIndex()
     {
-        return _cache;
+        return _automationTable;
     }
 
-    protected NameIndex ActiveBank
+    protected NameIndex AutomationTable
     {
-        get { return _cache; }
+        get { return _automationTable; }
     }
 
     /// <summary>
@@ -387,15 +387,15 @@ public abstract partial class ControllerBase
     /// </summary>
     protected int IgnoredControllerNumber
     {
-        get { return _seqRateMin; }
+        get { return _heldControllerNumber; }
     }
 
     /// <summary>
     /// Sets the controller number of the control being held, or 128 when it is released.
     /// </summary>
-    public void SlideIndex(int index)
+    public void SetHeldControllerNumber(int number)
     {
-        _seqRateMin = index;
+        _heldControllerNumber = number;
     }
 
     /// <summary>
@@ -406,7 +406,7 @@ public abstract partial class ControllerBase
     {
         if (slideIndex)
         {
-            SlideIndex(e.Value);
+            SetHeldControllerNumber(e.Value);
         }
     }
 

@@ -13,29 +13,29 @@ public abstract partial class ControllerBase
     /// </summary>
     private Queue<Parameter> _eventsQueue;
     private Thread _processingThread;
-    private NameIndex _cache;
-    private int _seqRateMin = 128, _seqRateMax = 20;
-    private Patch _routingPolicy;
+    private NameIndex _automationTable;
+    private int _heldControllerNumber = 128, _seqRateMax = 20;
+    private Patch _model;
     private bool _isSeqNotifying;
     private bool _terminating = true;
     public event EventHandler<ParameterChange> ParameterChanged;
-    protected ControllerTarget primaryTarget;
-    protected ControllerCatalog secondaryTarget;
-    protected ControllerCatalog tertiaryTarget;
+    protected ControllerTarget outputPort;
+    protected ControllerCatalog synthInputPort;
+    protected ControllerCatalog automationInputPort;
 
     /// <summary>
     /// Writes each patch of a bundle file to its own file in a folder.
     /// </summary>
-    /// <param name="SongName">The bundle file.</param>
-    /// <param name="ProgramID">The folder.</param>
+    /// <param name="bundleFileName">The bundle file.</param>
+    /// <param name="folder">The folder.</param>
     /// <returns>Enumeration of names and their patches.</returns>
-    public abstract IEnumerable<Tuple<string, Patch>> ExtractPagesToDirectory(string SongName, string ProgramID);
+    public abstract IEnumerable<Tuple<string, Patch>> ExtractBundleToDirectory(string bundleFileName, string folder);
 
     public ControllerBase()
     {
-        // Runs before _cache and _eventsQueue are created, so it must not use either.
-        _routingPolicy = GenerateRoutingPolicy();
-        _cache = new NameIndex();
+        // Runs before _automationTable and _eventsQueue are created, so it must not use either.
+        _model = CreateModel();
+        _automationTable = new NameIndex();
         // QueueCapacity is only the starting capacity; the queue grows past 200 if more parameters
         // are queued.
         _eventsQueue = new Queue<Parameter>(QueueCapacity);

@@ -102,13 +102,13 @@ public partial class FormBase : Form
         if (n != null)
         {
             var index = GetController().GetNameIndex()[(string)n.Tag];
-            GetController().SlideIndex(index);
+            GetController().SetHeldControllerNumber(index);
         }
     }
     protected virtual void HandleMouseUp(object sender, MouseEventArgs e) // CC: End.
     {
         // Mouse-up always sends 128, whichever control was pressed.
-        GetController().SlideIndex(128);
+        GetController().SetHeldControllerNumber(128);
     }
     protected virtual void OnShutdown()
     {

@@ -93,7 +93,7 @@ internal sealed class StatusLineBuilder
         // InvalidCastException.
         SynthMatrixController matrixController = (SynthMatrixController)controller;
         string programFormat = "Sound {0} {1}";
-        int programNumberValue = matrixController.ActiveBankNumber;
+        int programNumberValue = matrixController.ActiveProgramNumber;
         // For example, program 7 gives "Sound 007 " followed by the store text.
         string programNumber = string.Format(programFormat,
             programNumberValue.ToString("D3", CultureInfo.InvariantCulture), matrixController.GetActiveSoundBankName());

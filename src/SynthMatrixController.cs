@@ -42,7 +42,7 @@ internal sealed class SynthMatrixController : ControllerBase
         SyxUserMessageRequestPart1 = new SysExBytes(part1);
     }
 
-    public override Patch CreateStore()
+    public override Patch CreatePatch()
     {
         return new ModMatrixEditor();
     }
@@ -240,36 +240,36 @@ internal sealed class SynthMatrixController : ControllerBase
         // Only after every check passes is the bundle loaded into the model and sent to the synth.
         // The group cache is cleared last so that stale links are not applied.
         PatchReader objLoader = new BundleReader();
-        SaveToFile(strFilename, objLoader);
+        LoadFromFile(strFilename, objLoader);
         ResetCache();
     }
 
     /// <summary>
-    /// Writes each patch from a bundle to its own uniquely named sysex file in strFolder, and
+    /// Writes each patch from a bundle to its own uniquely named sysex file in folder, and
     /// returns the same patches to the caller.
     /// </summary>
-    public override IEnumerable<Tuple<string, Patch>> ExtractPagesToDirectory(string strVsitFileName, string strFolder)
+    public override IEnumerable<Tuple<string, Patch>> ExtractBundleToDirectory(string bundleFileName, string folder)
     {
         // Both paths must already exist; nothing is created here.
-        if (!File.Exists(strVsitFileName) || !Directory.Exists(strFolder))
+        if (!File.Exists(bundleFileName) || !Directory.Exists(folder))
         {
             throw new AppException("The specified arguments are incorrect or missing, or do not represent a file or a folder.");
         }
 
         BundleReader loader = new BundleReader();
 
-        ICollection<Tuple<string, Patch>> fxPatches = loader.LoadMulti(strVsitFileName);
+        ICollection<Tuple<string, Patch>> patches = loader.LoadMulti(bundleFileName);
 
         SysexFileFormat writer = new SysexFileFormat();
 
-        foreach (Tuple<string, Patch> tuple in fxPatches)
+        foreach (Tuple<string, Patch> tuple in patches)
         {
-            string strFxFileName = FileNameHelper.GenerateUniqueFileName(tuple.Item1, FileNameHelper.DefaultExtension, strFolder);
+            string fileName = FileNameHelper.GenerateUniqueFileName(tuple.Item1, FileNameHelper.DefaultExtension, folder);
 
-            writer.Save(Path.Combine(strFolder, strFxFileName), tuple.Item2);
+            writer.Save(Path.Combine(folder, fileName), tuple.Item2);
         }
 
-        return fxPatches;
+        return patches;
     }
 
     /// <summary>
@@ -362,7 +362,7 @@ internal sealed class SynthMatrixController : ControllerBase
                 }
 
                 // Re-selects the current program so that the synth shows what was just written.
-                ApplyProgram(ActiveBankNumber);
+                ApplyProgram(ActiveProgramNumber);
             }
         }
         catch (Exception exception)
@@ -377,9 +377,9 @@ internal sealed class SynthMatrixController : ControllerBase
 
     /// <summary>
     /// Same licence checks as ImportBundle, but the patch is then written to the file through
-    /// SysexFileFormat via LoadFromFile.
+    /// SysexFileFormat via SaveToFile.
     /// </summary>
-    public void LoadEncryptedPresets(string fileName)
+    public void SavePatchFile(string fileName)
     {
         byte[] basDecodedVsitFileContents;
         String msg;
@@ -542,7 +542,7 @@ internal sealed class SynthMatrixController : ControllerBase
         }
 
         PatchFileFormat loader = new SysexFileFormat();
-        LoadFromFile(fileName, loader);
+        SaveToFile(fileName, loader);
         ResetCache();
     }
 
@@ -550,13 +550,13 @@ internal sealed class SynthMatrixController : ControllerBase
     /// Loads a patch file into the model and pushes it to the synth. View updates stay off while
     /// the model changes, so the UI refreshes once.
     /// </summary>
-    public override void SaveToFile(string sFileName, PatchReader loader)
+    public override void LoadFromFile(string sFileName, PatchReader loader)
     {
         if (SettingsStore.GetSettings().SmartAllNotesOff)
             SendAllNotesOff();
 
         SetReceiveThreadsRunning();
-        EnableViewUpdates(false);
+        EnableViewEdits(false);
 
         loader.Load(sFileName, Model);
         ((ModMatrixEditor)Model).SetProgramIndex(((ModMatrixEditor)Model).GetBankIndex());
@@ -567,24 +567,24 @@ internal sealed class SynthMatrixController : ControllerBase
         foreach (Parameter p in Model.GetAllParameters().Values)
             p.SetDirty(false);
 
-        EnableViewUpdates(true);
+        EnableViewEdits(true);
         EnsureInitialized();
     }
 
     /// <summary>
-    /// Despite its name, this method randomizes the model from the given settings, renames it, and
-    /// sends the result the same way SaveToFile does.
+    /// Randomizes the model, keeping the values the settings give, renames it, and sends the result
+    /// the same way LoadFromFile does.
     /// </summary>
-    public override void LoadFromDictionary(Dictionary<string, string> hSynthSettings)
+    public override void Randomize(Dictionary<string, string> settings)
     {
         if (SettingsStore.GetSettings().SmartAllNotesOff)
             SendAllNotesOff();
 
         SetReceiveThreadsRunning();
         ResetCache();
-        EnableViewUpdates(false);
+        EnableViewEdits(false);
 
-        Model.Randomize(hSynthSettings);
+        Model.Randomize(settings);
         ((ModMatrixEditor)Model).RandomizeMatrix();
         Model.Rename("RANDOMIZED");
         ((ModMatrixEditor)Model).SetProgramIndex(((ModMatrixEditor)Model).GetBankIndex());
@@ -593,7 +593,7 @@ internal sealed class SynthMatrixController : ControllerBase
         foreach (Parameter p in Model.GetAllParameters().Values)
             p.SetDirty(false);
 
-        EnableViewUpdates(true);
+        EnableViewEdits(true);
         EnsureInitialized();
     }
 
@@ -776,7 +776,7 @@ internal sealed class SynthMatrixController : ControllerBase
         }
     }
 
-    public override int ActiveBankNumber
+    public override int ActiveProgramNumber
     {
         get { return ((ModMatrixEditor)Model).GetProgramIndex(); }
     }
@@ -1023,7 +1023,7 @@ internal sealed class SynthMatrixController : ControllerBase
             handler(this, new StatusArgs(kind));
     }
 
-    protected override void HandleReset(object sender, ControlEventArgs e)
+    protected override void HandleAutomationSysex(object sender, ControlEventArgs e)
     {
         RaiseStatus(StatusArgs.NodeInfo.ControllerActivity);
     }
@@ -1032,13 +1032,13 @@ internal sealed class SynthMatrixController : ControllerBase
     /// A mapped controller is scaled into each linked parameter's range. Unmapped controllers are
     /// forwarded to the synth after reverse lookup.
     /// </summary>
-    protected override void HandleControlMessage(object sender, ShortMessageEventArgs e)
+    protected override void HandleAutomationMessage(object sender, ShortMessageEventArgs e)
     {
         if (e.GetMessage().GetStatusType() == StatusType.ControlChange)
         {
             if (e.GetMessage().Data1() != this.IgnoredControllerNumber)
             {
-                List<string> CCpropertiesList = this.ActiveBank.GetCCPropertiesList(e.GetMessage().Data1());
+                List<string> CCpropertiesList = this.AutomationTable.GetCCPropertiesList(e.GetMessage().Data1());
                 if (CCpropertiesList != null)
                 {
                     for (int i = 0; i < CCpropertiesList.Count; i++)
@@ -1084,12 +1084,12 @@ internal sealed class SynthMatrixController : ControllerBase
         RaiseStatus(StatusArgs.NodeInfo.ControllerActivity);
     }
 
-    protected override void HandleResetAck(object sender, SystemEventArgs e)
+    protected override void HandleSynthRealtime(object sender, SystemEventArgs e)
     {
         RaiseStatus(StatusArgs.NodeInfo.SynthActivity);
     }
 
-    protected override void HandleProgramMessage(object sender, ShortMessageEventArgs e)
+    protected override void HandleSynthChannelMessage(object sender, ShortMessageEventArgs e)
     {
         if (e.GetMessage().GetStatusType() == StatusType.ProgramChange)
         {
@@ -1102,7 +1102,7 @@ internal sealed class SynthMatrixController : ControllerBase
         RaiseStatus(StatusArgs.NodeInfo.SynthActivity);
     }
 
-    protected override void HandleAck(object sender, ProgramEventArgs e)
+    protected override void HandleSynthSystemCommon(object sender, ProgramEventArgs e)
     {
         RaiseStatus(StatusArgs.NodeInfo.SynthActivity);
     }
@@ -1111,7 +1111,7 @@ internal sealed class SynthMatrixController : ControllerBase
     /// Messages are tested in this order, and the first match wins, so a patch dump is never
     /// treated as any of the shorter patterns below.
     /// </summary>
-    protected override void HandleSysexMessage(object sender, ControlEventArgs e)
+    protected override void HandleSynthSysex(object sender, ControlEventArgs e)
     {
         int screenNumber = -1;
         int screenPage = -1;
@@ -1133,14 +1133,14 @@ internal sealed class SynthMatrixController : ControllerBase
             if (HandleTransferMessage(e.Message, true) == false)
             {
                 SetReceiveThreadsRunning();
-                EnableViewUpdates(false);
+                EnableViewEdits(false);
 
                 ((ModMatrixEditor)Model).LoadFromBytes(e.Message.GetBytes());
                 foreach (Parameter pPROP in Model.GetAllParameters().Values)
                     pPROP.SetDirty(false);
                 RaisePresetSnapshot();
 
-                EnableViewUpdates(true);
+                EnableViewEdits(true);
                 EnsureInitialized();
             }
         }
@@ -1194,7 +1194,7 @@ internal sealed class SynthMatrixController : ControllerBase
             messageProcessed = true;
             Logger.WriteLine(this, TraceLevel.Info, string.Format("Received {0} message.", e.Message.ToString()));
 
-            EnableViewUpdates(false);
+            EnableViewEdits(false);
 
             IntParameter parameter = null;
             // Value changes are relative to the page currently shown on the panel, so panelState
@@ -1213,15 +1213,15 @@ internal sealed class SynthMatrixController : ControllerBase
                 RaiseParameterChanged(new ParameterChange(parameter.Name, parameter.Value));
             }
 
-            EnableViewUpdates(true);
+            EnableViewEdits(true);
         }
         else if (TryParseModulationEdit(e.Message, out modulationNumber, out command, out commandValue))
         {
             messageProcessed = true;
 
-            EnableViewUpdates(false);
+            EnableViewEdits(false);
             ApplyModulationEdit(modulationNumber, command, commandValue);
-            EnableViewUpdates(true);
+            EnableViewEdits(true);
         }
 
         if (messageProcessed)

@@ -64,7 +64,7 @@ public class ControllerTests : IDisposable
         Assert.Equal(new[] { "C0 05", "C0 06", "C0 05", "C0 04" }, standIn.Sent().Where(line => line.StartsWith("C0")).ToArray());
         Assert.Equal(new[] { "F0 10 02 00 00 05 F7", "F0 10 02 00 00 06 F7", "F0 10 02 00 00 05 F7", "F0 10 02 00 00 04 F7" },
             standIn.Sent().Where(line => line.StartsWith("F0 10 02 00 00")).ToArray());
-        Assert.Equal(4, controller.ActiveBankNumber);
+        Assert.Equal(4, controller.ActiveProgramNumber);
     }
 
     [Fact]
@@ -78,7 +78,7 @@ public class ControllerTests : IDisposable
         Assert.True(StandIn.Wait(() => snapshot != null));
         Assert.Equal(42, snapshot[EnvelopeParameter]);
         Assert.Equal(42, controller.GetParameter(EnvelopeParameter).Value);
-        Assert.Equal(9, controller.ActiveBankNumber);
+        Assert.Equal(9, controller.ActiveProgramNumber);
         Assert.False(controller.GetParameter(EnvelopeParameter).IsDirty());
     }
 
@@ -142,13 +142,13 @@ public class ControllerTests : IDisposable
         Assert.DoesNotContain("B0 07 40", standIn.Sent());
 
         // While the editor holds the control of controller 7, the automation input leaves it alone.
-        controller.SlideIndex(7);
+        controller.SetHeldControllerNumber(7);
         StandIn.Feed(standIn.AutomationInput, "B0 07 00", "B0 0B 01");
         Assert.True(standIn.WaitForSent(line => line == "B0 0B 01"));
         Assert.Equal(31, controller.GetParameter(EnvelopeParameter).Value);
 
         // A parameter mapped again to another controller leaves its old one.
-        controller.SlideIndex(128);
+        controller.SetHeldControllerNumber(128);
         controller.GetAutomationTable().Add(new ParameterEntry(EnvelopeParameter, 9));
         StandIn.Feed(standIn.AutomationInput, "B0 09 7F", "B0 07 00");
         Assert.True(StandIn.Wait(() => controller.GetParameter(SwitchParameter).Value == 0));
@@ -211,22 +211,22 @@ public class ControllerTests : IDisposable
     public void BundlesAndSysexFilesLoadAndSaveBehindTheirLicenceChecks()
     {
         Assert.Throws<LoadException>(() => controller.ImportBundle(standIn.Folder));
-        Assert.Throws<LoadException>(() => controller.LoadEncryptedPresets(standIn.Folder));
+        Assert.Throws<LoadException>(() => controller.SavePatchFile(standIn.Folder));
 
         string bundle = standIn.Folder + ".bundle";
         File.WriteAllText(bundle, string.Empty);
         File.WriteAllBytes(bundle, Enumerable.Range(1, 2).SelectMany(i => new ModMatrixEditor().SerializeToBytes().Select((b, j) => j == 4 || j == 5 ? (byte)i : b)).ToArray());
-        controller.SaveToFile(bundle, new BundleReader());
-        Assert.Equal(1, controller.ActiveBankNumber);
+        controller.LoadFromFile(bundle, new BundleReader());
+        Assert.Equal(1, controller.ActiveProgramNumber);
         Assert.Contains("C0 01", standIn.Sent());
 
-        IEnumerable<Tuple<string, Patch>> pages = controller.ExtractPagesToDirectory(bundle, standIn.Folder);
+        IEnumerable<Tuple<string, Patch>> pages = controller.ExtractBundleToDirectory(bundle, standIn.Folder);
         Assert.Equal(new[] { "001", "002" }, pages.Select(page => page.Item1).ToArray());
         Assert.Equal(2, Directory.GetFiles(standIn.Folder).Length);
 
         controller.SetParameter(MainParameter, 9);
         string saved = standIn.Folder + ".syx";
-        StandIn.Call(controller, "LoadFromFile", saved, new SysexFileFormat());
+        StandIn.Call(controller, "SaveToFile", saved, new SysexFileFormat());
         ModMatrixEditor reloaded = new ModMatrixEditor();
         new SysexFileFormat().Load(saved, reloaded);
         Assert.Equal(9, ((Parameter)reloaded.GetAllParameters()[MainParameter]).Value);

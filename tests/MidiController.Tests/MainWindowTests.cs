@@ -56,10 +56,10 @@ public class MainWindowTests : IDisposable
         Assert.Equal(string.Empty, StandIn.Field(status, "message"));
 
         StandIn.Call(knob, "OnMouseDown", Mouse(30));
-        Assert.Equal(7, StandIn.Field(controller, "_seqRateMin"));
+        Assert.Equal(7, StandIn.Field(controller, "_heldControllerNumber"));
         StandIn.Call(knob, "OnMouseMove", Mouse(10));
         StandIn.Call(knob, "OnMouseUp", Mouse(10));
-        Assert.Equal(128, StandIn.Field(controller, "_seqRateMin"));
+        Assert.Equal(128, StandIn.Field(controller, "_heldControllerNumber"));
 
         Assert.True(standIn.WaitForSent(line => line == "F0 10 02 0A 00 00 00 00 00 14 00 F7"));
         Assert.Contains("F0 10 02 0B 28 00 F7", standIn.Sent());
@@ -116,7 +116,7 @@ public class MainWindowTests : IDisposable
         Assert.True(controller.IsPolling());
         StandIn.Call(form, "OnClosing", new CancelEventArgs());
         Assert.False(controller.IsPolling());
-        Assert.Null(StandIn.Field(controller, "primaryTarget"));
-        Assert.Null(StandIn.Field(controller, "secondaryTarget"));
+        Assert.Null(StandIn.Field(controller, "outputPort"));
+        Assert.Null(StandIn.Field(controller, "synthInputPort"));
     }
 }
