@@ -196,12 +196,12 @@ internal sealed class ModMatrixEditor : Patch
     /// <summary>
     /// Changes a row's amount, kept within -63 to 63.
     /// </summary>
-    public void ApplyDestinationChange(int source, int amount, int destination, int row, ParameterChangedHandler handler)
+    public void ApplyAmountChange(int source, int amount, int destination, int row, ParameterChangedHandler handler)
     {
         SetRow(row, source, amount, rows[row - 1].Quantize, destination, handler);
     }
 
-    public void ApplyAmountChange(int source, int destination, int quantize, int row, ParameterChangedHandler handler)
+    public void ApplyQuantizeChange(int source, int destination, int quantize, int row, ParameterChangedHandler handler)
     {
         SetRow(row, source, rows[row - 1].Amount, quantize, destination, handler);
     }

@@ -52,7 +52,7 @@ internal sealed class SynthMatrixController : ControllerBase
     /// folder passes its checks; any failure there surfaces as a LoadException with an empty
     /// message.
     /// </summary>
-    public void ImportBundle(string strFilename)
+    public void ImportBundle(string bundleFileName)
     {
         byte[] basDecodedFxFileContents;
         string strErrorMessage;
@@ -240,7 +240,7 @@ internal sealed class SynthMatrixController : ControllerBase
         // Only after every check passes is the bundle loaded into the model and sent to the synth.
         // The group cache is cleared last so that stale links are not applied.
         PatchReader objLoader = new BundleReader();
-        LoadFromFile(strFilename, objLoader);
+        LoadFromFile(bundleFileName, objLoader);
         ResetCache();
     }
 
@@ -274,15 +274,15 @@ internal sealed class SynthMatrixController : ControllerBase
 
     /// <summary>
     /// Starts a dump request whose replies HandleTransferMessage collects. After 100 patches, each
-    /// patch is written as a separate file into vsitLibraryPath.
+    /// patch is written as a separate file into folder.
     /// </summary>
-    internal void StartDirectoryTransfer(string vsitLibraryPath)
+    internal void StartDirectoryTransfer(string folder)
     {
         if (IsConnected == false)
             throw new AppException("Unable to export the active AX-1 bank to the recovery cassette because no AX-1 device is connected on the '" + SettingsStore.GetSettings().SynthOutputDeviceName);
-        if (Directory.Exists(vsitLibraryPath) == false)
+        if (Directory.Exists(folder) == false)
         {
-            string strError = string.Format(CultureInfo.InvariantCulture, "The folder '{0}' does not exist.", vsitLibraryPath);
+            string strError = string.Format(CultureInfo.InvariantCulture, "The folder '{0}' does not exist.", folder);
             throw new AppException(strError);
         }
         // Only one transfer may run at a time, because both modes share the single transferState.
@@ -294,7 +294,7 @@ internal sealed class SynthMatrixController : ControllerBase
 
         // The state must be active before the request is sent, so that the first reply is already
         // captured by HandleTransferMessage.
-        transferState.SetActive(vsitLibraryPath, TransferState.TransferMode.ImportLibrary);
+        transferState.SetActive(folder, TransferState.TransferMode.ImportLibrary);
         try
         {
             SendDumpRequest();
@@ -336,14 +336,14 @@ internal sealed class SynthMatrixController : ControllerBase
     /// Sends every complete sysex message in the file one at a time. progress gets (index already
     /// sent, total), so it reports total - 1 at the end, never total.
     /// </summary>
-    internal void SendFileWithProgress(string sFileName, Action<int, int> progress)
+    internal void SendFileWithProgress(string fileName, Action<int, int> progress)
     {
-        if (!File.Exists(sFileName))
-            throw new AppException("The specified file does not exist: " + sFileName);
+        if (!File.Exists(fileName))
+            throw new AppException("The specified file does not exist: " + fileName);
 
         try
         {
-            using (BinaryReader reader = new BinaryReader(File.Open(sFileName, FileMode.Open, FileAccess.Read)))
+            using (BinaryReader reader = new BinaryReader(File.Open(fileName, FileMode.Open, FileAccess.Read)))
             {
                 StreamEnumeratorBase splitter = new StreamEnumeratorBase(reader.BaseStream);
                 List<byte[]> messages = new List<byte[]>(splitter);
@@ -371,7 +371,7 @@ internal sealed class SynthMatrixController : ControllerBase
             // invalid file.
             throw new AppException(string.Format(CultureInfo.InvariantCulture,
                 "The specified file '{0}' is invalid, unreadable or not correctly formatted for this synthesizer. Check your file and try again.\n\nDetailed error message: {1}",
-                sFileName, exception.Message, exception));
+                fileName, exception.Message, exception));
         }
     }
 
@@ -550,7 +550,7 @@ internal sealed class SynthMatrixController : ControllerBase
     /// Loads a patch file into the model and pushes it to the synth. View updates stay off while
     /// the model changes, so the UI refreshes once.
     /// </summary>
-    public override void LoadFromFile(string sFileName, PatchReader loader)
+    public override void LoadFromFile(string fileName, PatchReader loader)
     {
         if (SettingsStore.GetSettings().SmartAllNotesOff)
             SendAllNotesOff();
@@ -558,7 +558,7 @@ internal sealed class SynthMatrixController : ControllerBase
         SetReceiveThreadsRunning();
         EnableViewEdits(false);
 
-        loader.Load(sFileName, Model);
+        loader.Load(fileName, Model);
         ((ModMatrixEditor)Model).SetProgramIndex(((ModMatrixEditor)Model).GetBankIndex());
         SendPatchAndNotify(((ModMatrixEditor)Model).GetBankIndex());
 
@@ -599,14 +599,13 @@ internal sealed class SynthMatrixController : ControllerBase
 
     public override string GetVersionLabel()
     {
-        var generalAssy = System.Reflection.Assembly.GetEntryAssembly().GetName();
+        var assemblyName = System.Reflection.Assembly.GetEntryAssembly().GetName();
 
-        int synth = (generalAssy.Version.Major - 2011);
-        if (synth <= 0)
-            synth = 0;
+        int major = (assemblyName.Version.Major - 2011);
+        if (major <= 0)
+            major = 0;
 
-        string strv = String.Format("Synthesizer: {0}.{1}.{2}.{3}", synth, generalAssy.Version.Minor, generalAssy.Version.Build, generalAssy.Version.Revision);
-        return strv;
+        return String.Format("Synthesizer: {0}.{1}.{2}.{3}", major, assemblyName.Version.Minor, assemblyName.Version.Build, assemblyName.Version.Revision);
     }
 
     /// <summary>
@@ -639,15 +638,15 @@ internal sealed class SynthMatrixController : ControllerBase
     /// The frame is 5 header bytes, 80 text bytes and the closing F7, for 86 bytes in total. Text
     /// longer than 80 characters makes CopyTo throw. Shorter text leaves zero bytes.
     /// </summary>
-    private void SendDisplayText(string programHeader)
+    private void SendDisplayText(string text)
     {
         var syx = new byte[86];
-        var SyxPatchNameMessageHeader = new byte[] { 0xF0, 0x10, 0x02, 0x00, 0x01 };
+        var header = new byte[] { 0xF0, 0x10, 0x02, 0x00, 0x01 };
         // Byte 3 selects the synth model and must match the bytes used in the static request
         // messages.
-        SyxPatchNameMessageHeader[3] = SettingsStore.GetSettings().SynthTypeIsMatrix12 ? (byte)0x06 : (byte)0x05;
-        SyxPatchNameMessageHeader.CopyTo(syx, 0);
-        Encoding.ASCII.GetBytes(programHeader.ToUpperInvariant()).CopyTo(syx, 5);
+        header[3] = SettingsStore.GetSettings().SynthTypeIsMatrix12 ? (byte)0x06 : (byte)0x05;
+        header.CopyTo(syx, 0);
+        Encoding.ASCII.GetBytes(text.ToUpperInvariant()).CopyTo(syx, 5);
         syx[85] = 0xF7;
         Send(new SysExBytes(syx));
         Thread.Sleep(SysexThrottleDelay);
@@ -771,7 +770,7 @@ internal sealed class SynthMatrixController : ControllerBase
             Thread.Sleep(100);
             int screenNumber = 32;
             int screenPage = 0;
-            SendPatchModificationStatus(screenNumber, screenPage);
+            SendPageSelect(screenNumber, screenPage);
             panelState.SetCurrent(screenNumber, screenPage);
         }
     }
@@ -829,12 +828,12 @@ internal sealed class SynthMatrixController : ControllerBase
     /// CASSETTE is the fallback for a name that cannot be parsed, so both an unknown name and
     /// CASSETTE itself skip the sync.
     /// </summary>
-    internal void SetPageFromName(string strDisplayName)
+    internal void SetPageFromName(string pageName)
     {
         ModulationEnums.EnumPages selectedPage = ModulationEnums.EnumPages.CASSETTE;
         try
         {
-            selectedPage = (ModulationEnums.EnumPages)Enum.Parse(typeof(ModulationEnums.EnumPages), strDisplayName);
+            selectedPage = (ModulationEnums.EnumPages)Enum.Parse(typeof(ModulationEnums.EnumPages), pageName);
         }
         catch (Exception ex)
         {
@@ -849,10 +848,10 @@ internal sealed class SynthMatrixController : ControllerBase
     {
         int screenNumber, screenPage;
         panelState.GetCurrent(out screenNumber, out screenPage);
-        this.SendPatchModificationStatus(screenNumber, screenPage);
+        this.SendPageSelect(screenNumber, screenPage);
     }
 
-    private void SendPatchModificationStatus(int screenNumber, int screenPage)
+    private void SendPageSelect(int screenNumber, int screenPage)
     {
         byte[] syx = new byte[] { 0xF0, 0x10, 0x02, 0x0B, 0x00, 0x00, 0xF7 };
         syx[4] = (byte)screenNumber;
@@ -865,12 +864,12 @@ internal sealed class SynthMatrixController : ControllerBase
     }
 
     /// <summary>
-    /// fxID is 1-based; 0 or a value past the row count throws.
+    /// row is 1-based; 0 or a value past the row count throws.
     /// </summary>
-    internal IModulationSource GetModulation(int fxID)
+    internal IModulationSource GetModulation(int row)
     {
         ModMatrixEditor model = (ModMatrixEditor)Model;
-        return model.GetRows()[fxID - 1];
+        return model.GetRows()[row - 1];
     }
 
     public override string SoundBankName
@@ -881,13 +880,13 @@ internal sealed class SynthMatrixController : ControllerBase
         set
         {
             base.SoundBankName = value;
-            var definitiveSynthModel = new ModMatrixEditor();
+            var copy = new ModMatrixEditor();
 
-            definitiveSynthModel.LoadFromBytes(((ModMatrixEditor)Model).SerializeToBytes());
+            copy.LoadFromBytes(((ModMatrixEditor)Model).SerializeToBytes());
 
-            Send(new SysExBytes(definitiveSynthModel.SerializeToBytes()));
+            Send(new SysExBytes(copy.SerializeToBytes()));
 
-            ApplyProgram(definitiveSynthModel.GetProgramIndex());
+            ApplyProgram(copy.GetProgramIndex());
         }
     }
 
@@ -899,7 +898,7 @@ internal sealed class SynthMatrixController : ControllerBase
     {
         byte[] syx = new byte[] { 0xF0, 0x10, 0x02, 0x07, 0x00, 0xF7 };
         syx[4] = (byte)prog;
-        SysExBytes sysm = new SysExBytes(syx);
+        SysExBytes selectMessage = new SysExBytes(syx);
         if (IsConnected)
         {
             ModMatrixEditor copy = new ModMatrixEditor();
@@ -907,7 +906,7 @@ internal sealed class SynthMatrixController : ControllerBase
             copy.SetBankIndex(prog);
             Send(new SysExBytes(copy.SerializeToBytes()));
             Thread.Sleep(100);
-            Send(sysm);
+            Send(selectMessage);
             ApplyProgram(prog);
         }
     }
@@ -1038,26 +1037,26 @@ internal sealed class SynthMatrixController : ControllerBase
         {
             if (e.GetMessage().Data1() != this.IgnoredControllerNumber)
             {
-                List<string> CCpropertiesList = this.AutomationTable.GetCCPropertiesList(e.GetMessage().Data1());
-                if (CCpropertiesList != null)
+                List<string> names = this.AutomationTable.GetCCPropertiesList(e.GetMessage().Data1());
+                if (names != null)
                 {
-                    for (int i = 0; i < CCpropertiesList.Count; i++)
+                    for (int i = 0; i < names.Count; i++)
                     {
-                        string key = CCpropertiesList[i];
-                        Parameter controlPROPERTY = this.GetParameter(key);
-                        // RealVolume is the width of the range. For example, a range of -63..63
+                        string key = names[i];
+                        Parameter parameter = this.GetParameter(key);
+                        // width is the width of the range. For example, a range of -63..63
                         // gives 126, and Data2 = 64 gives (int)(64/127*126) - 63 = 0.
-                        double RealVolume = controlPROPERTY.Maximum + Math.Abs(controlPROPERTY.Minimum);
+                        double width = parameter.Maximum + Math.Abs(parameter.Minimum);
                         double d = e.GetMessage().Data2();
                         // For an on/off parameter with width 1, the upper half of the controller
                         // range (64 and above) snaps to full scale, so it reads as 1 instead of
                         // rounding down to 0.
-                        if ((RealVolume == 1.0) && (d > 63.0))
+                        if ((width == 1.0) && (d > 63.0))
                             d = 127.0;
-                        double midiControlChangeVolume = d / 127.0;
-                        int actualPropertyValue = (int)(midiControlChangeVolume * RealVolume) - Math.Abs(controlPROPERTY.Minimum);
-                        this.SetParameterValue(key, actualPropertyValue);
-                        this.RaiseParameterChanged(new ParameterChange(key, actualPropertyValue));
+                        double fraction = d / 127.0;
+                        int value = (int)(fraction * width) - Math.Abs(parameter.Minimum);
+                        this.SetParameterValue(key, value);
+                        this.RaiseParameterChanged(new ParameterChange(key, value));
                     }
                 }
                 else
@@ -1136,8 +1135,8 @@ internal sealed class SynthMatrixController : ControllerBase
                 EnableViewEdits(false);
 
                 ((ModMatrixEditor)Model).LoadFromBytes(e.Message.GetBytes());
-                foreach (Parameter pPROP in Model.GetAllParameters().Values)
-                    pPROP.SetDirty(false);
+                foreach (Parameter p in Model.GetAllParameters().Values)
+                    p.SetDirty(false);
                 RaisePresetSnapshot();
 
                 EnableViewEdits(true);
@@ -1199,9 +1198,9 @@ internal sealed class SynthMatrixController : ControllerBase
             IntParameter parameter = null;
             // Value changes are relative to the page currently shown on the panel, so panelState
             // must already be up to date.
-            int writable0, writable1;
-            panelState.GetCurrent(out writable0, out writable1);
-            parameter = FindParameter(writable0, writable1, parameterIndex);
+            int currentScreen, currentPage;
+            panelState.GetCurrent(out currentScreen, out currentPage);
+            parameter = FindParameter(currentScreen, currentPage, parameterIndex);
 
             if (parameter != null)
             {
@@ -1335,13 +1334,13 @@ internal sealed class SynthMatrixController : ControllerBase
                             }
                         case ModulationEnums.EnumModulationEditCommands.DIALVALUEAMOUNTOFCHANGE:
                             {
-                                model.ApplyDestinationChange((int)modulation.Source, modulation.Amount + value, (int)modulation.Destination, row + 1, null);
+                                model.ApplyAmountChange((int)modulation.Source, modulation.Amount + value, (int)modulation.Destination, row + 1, null);
                                 RaisePatchChanged(modulation, row + 1, UpdateKind.AmountChanged);
                                 break;
                             }
                         case ModulationEnums.EnumModulationEditCommands.SETQUANTIZE:
                             {
-                                model.ApplyAmountChange((int)modulation.Source, (int)modulation.Destination, value, row + 1, null);
+                                model.ApplyQuantizeChange((int)modulation.Source, (int)modulation.Destination, value, row + 1, null);
                                 RaisePatchChanged(modulation, row + 1, UpdateKind.DepthChanged);
                                 break;
                             }
@@ -1353,7 +1352,7 @@ internal sealed class SynthMatrixController : ControllerBase
                                 int currentSign = modulation.Amount < 0 ? -1 : 1;
                                 if (currentSign != requestedSign)
                                 {
-                                    model.ApplyDestinationChange((int)modulation.Source, modulation.Amount * -1, (int)modulation.Destination, row + 1, null);
+                                    model.ApplyAmountChange((int)modulation.Source, modulation.Amount * -1, (int)modulation.Destination, row + 1, null);
                                     RaisePatchChanged(modulation, row + 1, UpdateKind.AmountChanged);
                                 }
                                 break;
@@ -1361,14 +1360,14 @@ internal sealed class SynthMatrixController : ControllerBase
                         case ModulationEnums.EnumModulationEditCommands.SETUNSIGNEDVALUE:
                             {
                                 int currentSign = modulation.Amount < 0 ? -1 : 1;
-                                model.ApplyDestinationChange((int)modulation.Source, value * currentSign, (int)modulation.Destination, row + 1, null);
+                                model.ApplyAmountChange((int)modulation.Source, value * currentSign, (int)modulation.Destination, row + 1, null);
                                 RaisePatchChanged(modulation, row + 1, UpdateKind.AmountChanged);
                                 break;
                             }
                         case ModulationEnums.EnumModulationEditCommands.TOGGLEQUANTIZE:
                             {
                                 int quantize = modulation.Quantize == 1 ? 0 : 1;
-                                model.ApplyAmountChange((int)modulation.Source, (int)modulation.Destination, quantize, row + 1, null);
+                                model.ApplyQuantizeChange((int)modulation.Source, (int)modulation.Destination, quantize, row + 1, null);
                                 RaisePatchChanged(modulation, row + 1, UpdateKind.DepthChanged);
                                 break;
                             }
@@ -1395,7 +1394,7 @@ internal sealed class SynthMatrixController : ControllerBase
         }
     }
 
-    private bool TryParseModulationEdit(SysExBytes sysExMessageData, out int modulationNumber, out ModulationEnums.EnumModulationEditCommands command, out int value)
+    private bool TryParseModulationEdit(SysExBytes message, out int modulationNumber, out ModulationEnums.EnumModulationEditCommands command, out int value)
     {
         modulationNumber = 0;
         command = ModulationEnums.EnumModulationEditCommands.UNKNOWN;
@@ -1405,19 +1404,19 @@ internal sealed class SynthMatrixController : ControllerBase
 
         // The message needs at least 11 bytes: the header, the number at 5, the command at 7, and
         // the magnitude and direction at 9 and 10.
-        if (sysExMessageData.MessageLength < 11)
+        if (message.MessageLength < 11)
             return false;
 
         for (int index = 0; index < header.Length; ++index)
         {
-            if (header[index] != sysExMessageData.GetValue(index))
+            if (header[index] != message.GetValue(index))
                 return false;
         }
 
-        modulationNumber = sysExMessageData.GetValue(5);
-        command = (ModulationEnums.EnumModulationEditCommands)sysExMessageData.GetValue(7);
-        byte magnitude = sysExMessageData.GetValue(9);
-        byte direction = sysExMessageData.GetValue(10);
+        modulationNumber = message.GetValue(5);
+        command = (ModulationEnums.EnumModulationEditCommands)message.GetValue(7);
+        byte magnitude = message.GetValue(9);
+        byte direction = message.GetValue(10);
 
         // Negative values are sent as 128 minus their size with direction 1. For example,
         // magnitude 126 with direction 1 gives -2.
@@ -1434,7 +1433,6 @@ internal sealed class SynthMatrixController : ControllerBase
     /// </summary>
     private IntParameter FindParameter(int screenNumber, int screenPage, int parameterIndex)
     {
-        IntParameter returnValue = null;
         foreach (IntParameter parameter in Model.GetAllParameters().Values)
         {
             if (parameter.GetPart() == screenNumber && parameter.GetGroup() == screenPage && parameter.GetOffset() == parameterIndex)
@@ -1443,93 +1441,93 @@ internal sealed class SynthMatrixController : ControllerBase
 
         Logger.WriteLine(this, TraceLevel.Error, string.Format("No parameter found for page {0}, screen {1}, index {2}.",
             Enum.GetName(ModulationEnums.GetPagesType(), screenNumber), screenPage, parameterIndex));
-        return returnValue;
+        return null;
     }
 
-    private bool IsPatchDump(SysExBytes sysExMessageData)
+    private bool IsPatchDump(SysExBytes message)
     {
-        return HeaderMatchingReader.HasHeaderSignature(sysExMessageData.GetBytes());
+        return HeaderMatchingReader.HasHeaderSignature(message.GetBytes());
     }
 
-    private bool IsTransferMessage(SysExBytes sysExMessageData)
+    private bool IsTransferMessage(SysExBytes message)
     {
         // Byte 2 may be 2 or 4, and every other header byte must match exactly.
         int variablePosition = 2;
         var header = new byte[] { 0xF0, 0x10, 0x02, 0x01, 0x01 };
 
-        if (sysExMessageData.MessageLength < header.Length)
+        if (message.MessageLength < header.Length)
             return false;
 
         for (int index = 0; index < header.Length; index++)
         {
             if (index == variablePosition)
             {
-                if (sysExMessageData.GetValue(index) != 2 && sysExMessageData.GetValue(index) != 4)
+                if (message.GetValue(index) != 2 && message.GetValue(index) != 4)
                     return false;
             }
-            else if (sysExMessageData.GetValue(index) != header[index])
+            else if (message.GetValue(index) != header[index])
                 return false;
         }
 
         return true;
     }
 
-    private bool IsIncrementMessage(SysExBytes sysExMessageData)
+    private bool IsIncrementMessage(SysExBytes message)
     {
         var header = new byte[] { 0xF0, 0x10, 0x02, 0x0E, 0x04, 0xF7 };
 
-        if (sysExMessageData.MessageLength < header.Length)
+        if (message.MessageLength < header.Length)
             return false;
 
         for (int index = 0; index < header.Length; index++)
         {
-            if (sysExMessageData.GetValue(index) != header[index])
+            if (message.GetValue(index) != header[index])
                 return false;
         }
 
         return true;
     }
 
-    private bool IsDecrementMessage(SysExBytes sysExMessageData)
+    private bool IsDecrementMessage(SysExBytes message)
     {
         var header = new byte[] { 0xF0, 0x10, 0x02, 0x0E, 0x08, 0xF7 };
 
-        if (sysExMessageData.MessageLength < header.Length)
+        if (message.MessageLength < header.Length)
             return false;
 
         for (int index = 0; index < header.Length; index++)
         {
-            if (sysExMessageData.GetValue(index) != header[index])
+            if (message.GetValue(index) != header[index])
                 return false;
         }
 
         return true;
     }
 
-    private bool TryParsePageSelection(SysExBytes sysExMessageData, out int screenNumber, out int screenPage)
+    private bool TryParsePageSelection(SysExBytes message, out int screenNumber, out int screenPage)
     {
         screenNumber = -1;
         screenPage = -1;
         var p = new byte[] { 0xF0, 0x10, 0x02, 0x0B };
 
-        if (sysExMessageData.MessageLength < 6)
+        if (message.MessageLength < 6)
             return false;
 
         for (int index = 0; index < p.Length; index++)
         {
-            if (sysExMessageData.GetValue(index) != p[index])
+            if (message.GetValue(index) != p[index])
             {
                 return false;
             }
         }
 
-        screenNumber = sysExMessageData.GetValue(4);
-        screenPage = sysExMessageData.GetValue(5);
+        screenNumber = message.GetValue(4);
+        screenPage = message.GetValue(5);
 
         return true;
     }
 
-    private bool TryParseValueChange(SysExBytes sysExMessageData, out int parameterIndex, out int value, out bool isRelative)
+    private bool TryParseValueChange(SysExBytes message, out int parameterIndex, out int value, out bool isRelative)
     {
         var r = new byte[] { 0xF0, 0x10, 0x02, 0x0A, 0x00 };
 
@@ -1537,16 +1535,16 @@ internal sealed class SynthMatrixController : ControllerBase
         value = int.MinValue;
         isRelative = false;
 
-        if (sysExMessageData.MessageLength < 0xC)
+        if (message.MessageLength < 0xC)
             return false;
 
         for (int index = 0; index < r.Length; index++)
         {
-            if (sysExMessageData.GetValue(index) != r[index])
+            if (message.GetValue(index) != r[index])
                 return false;
         }
 
-        parameterIndex = sysExMessageData.GetValue(5);
+        parameterIndex = message.GetValue(5);
 
         byte direction = 0;
         byte magnitude = 0;
@@ -1565,13 +1563,13 @@ internal sealed class SynthMatrixController : ControllerBase
                 parameterIndex = parameterIndex - 16;
 
             isRelative = true;
-            magnitude = sysExMessageData.GetValue(7);
-            direction = sysExMessageData.GetValue(8);
+            magnitude = message.GetValue(7);
+            direction = message.GetValue(8);
         }
         else
         {
-            magnitude = sysExMessageData.GetValue(9);
-            direction = sysExMessageData.GetValue(10);
+            magnitude = message.GetValue(9);
+            direction = message.GetValue(10);
         }
 
         if (direction == 1)
@@ -1596,55 +1594,55 @@ internal sealed class SynthMatrixController : ControllerBase
     /// A change is in the same group when the first 4 characters match but the names differ. Names
     /// shorter than 4 characters throw.
     /// </summary>
-    internal Boolean IsSameGroupChange(string checksumName)
+    internal Boolean IsSameGroupChange(string controlName)
     {
-        bool bReturn = false;
+        bool result = false;
         if (lastControlName.Length != 0)
         {
-            if ((lastControlName.Substring(0, 4) == checksumName.Substring(0, 4)) && checksumName != lastControlName)
-                bReturn = true;
+            if ((lastControlName.Substring(0, 4) == controlName.Substring(0, 4)) && controlName != lastControlName)
+                result = true;
         }
         else
-            bReturn = false;
+            result = false;
 
-        return bReturn;
+        return result;
     }
 
     /// <summary>
     /// Copies values from the last touched control's group member into the matching members of
-    /// strControlChangeName. Only one character, at propNameLength, differs between the names.
+    /// controlName. Only one character, at digitPosition, differs between the names.
     /// </summary>
-    internal void ApplyLinkedValue(string strControlChangeName)
+    internal void ApplyLinkedValue(string controlName)
     {
-        if (IsSameGroupChange(strControlChangeName) == false)
+        if (IsSameGroupChange(controlName) == false)
             return;
 
-        int propNameLength = 0;
-        string strPropName;
-        if (strControlChangeName.StartsWith("fx_1") || strControlChangeName.StartsWith("fx_2"))
+        int digitPosition = 0;
+        string digit;
+        if (controlName.StartsWith("fx_1") || controlName.StartsWith("fx_2"))
         {
-            propNameLength = 4;
-            strPropName = lastControlName.Substring(propNameLength, 1);
+            digitPosition = 4;
+            digit = lastControlName.Substring(digitPosition, 1);
         }
-        else if (strControlChangeName.StartsWith("fx_delay1"))
+        else if (controlName.StartsWith("fx_delay1"))
         {
-            propNameLength = 6;
-            strPropName = lastControlName.Substring(propNameLength, 1);
+            digitPosition = 6;
+            digit = lastControlName.Substring(digitPosition, 1);
         }
-        else if (strControlChangeName.StartsWith("modmatrix"))
+        else if (controlName.StartsWith("modmatrix"))
         {
-            propNameLength = 5;
-            strPropName = lastControlName.Substring(propNameLength, 1);
+            digitPosition = 5;
+            digit = lastControlName.Substring(digitPosition, 1);
         }
         else
             return;
 
         foreach (IntParameter p in Model.GetAllParameters().Values)
         {
-            if (p.Name.StartsWith(strControlChangeName))
+            if (p.Name.StartsWith(controlName))
             {
-                string strNNameControlChangeName = String.Format("{0}{1}{2}", p.Name.Substring(0, propNameLength), strPropName, p.Name.Substring(propNameLength + 1));
-                IntParameter parameter = (IntParameter)Model.GetAllParameters()[strNNameControlChangeName];
+                string sourceName = String.Format("{0}{1}{2}", p.Name.Substring(0, digitPosition), digit, p.Name.Substring(digitPosition + 1));
+                IntParameter parameter = (IntParameter)Model.GetAllParameters()[sourceName];
                 p.Value = parameter.Value;
                 RaiseParameterChanged(new ParameterChange(p.Name, p.Value));
             }
@@ -1656,9 +1654,9 @@ internal sealed class SynthMatrixController : ControllerBase
         return lastControlName;
     }
 
-    internal void SetLastControlName(string checksumName)
+    internal void SetLastControlName(string controlName)
     {
-        lastControlName = checksumName;
+        lastControlName = controlName;
     }
 
     /// <summary>
@@ -1727,45 +1725,42 @@ internal sealed class SynthMatrixController : ControllerBase
     internal void SetParameter(int source, int amount, int destination, int row)
     {
         if (CanEdit())
-            ((ModMatrixEditor)Model).ApplyDestinationChange(source, amount, destination, row, new ModMatrixEditor.ParameterChangedHandler(RaiseParameterChanged));
+            ((ModMatrixEditor)Model).ApplyAmountChange(source, amount, destination, row, new ModMatrixEditor.ParameterChangedHandler(RaiseParameterChanged));
     }
 
     internal void SetParameterQuantized(int source, int destination, int quantize, int row)
     {
         if (CanEdit())
-            ((ModMatrixEditor)Model).ApplyAmountChange(source, destination, quantize, row, new ModMatrixEditor.ParameterChangedHandler(RaiseParameterChanged));
+            ((ModMatrixEditor)Model).ApplyQuantizeChange(source, destination, quantize, row, new ModMatrixEditor.ParameterChangedHandler(RaiseParameterChanged));
     }
 
-    internal bool IsDestinationAvailable(ModulationEnums.EnumModulationDestinations destination)
+    internal bool IsDestinationFull(ModulationEnums.EnumModulationDestinations destination)
     {
-        // This returns IsDestinationFull, so callers treat false as meaning the destination still
-        // has room.
         return ((ModMatrixEditor)Model).IsDestinationFull(destination);
     }
 
-    public bool CanEditSource(int fxID)
+    public bool CanEditSource(int row)
     {
-        IModulationSource fx = GetModulation(fxID);
-        bool canBeConnected = IsDestinationAvailable(fx.Destination);
+        IModulationSource modulation = GetModulation(row);
+        bool destinationFull = IsDestinationFull(modulation.Destination);
         // False only when the destination is full and this row has no source.
-        bool excludesSource = (canBeConnected == false || (canBeConnected == true && fx.Source != ModulationEnums.EnumModulationSourcesModMatrix.NONE));
-        return excludesSource;
+        return (destinationFull == false || (destinationFull == true && modulation.Source != ModulationEnums.EnumModulationSourcesModMatrix.NONE));
     }
 
-    internal IEnumerable<ModulationEnums.EnumModulationDestinations> GetAvailableDestinations(int fxID)
+    internal IEnumerable<ModulationEnums.EnumModulationDestinations> GetAvailableDestinations(int row)
     {
-        List<ModulationEnums.EnumModulationDestinations> arrConnectableDestinations = new List<ModulationEnums.EnumModulationDestinations>();
+        List<ModulationEnums.EnumModulationDestinations> destinations = new List<ModulationEnums.EnumModulationDestinations>();
 
-        IModulationSource fxSource = GetModulation(fxID);
+        IModulationSource modulation = GetModulation(row);
         foreach (ModulationEnums.EnumModulationDestinations destination in Enum.GetValues(ModulationEnums.GetDestinationsType()))
         {
             // A destination is offered when it has room, or when it is this row's own destination
             // even though it is full.
-            bool bRequiredInConnectableModList = IsDestinationAvailable(destination) == false || (IsDestinationAvailable(destination) == true && destination == fxSource.Destination);
-            if (bRequiredInConnectableModList)
-                arrConnectableDestinations.Add(destination);
+            bool available = IsDestinationFull(destination) == false || (IsDestinationFull(destination) == true && destination == modulation.Destination);
+            if (available)
+                destinations.Add(destination);
         }
-        return arrConnectableDestinations.AsEnumerable();
+        return destinations.AsEnumerable();
     }
 
     private static byte CalculateAXFXDataChecksum(byte byteToReverse)

@@ -91,8 +91,8 @@ public class ModelTests
         Assert.Equal(ModulationEnums.EnumModulationDestinations.LFO1, patch.GetRows()[5].Destination);
         Assert.Equal(0, patch.GetRows()[5].Number);
 
-        patch.ApplyDestinationChange(2, -80, envelope, 2, null);
-        patch.ApplyAmountChange(2, envelope, 1, 2, null);
+        patch.ApplyAmountChange(2, -80, envelope, 2, null);
+        patch.ApplyQuantizeChange(2, envelope, 1, 2, null);
         patch.ApplySourceChange(none, -63, 1, envelope, 3, null);
         Assert.Equal(-63, patch.GetRows()[1].Amount);
         Assert.Equal(1, patch.GetRows()[1].Quantize);
