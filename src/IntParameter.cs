@@ -27,7 +27,7 @@ internal class IntParameter : Parameter
   /// on first use.
   /// </summary>
   protected IntParameter(IntParameter intParameter)
-    : base((Parameter) intParameter)
+    : base(intParameter)
   {
     this.part = intParameter.GetPart();
     this.group = intParameter.GetGroup();
@@ -108,7 +108,7 @@ internal class IntParameter : Parameter
   /// <summary>
   /// Sets the value under the lock, then clears the dirty flag.
   /// </summary>
-  public void SetIndex(int value)
+  public void SetValueWithoutSending(int value)
   {
     bool lockTaken = false;
     try
@@ -129,7 +129,7 @@ internal class IntParameter : Parameter
   /// </summary>
   public void SetClampedValue(int value)
   {
-    this.SetIndex(System.Math.Max(this.Minimum, System.Math.Min(this.Maximum, value)));
+    this.SetValueWithoutSending(System.Math.Max(this.Minimum, System.Math.Min(this.Maximum, value)));
   }
 
   public int GetPart()
@@ -163,13 +163,13 @@ internal class IntParameter : Parameter
     {
       byte[] data = new byte[7]
       {
-        (byte) 240,
-        (byte) 16,
-        (byte) 2,
-        (byte) 11,
-        (byte) 0,
-        (byte) 0,
-        (byte) 247
+        240,
+        16,
+        2,
+        11,
+        0,
+        0,
+        247
       };
       data[4] = (byte) this.GetPart();
       data[5] = (byte) this.GetGroup();
@@ -193,6 +193,6 @@ internal class IntParameter : Parameter
 
   public override object Clone()
   {
-    return (object) new IntParameter(this);
+    return new IntParameter(this);
   }
 }

@@ -5,14 +5,13 @@
 internal sealed class ModRoutingParameter : IntParameter
 {
   /// <summary>
-  /// These are byte indices into Curve. The static group is unrelated to the group constructor
-  /// argument, which hides it inside the constructor.
+  /// These are byte indices into Curve.
   /// </summary>
-  private static readonly int group = 5;
-  private static readonly int command = 7;
-  private static readonly int source = 9;
+  private static readonly int amountIndex = 5;
+  private static readonly int commandIndex = 7;
+  private static readonly int sourceIndex = 9;
 
-  public ModRoutingParameter(string name, int part, int group, int minimum, int maximum, int initialValue, SysExBytes curve, int id) : base(name, part, group, minimum, maximum, initialValue, curve, id, (string) null)
+  public ModRoutingParameter(string name, int part, int group, int minimum, int maximum, int initialValue, SysExBytes curve, int id) : base(name, part, group, minimum, maximum, initialValue, curve, id, null)
   {
     // Starts clean, unlike PatchSlot, which starts dirty.
     this.SetDirty(false);
@@ -25,7 +24,7 @@ internal sealed class ModRoutingParameter : IntParameter
 
   public override object Clone()
   {
-    return (object) new ModRoutingParameter((IntParameter) this);
+    return new ModRoutingParameter(this);
   }
 
   /// <summary>
@@ -34,12 +33,12 @@ internal sealed class ModRoutingParameter : IntParameter
   /// </summary>
   public void SetAmount(int amount)
   {
-    this.Curve.SetByte(ModRoutingParameter.group, (byte) amount);
+    this.Curve.SetByte(ModRoutingParameter.amountIndex, (byte) amount);
   }
 
   public int GetAmount()
   {
-    return (int) this.Curve.GetByte(ModRoutingParameter.group);
+    return this.Curve.GetByte(ModRoutingParameter.amountIndex);
   }
 
   /// <summary>
@@ -48,10 +47,10 @@ internal sealed class ModRoutingParameter : IntParameter
   /// </summary>
   public override string ToString()
   {
-    ModulationEnums.EnumModulationSourcesModMatrix modulationSources = (ModulationEnums.EnumModulationSourcesModMatrix) this.Curve.GetByte(ModRoutingParameter.source);
+    ModulationEnums.EnumModulationSourcesModMatrix modulationSources = (ModulationEnums.EnumModulationSourcesModMatrix) this.Curve.GetByte(ModRoutingParameter.sourceIndex);
     // The destination comes from part and group, not from any byte of the curve.
     ModulationEnums.EnumModulationDestinations modDest = ModulationEnums.GetModDest(this.GetPart(), this.GetGroup());
-    ModulationEnums.EnumModulationEditCommands modulationEditCommands = (ModulationEnums.EnumModulationEditCommands) this.Curve.GetByte(ModRoutingParameter.command);
-    return (modulationEditCommands == ModulationEnums.EnumModulationEditCommands.MESSAGE || modulationEditCommands == ModulationEnums.EnumModulationEditCommands.CHANGESOURCE ? string.Format(StringResolver.ResolveString(-1191103471), (object) System.Enum.GetName(ModulationEnums.GetEnumPagesSource(), (object) (ModulationEnums.EnumPages) this.GetPart()), (object) this.GetGroup(), (object) System.Enum.GetName(ModulationEnums.GetEnumModulationEditCommandsSource(), (object) modulationEditCommands), (object) this.GetAmount(), (object) System.Enum.GetName(ModulationEnums.GetEnumModulationSourcesSource(), (object) modulationSources), (object) System.Enum.GetName(ModulationEnums.GetEnumModulationDestinationsSource(), (object) modDest), (object) this.Value, (object) this.Curve.ToString()) : string.Format(StringResolver.ResolveString(-1191103291), (object) System.Enum.GetName(ModulationEnums.GetEnumPagesSource(), (object) (ModulationEnums.EnumPages) this.GetPart()), (object) this.GetGroup(), (object) System.Enum.GetName(ModulationEnums.GetEnumModulationEditCommandsSource(), (object) modulationEditCommands), (object) this.GetAmount(), (object) System.Enum.GetName(ModulationEnums.GetEnumModulationDestinationsSource(), (object) modDest), (object) this.Value, (object) this.Curve.ToString()));
+    ModulationEnums.EnumModulationEditCommands modulationEditCommands = (ModulationEnums.EnumModulationEditCommands) this.Curve.GetByte(ModRoutingParameter.commandIndex);
+    return (modulationEditCommands == ModulationEnums.EnumModulationEditCommands.MESSAGE || modulationEditCommands == ModulationEnums.EnumModulationEditCommands.CHANGESOURCE ? string.Format(StringResolver.ResolveString(-1191103471), System.Enum.GetName(ModulationEnums.GetEnumPagesSource(), (ModulationEnums.EnumPages) this.GetPart()), this.GetGroup(), System.Enum.GetName(ModulationEnums.GetEnumModulationEditCommandsSource(), modulationEditCommands), this.GetAmount(), System.Enum.GetName(ModulationEnums.GetEnumModulationSourcesSource(), modulationSources), System.Enum.GetName(ModulationEnums.GetEnumModulationDestinationsSource(), modDest), this.Value, this.Curve.ToString()) : string.Format(StringResolver.ResolveString(-1191103291), System.Enum.GetName(ModulationEnums.GetEnumPagesSource(), (ModulationEnums.EnumPages) this.GetPart()), this.GetGroup(), System.Enum.GetName(ModulationEnums.GetEnumModulationEditCommandsSource(), modulationEditCommands), this.GetAmount(), System.Enum.GetName(ModulationEnums.GetEnumModulationDestinationsSource(), modDest), this.Value, this.Curve.ToString()));
   }
 }

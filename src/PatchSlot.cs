@@ -9,13 +9,13 @@ internal sealed class PatchSlot : Parameter
   private SysExBytes curve;
   private object curveLock = new object();
 
-  public PatchSlot(SysExBytes curve) : base(StringResolver.ResolveString(-1191103392), 0, 1, 1, curve, 0, (string) null)
+  public PatchSlot(SysExBytes curve) : base(StringResolver.ResolveString(-1191103392), 0, 1, 1, curve, 0, null)
   {
     SetDirty(true);
   }
 
   private PatchSlot(PatchSlot patchSlot)
-    : base((Parameter) patchSlot)
+    : base(patchSlot)
   {
     this.SetDirty(true);
   }
@@ -64,6 +64,6 @@ internal sealed class PatchSlot : Parameter
 
   public override object Clone()
   {
-    return (object) new PatchSlot(this);
+    return new PatchSlot(this);
   }
 }
