@@ -21,15 +21,15 @@ public sealed class ChannelState {
 	MessageFactory factory = new MessageFactory();
 
 	public ChannelState() {
-		int maxDevices = 16;
-		int maxValue = 128;
+		int channelCount = 16;
+		int noteCount = 128;
 
 		// The arrays are indexed [channel, note]. Sizes 16 and 128 cover every channel and data1
 		// value that ShortMessage accepts.
-		this.notes = new ShortMessage[maxDevices, maxValue];
-		this.sustain = new bool[maxDevices];
-		this.hold2 = new bool[maxDevices];
-		this.sostenuto = new bool[maxDevices];
+		this.notes = new ShortMessage[channelCount, noteCount];
+		this.sustain = new bool[channelCount];
+		this.hold2 = new bool[channelCount];
+		this.sostenuto = new bool[channelCount];
 	} // ChannelState
 
 	public void AddChangedHandler( EventHandler<CollectionEventArgs> handler ) {
@@ -54,31 +54,31 @@ public sealed class ChannelState {
 		} while ( eventHandler != comparand );
 	} // RemoveChangedHandler
 
-	public void ApplyMessage( ShortMessage eventData ) {
-		switch ( eventData.GetStatusType() ) {
+	public void ApplyMessage( ShortMessage message ) {
+		switch ( message.GetStatusType() ) {
 			case StatusType.NoteOn:
 				// A note-on with velocity 0 counts as a note-off, as the MIDI standard defines.
-				if ( eventData.Data2() > 0 ) {
-					this.notes[eventData.Channel(), eventData.Data1()] = eventData;
+				if ( message.Data2() > 0 ) {
+					this.notes[message.Channel(), message.Data1()] = message;
 				}
 				else {
-					this.notes[eventData.Channel(), eventData.Data1()] = null;
+					this.notes[message.Channel(), message.Data1()] = null;
 				}
 				break;
 			case StatusType.NoteOff:
-				this.notes[eventData.Channel(), eventData.Data1()] = null;
+				this.notes[message.Channel(), message.Data1()] = null;
 				break;
 			case StatusType.ControlChange:
-				switch ( eventData.Data1() ) {
+				switch ( message.Data1() ) {
 					case 64:
 						// Values 64 to 127 count as held, and values 0 to 63 as released.
-						this.sustain[eventData.Channel()] = eventData.Data2() > 63 ? true : false;
+						this.sustain[message.Channel()] = message.Data2() > 63;
 						break;
 					case 69:
-						this.hold2[eventData.Channel()] = eventData.Data2() > 63 ? true : false;
+						this.hold2[message.Channel()] = message.Data2() > 63;
 						break;
 					case 66:
-						this.sostenuto[eventData.Channel()] = eventData.Data2() > 63 ? true : false;
+						this.sostenuto[message.Channel()] = message.Data2() > 63;
 						break;
 					// Controller 65 is accepted but not tracked.
 					case 65:
@@ -94,50 +94,50 @@ public sealed class ChannelState {
 	/// </summary>
 	public void Snapshot() {
 		ArrayList messages = new ArrayList();
-		for ( int devIndex = 0; devIndex <= 15; devIndex++ ) {
+		for ( int channel = 0; channel <= 15; channel++ ) {
 			for ( int pitch = 0; pitch <= 127; pitch++ ) {
 				// note Off
-				if ( this.notes[devIndex, pitch] != null ) {
-					this.factory.SetChannel( devIndex );
+				if ( this.notes[channel, pitch] != null ) {
+					this.factory.SetChannel( channel );
 					// Nothing here sets data2, so it stays 0 from the factory constructor.
 					// Note-offs and pedal messages therefore carry value 0.
 					this.factory.SetStatusType( StatusType.NoteOff );
-					this.factory.SetData1( this.notes[devIndex, pitch].Data1() );
+					this.factory.SetData1( this.notes[channel, pitch].Data1() );
 					// Commit hands back a cached shared instance, so the same message object can
 					// appear in more than one snapshot.
 					this.factory.Commit();
 					messages.Add( this.factory.GetMessage() );
 					// Each entry is cleared as it is released, so a second Snapshot sends nothing
 					// for it.
-					this.notes[devIndex, pitch] = null;
+					this.notes[channel, pitch] = null;
 				}
 			}
-			if ( this.sustain[devIndex] ) {
+			if ( this.sustain[channel] ) {
 				// MIDI CCコントローラ#64 off
-				this.factory.SetChannel( devIndex );
+				this.factory.SetChannel( channel );
 				this.factory.SetStatusType( StatusType.ControlChange );
 				this.factory.SetData1( 64 );
 				this.factory.Commit();
 				messages.Add( this.factory.GetMessage() );
-				this.sustain[devIndex] = false;
+				this.sustain[channel] = false;
 			}
-			if ( this.hold2[devIndex] ) {
+			if ( this.hold2[channel] ) {
 				// MIDI CCコントローラ#69 off
-				this.factory.SetChannel( devIndex );
+				this.factory.SetChannel( channel );
 				this.factory.SetStatusType( StatusType.ControlChange );
 				this.factory.SetData1( 69 );
 				this.factory.Commit();
 				messages.Add( this.factory.GetMessage() );
-				this.hold2[devIndex] = false;
+				this.hold2[channel] = false;
 			}
-			if ( this.sostenuto[devIndex] ) {
+			if ( this.sostenuto[channel] ) {
 				// MIDI CCコントローラ#66 off
-				this.factory.SetChannel( devIndex );
+				this.factory.SetChannel( channel );
 				this.factory.SetStatusType( StatusType.ControlChange );
 				this.factory.SetData1( 66 );
 				this.factory.Commit();
 				messages.Add( this.factory.GetMessage() );
-				this.sostenuto[devIndex] = false;
+				this.sostenuto[channel] = false;
 			}
 		}
 
@@ -148,13 +148,13 @@ public sealed class ChannelState {
 	/// Clears all state without producing any release messages.
 	/// </summary>
 	public void Reset() {
-		for ( int devIndex = 0; devIndex <= 15; devIndex++ ) {
+		for ( int channel = 0; channel <= 15; channel++ ) {
 			for ( int pitch = 0; pitch <= 127; pitch++ ) {
-				this.notes[devIndex, pitch] = null;
+				this.notes[channel, pitch] = null;
 			}
-			this.sustain[devIndex] = false;
-			this.hold2[devIndex] = false;
-			this.sostenuto[devIndex] = false;
+			this.sustain[channel] = false;
+			this.hold2[channel] = false;
+			this.sostenuto[channel] = false;
 		}
 	} // Reset
 

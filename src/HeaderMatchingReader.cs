@@ -15,21 +15,21 @@ sealed class HeaderMatchingReader : StreamEnumeratorBase {
 	/// Moves to next.
 	/// </summary>
 	public override bool MoveNext() {
-		bool flag = false;
+		bool found = false;
 		// Items that do not match are skipped, and false comes back once the base runs out without
 		// a match.
-		while ( !flag && base.MoveNext() )
-			flag = HasHeaderSignature( this.Current );
-		return flag;
+		while ( !found && base.MoveNext() )
+			found = HasHeaderSignature( this.Current );
+		return found;
 	} // MoveNext
 
-	public static bool HasHeaderSignature( byte[] trackData ) {
+	public static bool HasHeaderSignature( byte[] data ) {
 		// A shorter item cannot match, and this check keeps the loop below within bounds.
-		if ( trackData.Length < PatchData.HeaderSignature.Length ) {
+		if ( data.Length < PatchData.HeaderSignature.Length ) {
 			return false;
 		}
 		for ( int index = 0; index < PatchData.HeaderSignature.Length; ++index ) {
-			if ( (int)trackData[index] != (int)PatchData.HeaderSignature[index] ) {
+			if ( data[index] != PatchData.HeaderSignature[index] ) {
 				return false;
 			}
 		}

@@ -21,19 +21,19 @@ public sealed class MidiEventRouter
   /// </summary>
   public void AddChannelHandler(EventHandler<ShortMessageEventArgs> handler)
   {
-    bool flag;
+    bool retry;
     do
     {
-      EventHandler<ShortMessageEventArgs> handler1 = channelEvent;
+      EventHandler<ShortMessageEventArgs> current = channelEvent;
       // Combine builds a new delegate. The old list is never changed, so a raise already holding
       // it is unaffected.
-      EventHandler<ShortMessageEventArgs> obj1 = (EventHandler<ShortMessageEventArgs>) Delegate.Combine((Delegate) handler1, (Delegate) handler);
-      EventHandler<ShortMessageEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ShortMessageEventArgs>>(ref channelEvent, obj1, handler1);
+      EventHandler<ShortMessageEventArgs> updated = (EventHandler<ShortMessageEventArgs>) Delegate.Combine(current, handler);
+      EventHandler<ShortMessageEventArgs> previous = Interlocked.CompareExchange<EventHandler<ShortMessageEventArgs>>(ref channelEvent, updated, current);
       // Compared by reference. The swap took effect only if the field still held the snapshot read
       // above.
-      flag = (object) obj2 != (object) handler1;
+      retry = (object) previous != (object) current;
     }
-    while (flag);
+    while (retry);
   }
 
   /// <summary>
@@ -42,15 +42,15 @@ public sealed class MidiEventRouter
   /// </summary>
   public void RemoveChannelHandler(EventHandler<ShortMessageEventArgs> handler)
   {
-    bool flag;
+    bool retry;
     do
     {
-      EventHandler<ShortMessageEventArgs> handler1 = channelEvent;
-      EventHandler<ShortMessageEventArgs> obj1 = (EventHandler<ShortMessageEventArgs>) Delegate.Remove((Delegate) handler1, (Delegate) handler);
-      EventHandler<ShortMessageEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ShortMessageEventArgs>>(ref channelEvent, obj1, handler1);
-      flag = (object) obj2 != (object) handler1;
+      EventHandler<ShortMessageEventArgs> current = channelEvent;
+      EventHandler<ShortMessageEventArgs> updated = (EventHandler<ShortMessageEventArgs>) Delegate.Remove(current, handler);
+      EventHandler<ShortMessageEventArgs> previous = Interlocked.CompareExchange<EventHandler<ShortMessageEventArgs>>(ref channelEvent, updated, current);
+      retry = (object) previous != (object) current;
     }
-    while (flag);
+    while (retry);
   }
 
   /// <summary>
@@ -59,106 +59,106 @@ public sealed class MidiEventRouter
   /// </summary>
   public void AddChannelHandler(EventHandler<ControlEventArgs> handler)
   {
-    bool flag;
+    bool retry;
     do
     {
-      EventHandler<ControlEventArgs> handler1 = controlEvent;
-      EventHandler<ControlEventArgs> obj1 = (EventHandler<ControlEventArgs>) Delegate.Combine((Delegate) handler1, (Delegate) handler);
-      EventHandler<ControlEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ControlEventArgs>>(ref controlEvent, obj1, handler1);
-      flag = (object) obj2 != (object) handler1;
+      EventHandler<ControlEventArgs> current = controlEvent;
+      EventHandler<ControlEventArgs> updated = (EventHandler<ControlEventArgs>) Delegate.Combine(current, handler);
+      EventHandler<ControlEventArgs> previous = Interlocked.CompareExchange<EventHandler<ControlEventArgs>>(ref controlEvent, updated, current);
+      retry = (object) previous != (object) current;
     }
-    while (flag);
+    while (retry);
   }
 
   public void RemoveChannelHandler(EventHandler<ControlEventArgs> handler)
   {
-    bool flag;
+    bool retry;
     do
     {
-      EventHandler<ControlEventArgs> handler1 = controlEvent;
-      EventHandler<ControlEventArgs> obj1 = (EventHandler<ControlEventArgs>) Delegate.Remove((Delegate) handler1, (Delegate) handler);
-      EventHandler<ControlEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ControlEventArgs>>(ref controlEvent, obj1, handler1);
-      flag = (object) obj2 != (object) handler1;
+      EventHandler<ControlEventArgs> current = controlEvent;
+      EventHandler<ControlEventArgs> updated = (EventHandler<ControlEventArgs>) Delegate.Remove(current, handler);
+      EventHandler<ControlEventArgs> previous = Interlocked.CompareExchange<EventHandler<ControlEventArgs>>(ref controlEvent, updated, current);
+      retry = (object) previous != (object) current;
     }
-    while (flag);
+    while (retry);
   }
 
   public void AddChannelHandler(EventHandler<ProgramEventArgs> handler)
   {
-    bool flag;
+    bool retry;
     do
     {
-      EventHandler<ProgramEventArgs> handler1 = programEvent;
-      EventHandler<ProgramEventArgs> obj1 = (EventHandler<ProgramEventArgs>) Delegate.Combine((Delegate) handler1, (Delegate) handler);
-      EventHandler<ProgramEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ProgramEventArgs>>(ref programEvent, obj1, handler1);
-      flag = (object) obj2 != (object) handler1;
+      EventHandler<ProgramEventArgs> current = programEvent;
+      EventHandler<ProgramEventArgs> updated = (EventHandler<ProgramEventArgs>) Delegate.Combine(current, handler);
+      EventHandler<ProgramEventArgs> previous = Interlocked.CompareExchange<EventHandler<ProgramEventArgs>>(ref programEvent, updated, current);
+      retry = (object) previous != (object) current;
     }
-    while (flag);
+    while (retry);
   }
 
   public void RemoveChannelHandler(EventHandler<ProgramEventArgs> handler)
   {
-    bool flag;
+    bool retry;
     do
     {
-      EventHandler<ProgramEventArgs> handler1 = programEvent;
-      EventHandler<ProgramEventArgs> obj1 = (EventHandler<ProgramEventArgs>) Delegate.Remove((Delegate) handler1, (Delegate) handler);
-      EventHandler<ProgramEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<ProgramEventArgs>>(ref programEvent, obj1, handler1);
-      flag = (object) obj2 != (object) handler1;
+      EventHandler<ProgramEventArgs> current = programEvent;
+      EventHandler<ProgramEventArgs> updated = (EventHandler<ProgramEventArgs>) Delegate.Remove(current, handler);
+      EventHandler<ProgramEventArgs> previous = Interlocked.CompareExchange<EventHandler<ProgramEventArgs>>(ref programEvent, updated, current);
+      retry = (object) previous != (object) current;
     }
-    while (flag);
+    while (retry);
   }
 
   public void AddChannelHandler(EventHandler<SystemEventArgs> handler)
   {
-    bool flag;
+    bool retry;
     do
     {
-      EventHandler<SystemEventArgs> handler1 = systemEvent;
-      EventHandler<SystemEventArgs> obj1 = (EventHandler<SystemEventArgs>) Delegate.Combine((Delegate) handler1, (Delegate) handler);
-      EventHandler<SystemEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<SystemEventArgs>>(ref systemEvent, obj1, handler1);
-      flag = (object) obj2 != (object) handler1;
+      EventHandler<SystemEventArgs> current = systemEvent;
+      EventHandler<SystemEventArgs> updated = (EventHandler<SystemEventArgs>) Delegate.Combine(current, handler);
+      EventHandler<SystemEventArgs> previous = Interlocked.CompareExchange<EventHandler<SystemEventArgs>>(ref systemEvent, updated, current);
+      retry = (object) previous != (object) current;
     }
-    while (flag);
+    while (retry);
   }
 
   public void RemoveChannelHandler(EventHandler<SystemEventArgs> handler)
   {
-    bool flag;
+    bool retry;
     do
     {
-      EventHandler<SystemEventArgs> handler1 = systemEvent;
-      EventHandler<SystemEventArgs> obj1 = (EventHandler<SystemEventArgs>) Delegate.Remove((Delegate) handler1, (Delegate) handler);
-      EventHandler<SystemEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<SystemEventArgs>>(ref systemEvent, obj1, handler1);
-      flag = (object) obj2 != (object) handler1;
+      EventHandler<SystemEventArgs> current = systemEvent;
+      EventHandler<SystemEventArgs> updated = (EventHandler<SystemEventArgs>) Delegate.Remove(current, handler);
+      EventHandler<SystemEventArgs> previous = Interlocked.CompareExchange<EventHandler<SystemEventArgs>>(ref systemEvent, updated, current);
+      retry = (object) previous != (object) current;
     }
-    while (flag);
+    while (retry);
   }
 
   public void AddChannelHandler(EventHandler<RealtimeEventArgs> handler)
   {
-    bool flag;
+    bool retry;
     do
     {
-      EventHandler<RealtimeEventArgs> handler1 = realtimeEvent;
-      EventHandler<RealtimeEventArgs> obj1 = (EventHandler<RealtimeEventArgs>) Delegate.Combine((Delegate) handler1, (Delegate) handler);
-      EventHandler<RealtimeEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<RealtimeEventArgs>>(ref realtimeEvent, obj1, handler1);
-      flag = (object) obj2 != (object) handler1;
+      EventHandler<RealtimeEventArgs> current = realtimeEvent;
+      EventHandler<RealtimeEventArgs> updated = (EventHandler<RealtimeEventArgs>) Delegate.Combine(current, handler);
+      EventHandler<RealtimeEventArgs> previous = Interlocked.CompareExchange<EventHandler<RealtimeEventArgs>>(ref realtimeEvent, updated, current);
+      retry = (object) previous != (object) current;
     }
-    while (flag);
+    while (retry);
   }
 
   public void RemoveChannelHandler(EventHandler<RealtimeEventArgs> handler)
   {
-    bool flag;
+    bool retry;
     do
     {
-      EventHandler<RealtimeEventArgs> handler1 = realtimeEvent;
-      EventHandler<RealtimeEventArgs> obj1 = (EventHandler<RealtimeEventArgs>) Delegate.Remove((Delegate) handler1, (Delegate) handler);
-      EventHandler<RealtimeEventArgs> obj2 = Interlocked.CompareExchange<EventHandler<RealtimeEventArgs>>(ref realtimeEvent, obj1, handler1);
-      flag = (object) obj2 != (object) handler1;
+      EventHandler<RealtimeEventArgs> current = realtimeEvent;
+      EventHandler<RealtimeEventArgs> updated = (EventHandler<RealtimeEventArgs>) Delegate.Remove(current, handler);
+      EventHandler<RealtimeEventArgs> previous = Interlocked.CompareExchange<EventHandler<RealtimeEventArgs>>(ref realtimeEvent, updated, current);
+      retry = (object) previous != (object) current;
     }
-    while (flag);
+    while (retry);
   }
 
   /// <summary>
@@ -226,7 +226,7 @@ public sealed class MidiEventRouter
     EventHandler<ShortMessageEventArgs> handler = channelEvent;
     if (handler == null)
       return;
-    handler((object) this, e);
+    handler(this, e);
   }
 
   protected void RaiseControl(ControlEventArgs e)
@@ -234,7 +234,7 @@ public sealed class MidiEventRouter
     EventHandler<ControlEventArgs> handler = controlEvent;
     if (handler == null)
       return;
-    handler((object) this, e);
+    handler(this, e);
   }
 
   protected void RaiseProgram(ProgramEventArgs e)
@@ -242,7 +242,7 @@ public sealed class MidiEventRouter
     EventHandler<ProgramEventArgs> handler = programEvent;
     if (handler == null)
       return;
-    handler((object) this, e);
+    handler(this, e);
   }
 
   protected void RaiseSystem(SystemEventArgs e)
@@ -250,7 +250,7 @@ public sealed class MidiEventRouter
     EventHandler<SystemEventArgs> handler = systemEvent;
     if (handler == null)
       return;
-    handler((object) this, e);
+    handler(this, e);
   }
 
   protected void RaiseRealtime(RealtimeEventArgs e)
@@ -258,6 +258,6 @@ public sealed class MidiEventRouter
     EventHandler<RealtimeEventArgs> handler = realtimeEvent;
     if (handler == null)
       return;
-    handler((object) this, e);
+    handler(this, e);
   }
 }

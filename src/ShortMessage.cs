@@ -130,7 +130,7 @@ public sealed class ShortMessage : PackedMessage {
 
 	public override MessageData MessageType {
 		get {
-			return (MessageData)0x0;
+			return MessageData.Channel;
 		}
 	} // MessageType
 

@@ -18,6 +18,6 @@ public sealed class SysExEventArgs : EventArgs
   /// </summary>
   public ICollection GetData()
   {
-    return (ICollection) data;
+    return data;
   }
 }
