@@ -11,7 +11,7 @@ using Dordarix.MidiController.Service;
 public partial class FormBase : Form
 {
     private ParameterEntry _entry;
-    private string _appName = string.Empty;
+    private string _caption = string.Empty;
     private Dictionary<string, Control> _controlsMap = new Dictionary<string, Control>();
 
     /// <summary>
@@ -29,11 +29,11 @@ public partial class FormBase : Form
 
     protected virtual string GetCaption()
     {
-        return _appName;
+        return _caption;
     }
     protected virtual void SetCaption(string value)
     {
-        _appName = value;
+        _caption = value;
     }
     protected virtual Dictionary<string, Control> GetControlMap()
     {
@@ -52,19 +52,19 @@ public partial class FormBase : Form
         if (b != null)
         {
             var tag = (string)n.Tag;
-            var route = GetController().FindParameter(tag);
-            if (route == null)
+            var parameter = GetController().FindParameter(tag);
+            if (parameter == null)
             {
                 // A tag containing "_OT" that has no parameter is retried with "_MR" in its place.
                 tag = tag.Replace("_OT", "_MR");
-                route = GetController().FindParameter(tag);
+                parameter = GetController().FindParameter(tag);
             }
-            if (route != null)
+            if (parameter != null)
             {
-                b.Minimum = route.Minimum;
-                b.Maximum = route.Maximum;
-                b.Divisor = route.Divisor;
-                b.Value = route.Value;
+                b.Minimum = parameter.Minimum;
+                b.Maximum = parameter.Maximum;
+                b.Divisor = parameter.Divisor;
+                b.Value = parameter.Value;
                 // Keyed by the name the control is bound under, which change notifications carry.
                 // Dictionary.Add throws if two controls share a name.
                 GetControlMap().Add(tag, n);
@@ -84,12 +84,12 @@ public partial class FormBase : Form
         GetController().ParameterChanged -= new EventHandler<ControllerBase.ParameterChange>(OnParameterChanged);
         GetControlMap().Clear();
     }
-    protected virtual void SetParameterValue(string action, int vel)
+    protected virtual void SetParameterValue(string name, int value)
     {
         // Controller errors are logged as warnings and not rethrown.
         try
         {
-            GetController().SetParameter(action, vel);
+            GetController().SetParameter(name, value);
         }
         catch (Exception ex)
         {
@@ -101,8 +101,8 @@ public partial class FormBase : Form
         var n = (Control)sender;
         if (n != null)
         {
-            var index = GetController().GetNameIndex()[(string)n.Tag];
-            GetController().SetHeldControllerNumber(index);
+            var number = GetController().GetNameIndex()[(string)n.Tag];
+            GetController().SetHeldControllerNumber(number);
         }
     }
     protected virtual void HandleMouseUp(object sender, MouseEventArgs e) // CC: End.

@@ -1037,7 +1037,7 @@ internal sealed class SynthMatrixController : ControllerBase
         {
             if (e.GetMessage().Data1() != this.IgnoredControllerNumber)
             {
-                List<string> names = this.AutomationTable.GetCCPropertiesList(e.GetMessage().Data1());
+                List<string> names = this.AutomationTable.GetNamesForValue(e.GetMessage().Data1());
                 if (names != null)
                 {
                     for (int i = 0; i < names.Count; i++)

@@ -20,7 +20,7 @@ public sealed partial class NameIndex : ICollection<ParameterEntry>, IEnumerator
     /// <summary>
     /// A reverse lookup table of values to entry names.
     /// </summary>
-    private Dictionary<int, List<string>> _ProgramTimeCache;
+    private Dictionary<int, List<string>> _namesByValue;
     
     /// <summary>
     /// A cache from entry name to value lookups.
@@ -38,7 +38,7 @@ public sealed partial class NameIndex : ICollection<ParameterEntry>, IEnumerator
     public NameIndex()
     {
         // 128 is only the starting size; both dictionaries grow as entries are added.
-        _ProgramTimeCache = new Dictionary<int, List<string>>(128);
+        _namesByValue = new Dictionary<int, List<string>>(128);
         // Reverse lookup dictionary of { value : name(s) }
 
         _recordsCache = new Dictionary<string, int>(128);
@@ -67,13 +67,13 @@ public sealed partial class NameIndex : ICollection<ParameterEntry>, IEnumerator
 
             List<string> records;
             // Several names may share one value, so each value maps to a list of names.
-            if (_ProgramTimeCache.TryGetValue(record.Value, out records))
+            if (_namesByValue.TryGetValue(record.Value, out records))
                 records.Add(record.Name);
             else
             {
                 var newRecords = new List<string>();
                 newRecords.Add(record.Name);
-                _ProgramTimeCache.Add(record.Value, newRecords);
+                _namesByValue.Add(record.Value, newRecords);
             }
         }
     }
@@ -86,7 +86,7 @@ public sealed partial class NameIndex : ICollection<ParameterEntry>, IEnumerator
         lock(_lock)
         {
             _recordsCache.Clear();
-            _ProgramTimeCache.Clear();
+            _namesByValue.Clear();
         }
     }
 
@@ -122,8 +122,7 @@ public sealed partial class NameIndex : ICollection<ParameterEntry>, IEnumerator
         {
             lock (_lock)
             {
-                var cnt = _recordsCache.Count;
-                return cnt;
+                return _recordsCache.Count;
             }
         }
     }
@@ -158,7 +157,7 @@ public sealed partial class NameIndex : ICollection<ParameterEntry>, IEnumerator
                 value = record.Value;
             _recordsCache.Remove(record.Name);
             List<string> records;
-            if (_ProgramTimeCache.TryGetValue(value, out records))
+            if (_namesByValue.TryGetValue(value, out records))
                 records.Remove(record.Name);
             return true;
         }
@@ -208,12 +207,12 @@ public sealed partial class NameIndex : ICollection<ParameterEntry>, IEnumerator
     /// <summary>
     /// The names of the entries with this value, or null when there are none.
     /// </summary>
-    public List<string> GetCCPropertiesList(int value)
+    public List<string> GetNamesForValue(int value)
     {
         lock (_lock)
         {
             List<string> records;
-            return _ProgramTimeCache.TryGetValue(value, out records) && records.Count > 0 ? new List<string>(records) : null;
+            return _namesByValue.TryGetValue(value, out records) && records.Count > 0 ? new List<string>(records) : null;
         }
     }
 
@@ -242,12 +241,11 @@ public sealed partial class NameIndex : ICollection<ParameterEntry>, IEnumerator
     {
         lock(_lock)
         {
-            var _recordsFlag = false;
-            var _isMoved = _recordsEnumerator.MoveNext();
+            var moved = _recordsEnumerator.MoveNext();
 
             // After the last entry, _record becomes null, so Current returns null once the
             // traversal ends.
-            if (_isMoved)
+            if (moved)
             {
                 // Created on the first successful move and then reused for every later entry.
                 if (_record == null) 
@@ -258,7 +256,7 @@ public sealed partial class NameIndex : ICollection<ParameterEntry>, IEnumerator
             else
                 _record = null;
 
-            return _recordsFlag = _isMoved; 
+            return moved;
         }
     }
 
