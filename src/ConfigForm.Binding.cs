@@ -4,11 +4,11 @@ internal sealed partial class ConfigForm : FormBase
     {
         get
         {
-            if (this.controllerService == null)
+            if (this.synthController == null)
             {
-                this.controllerService = new SynthMatrixController();
+                this.synthController = new SynthMatrixController();
             }
-            return this.controllerService;
+            return this.synthController;
         }
     }
 
@@ -26,8 +26,8 @@ internal sealed partial class ConfigForm : FormBase
     {
         // Both maps are emptied before indexing, so running this again does not throw on duplicate
         // keys.
-        this.radioButtonsByTag.Clear();
-        this.knobsByTag.Clear();
+        this.radioButtonsByName.Clear();
+        this.knobsByName.Clear();
         this.ForEachControl(new System.Action<System.Windows.Forms.Control, object>(this.IndexControl), null);
     }
 
@@ -41,12 +41,12 @@ internal sealed partial class ConfigForm : FormBase
         {
             // Dictionary.Add throws on a duplicate name, so names must be unique across the whole
             // control tree.
-            this.radioButtonsByTag.Add(radioButton.Name, radioButton);
+            this.radioButtonsByName.Add(radioButton.Name, radioButton);
             return;
         }
         if (knob != null)
         {
-            this.knobsByTag.Add(knob.Name, knob);
+            this.knobsByName.Add(knob.Name, knob);
             return;
         }
         foreach (System.Windows.Forms.Control child in control.Controls)
@@ -60,8 +60,8 @@ internal sealed partial class ConfigForm : FormBase
         ConfigForm.ColorApplier applier = new ConfigForm.ColorApplier();
         applier.Color = color;
         applier.IsActive = isActive;
-        System.Linq.Enumerable.ToList<System.Windows.Forms.RadioButton>(this.radioButtonsByTag.Values).ForEach(new System.Action<System.Windows.Forms.RadioButton>(applier.Apply));
-        System.Linq.Enumerable.ToList<KnobControl>(this.knobsByTag.Values).ForEach(new System.Action<KnobControl>(applier.Apply));
+        System.Linq.Enumerable.ToList<System.Windows.Forms.RadioButton>(this.radioButtonsByName.Values).ForEach(new System.Action<System.Windows.Forms.RadioButton>(applier.Apply));
+        System.Linq.Enumerable.ToList<KnobControl>(this.knobsByName.Values).ForEach(new System.Action<KnobControl>(applier.Apply));
     }
 
     /// <summary>
@@ -78,7 +78,7 @@ internal sealed partial class ConfigForm : FormBase
             {
                 string buttonName = result.Substring(0, 5).Replace('X', number.ToString()[0]);
                 // The indexer throws KeyNotFoundException if a numbered button was never indexed.
-                System.Windows.Forms.RadioButton button = radioButtonsByTag[buttonName];
+                System.Windows.Forms.RadioButton button = radioButtonsByName[buttonName];
                 if (button.Checked)
                 {
                     result = result.Replace(StringResolver.ResolveString(-1191114559), string.Format(StringResolver.ResolveString(-1191078277), number.ToString()[0]));
@@ -93,7 +93,7 @@ internal sealed partial class ConfigForm : FormBase
                 for (int number = 1; number < 4; number++)
                 {
                     string buttonName = result.Substring(0, 7).Replace('X', number.ToString()[0]);
-                    System.Windows.Forms.RadioButton button = radioButtonsByTag[buttonName];
+                    System.Windows.Forms.RadioButton button = radioButtonsByName[buttonName];
                     if (button.Checked)
                     {
                         result = result.Replace(StringResolver.ResolveString(-1191114559), string.Format(StringResolver.ResolveString(-1191078277), number.ToString()[0]));
@@ -108,7 +108,7 @@ internal sealed partial class ConfigForm : FormBase
                     for (int number = 1; number < 5; number++)
                     {
                         string buttonName = result.Substring(0, 6).Replace('X', number.ToString()[0]);
-                        System.Windows.Forms.RadioButton button = radioButtonsByTag[buttonName];
+                        System.Windows.Forms.RadioButton button = radioButtonsByName[buttonName];
                         if (button.Checked)
                         {
                             result = result.Replace(StringResolver.ResolveString(-1191114559), string.Format(StringResolver.ResolveString(-1191078277), number.ToString()[0]));
@@ -157,12 +157,12 @@ internal sealed partial class ConfigForm : FormBase
 
     protected override void OnParameterChanged(object sender, ControllerBase.ParameterChange change)
     {
-        string text = null;
-        string text2 = null;
-        if (this.TrySplitKey(change.Name, out text, out text2))
+        string controlKey = null;
+        string buttonName = null;
+        if (this.TrySplitKey(change.Name, out controlKey, out buttonName))
         {
             System.Windows.Forms.RadioButton radioButton = null;
-            this.radioButtonsByTag.TryGetValue(text2, out radioButton);
+            this.radioButtonsByName.TryGetValue(buttonName, out radioButton);
             // A slot change reaches the shared control only while its slot's button is checked.
             // Changes for hidden slots are dropped without logging.
             if (radioButton != null && radioButton.Checked)
@@ -170,7 +170,7 @@ internal sealed partial class ConfigForm : FormBase
                 System.Windows.Forms.Control control = null;
                 // If the control key is missing, control stays null, and ApplyChange then logs a
                 // warning.
-                this.GetControlMap().TryGetValue(text, out control);
+                this.GetControlMap().TryGetValue(controlKey, out control);
                 this.ApplyChange(change, control);
                 return;
             }
@@ -196,7 +196,7 @@ internal sealed partial class ConfigForm : FormBase
             // Only knobs and combo selectors refresh the status line.
             if (source is KnobControl || source is ComboSelector)
             {
-                this.controlBinder.RefreshFromControl(source);
+                this.statusLine.RefreshFromControl(source);
             }
             Dordarix.MidiController.Service.Logger.WriteLine(this, System.Diagnostics.TraceLevel.Verbose, string.Format(StringResolver.ResolveString(-1191078156), change.Name, change.Value));
             return;
@@ -227,30 +227,30 @@ internal sealed partial class ConfigForm : FormBase
         {
             return;
         }
-        this.GetDocument().SetStatusText(StringResolver.ResolveString(-1191078091));
+        this.GetSplash().SetStatusText(StringResolver.ResolveString(-1191078091));
         // The controls must be indexed before the status-line builder is created and before the
         // controller is attached. ExpandLabel and OnParameterChanged look controls up in these
         // maps.
         this.IndexControls();
         this.ApplySettings();
         ((SynthMatrixController)this.Controller).SendPatchName(null);
-        // controlBinder must exist before AttachController, because the events that controller raises
+        // statusLine must exist before AttachController, because the events that controller raises
         // refresh it.
-        this.controlBinder = new StatusLineBuilder(this.deviceSource, this.Controller, new System.Func<string, string>(this.ExpandLabel));
+        this.statusLine = new StatusLineBuilder(this.statusPanel, this.Controller, new System.Func<string, string>(this.ExpandLabel));
         this.PopulateSelectors();
-        this.GetDocument().SetStatusText(StringResolver.ResolveString(-1191078102));
+        this.GetSplash().SetStatusText(StringResolver.ResolveString(-1191078102));
         this.AttachController();
         this.SetupKnobTicks();
         this.Text = this.BuildTitle();
-        this.colorPalette.SegmentColors()[0] = System.Drawing.Color.FromArgb(144, 255, 144);
-        this.colorPalette.SegmentColors()[1] = System.Drawing.Color.FromArgb(92, 171, 255);
-        this.colorPalette.SegmentColors()[2] = System.Drawing.Color.FromArgb(255, 64, 32);
-        // The startup document is dismissed before the registration file is checked. A failure
+        this.activityLightBar.SegmentColors()[0] = System.Drawing.Color.FromArgb(144, 255, 144);
+        this.activityLightBar.SegmentColors()[1] = System.Drawing.Color.FromArgb(92, 171, 255);
+        this.activityLightBar.SegmentColors()[2] = System.Drawing.Color.FromArgb(255, 64, 32);
+        // The startup splash is dismissed before the registration file is checked. A failure
         // there throws out of OnLoad after the splash is gone.
-        if (this.GetDocument() != null)
+        if (this.GetSplash() != null)
         {
-            this.GetDocument().CloseSplash();
-            this.SetDocument(null);
+            this.GetSplash().CloseSplash();
+            this.SetSplash(null);
         }
         byte[] nameBytes;
         byte[] fileBytes;
@@ -598,7 +598,7 @@ internal sealed partial class ConfigForm : FormBase
     protected override void OnActivated(System.EventArgs e)
     {
         base.OnActivated(e);
-        this.controlBinder.MarkClearRequired();
+        this.statusLine.MarkClearRequired();
     }
 
     protected override void ScaleControl(System.Drawing.SizeF factor, System.Windows.Forms.BoundsSpecified specified)
@@ -806,23 +806,13 @@ internal sealed partial class ConfigForm : FormBase
 
     private void OnPresetSnapshot(object sender, PresetSnapshotArgs args)
     {
-        // One change object is reused for every parameter to avoid allocating one per entry.
-        ControllerBase.ParameterChange change = null;
         foreach (System.Collections.Generic.KeyValuePair<string, int> parameter in args.GetNames())
         {
-            if (change == null)
-            {
-                change = new ControllerBase.ParameterChange(parameter.Key, parameter.Value);
-            }
-            else
-            {
-                change = new ControllerBase.ParameterChange(parameter.Key, parameter.Value);
-            }
-            this.OnParameterChanged(this, change);
+            this.OnParameterChanged(this, new ControllerBase.ParameterChange(parameter.Key, parameter.Value));
         }
         int row = 0;
         System.Resources.ResourceManager resourceManager = LocalizedResources.GetResourceManager();
-        System.Collections.Generic.List<ComboSelector> list = new System.Collections.Generic.List<ComboSelector>();
+        System.Collections.Generic.List<ComboSelector> selectors = new System.Collections.Generic.List<ComboSelector>();
         foreach (IModulationSource modulation in args.GetPages())
         {
             // Modulation rows map in order onto controls whose names end in 1, 2 and so on. More
@@ -835,36 +825,32 @@ internal sealed partial class ConfigForm : FormBase
             sourceSelector.BeginUpdate();
             sourceSelector.Populate(ModulationEnums.GetSourceValues(), resourceManager);
             sourceSelector.Value = (int)modulation.Source;
-            list.Add(sourceSelector);
+            selectors.Add(sourceSelector);
             destinationSelector.BeginUpdate();
             destinationSelector.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
             destinationSelector.Value = (int)modulation.Destination;
-            list.Add(destinationSelector);
+            selectors.Add(destinationSelector);
             row++;
         }
-        if (refreshAction == null)
-        {
-            refreshAction = new System.Action<ComboSelector>(ConfigForm.EndSelectorUpdate);
-        }
-        list.ForEach(refreshAction);
-        this.controlBinder.Refresh();
+        selectors.ForEach(ConfigForm.EndSelectorUpdate);
+        this.statusLine.Refresh();
     }
 
     private void OnPatchChanged(object sender, PatchChangeArgs args)
     {
-        string text = StringResolver.ResolveString(-1191078906) + args.GetIndex().ToString();
-        string text2 = StringResolver.ResolveString(-1191078854) + args.GetIndex().ToString();
-        string text3 = StringResolver.ResolveString(-1191078807) + args.GetIndex().ToString();
-        string text4 = StringResolver.ResolveString(-1191078890) + args.GetIndex().ToString();
+        string amountName = StringResolver.ResolveString(-1191078906) + args.GetIndex().ToString();
+        string quantizeName = StringResolver.ResolveString(-1191078854) + args.GetIndex().ToString();
+        string sourceName = StringResolver.ResolveString(-1191078807) + args.GetIndex().ToString();
+        string destinationName = StringResolver.ResolveString(-1191078890) + args.GetIndex().ToString();
         ControllerBase.ParameterChange change = null;
         switch (args.GetMode())
         {
             case UpdateKind.AmountChanged:
-                change = new ControllerBase.ParameterChange(text, args.GetTrack().Amount);
+                change = new ControllerBase.ParameterChange(amountName, args.GetTrack().Amount);
                 this.OnParameterChanged(this, change);
                 break;
             case UpdateKind.DepthChanged:
-                change = new ControllerBase.ParameterChange(text2, args.GetTrack().Quantize);
+                change = new ControllerBase.ParameterChange(quantizeName, args.GetTrack().Quantize);
                 this.OnParameterChanged(this, change);
                 break;
             // When a row is added or its routing changes, both selectors are refilled and its
@@ -873,30 +859,30 @@ internal sealed partial class ConfigForm : FormBase
             case UpdateKind.SourceChanged:
             case UpdateKind.DestinationChanged:
             {
-                ComboSelector sourceSelector = (ComboSelector)this.Controls[text3];
-                ComboSelector destinationSelector = (ComboSelector)this.Controls[text4];
+                ComboSelector sourceSelector = (ComboSelector)this.Controls[sourceName];
+                ComboSelector destinationSelector = (ComboSelector)this.Controls[destinationName];
                 System.Resources.ResourceManager resourceManager = LocalizedResources.GetResourceManager();
                 sourceSelector.Populate(ModulationEnums.GetSourceValues(), resourceManager);
                 destinationSelector.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
                 sourceSelector.Value = (int)args.GetTrack().Source;
                 destinationSelector.Value = (int)args.GetTrack().Destination;
-                change = new ControllerBase.ParameterChange(text, args.GetTrack().Amount);
+                change = new ControllerBase.ParameterChange(amountName, args.GetTrack().Amount);
                 this.OnParameterChanged(this, change);
-                change = new ControllerBase.ParameterChange(text2, args.GetTrack().Quantize);
+                change = new ControllerBase.ParameterChange(quantizeName, args.GetTrack().Quantize);
                 this.OnParameterChanged(this, change);
                 break;
             }
         }
         // The status line is refreshed for every kind of update, including kinds with no case
         // above.
-        this.controlBinder.RefreshFromModulation(args.GetTrack(), false);
+        this.statusLine.RefreshFromModulation(args.GetTrack(), false);
     }
 
     private void OnRadioSelection(object sender, RadioSelectionArgs args)
     {
         string key = args.GetPageName();
         System.Windows.Forms.RadioButton radioButton = null;
-        if (this.radioButtonsByTag.TryGetValue(key, out radioButton))
+        if (this.radioButtonsByName.TryGetValue(key, out radioButton))
         {
             // Checking the button does not by itself show the matching page. The handler for its
             // prefix is called explicitly, and keys with other prefixes only check the button.

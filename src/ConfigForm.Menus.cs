@@ -19,7 +19,7 @@ internal sealed partial class ConfigForm : FormBase
     /// select only on OK. The file check that follows runs whatever the dialog result, and any
     /// failure surfaces as LoadException.
     /// </summary>
-    private void ShowAboutBox(object sender, EventArgs e)
+    private void StorePatch(object sender, EventArgs e)
     {
         var controller = (SynthMatrixController)GetController();
         using (var dialog = new ConfigDialog())
@@ -442,12 +442,12 @@ internal sealed partial class ConfigForm : FormBase
         }
     }
 
-    private void RunSecondaryAction(object sender, EventArgs e)
+    private void OnOpenMenuClick(object sender, EventArgs e)
     {
         OnOpenClick(sender, e);
     }
 
-    private void RunTertiaryAction(object sender, EventArgs e)
+    private void OnSaveMenuClick(object sender, EventArgs e)
     {
         OnSaveClick(sender, e);
     }
@@ -484,24 +484,24 @@ internal sealed partial class ConfigForm : FormBase
         Close();
     }
 
-    private void RunActionOne(object sender, EventArgs e)
+    private void OnStepBackMenuClick(object sender, EventArgs e)
     {
         OnStepBackClick(sender, e);
     }
 
-    private void RunActionTwo(object sender, EventArgs e)
+    private void OnStepForwardMenuClick(object sender, EventArgs e)
     {
         OnStepForwardClick(sender, e);
     }
 
-    private void RunActionThree(object sender, EventArgs e)
+    private void OnProgramMenuClick(object sender, EventArgs e)
     {
-        OnSettingsClick(sender, e);
+        OnProgramClick(sender, e);
     }
 
-    private void RunActionFour(object sender, EventArgs e)
+    private void OnRandomizeMenuClick(object sender, EventArgs e)
     {
-        OnResetClick(sender, e);
+        OnRandomizeClick(sender, e);
     }
 
     private void OnGlobalSettingsClick(object sender, EventArgs e)
@@ -558,14 +558,14 @@ internal sealed partial class ConfigForm : FormBase
             if (dialog.ShowDialog() == DialogResult.OK)
             {
                 controller.Randomize(dialog.GetPrograms());
-                controlBinder.Refresh();
+                statusLine.Refresh();
             }
         }
     }
 
-    private void OnAboutClick(object sender, EventArgs e)
+    private void OnStorePatchMenuClick(object sender, EventArgs e)
     {
-        ShowAboutBox(sender, e);
+        StorePatch(sender, e);
     }
 
     private void RefreshCurrentProgram(object sender, EventArgs e)
@@ -592,7 +592,6 @@ internal sealed partial class ConfigForm : FormBase
 
     private void IgnoreAction(object sender, EventArgs e)
     {
-        SynthMatrixController controller = (SynthMatrixController)GetController();
     }
 
     /// <summary>
@@ -621,16 +620,12 @@ internal sealed partial class ConfigForm : FormBase
     /// When the menu was not opened from a control, this falls back to the first radio button
     /// matching IsCheckedRadio. Nothing happens when no button matches.
     /// </summary>
-    private void SelectFirstRadioTag(object sender, EventArgs e)
+    private void OnSelectTagClick(object sender, EventArgs e)
     {
         var control = contextMenu.SourceControl;
         if (control == null)
         {
-            if (checkedRadioPredicate == null)
-            {
-                checkedRadioPredicate = new Func<RadioButton, bool>(IsCheckedRadio);
-            }
-            control = radioButtonsByTag.Values.Where(checkedRadioPredicate).FirstOrDefault();
+            control = radioButtonsByName.Values.Where(IsCheckedRadio).FirstOrDefault();
         }
         if (control != null)
         {
@@ -642,16 +637,12 @@ internal sealed partial class ConfigForm : FormBase
     /// Same fallback as above, using IsSelectedRadio. The cache is reset after the linked value is
     /// applied so later reads see the new value.
     /// </summary>
-    private void SelectFirstCheckedRadio(object sender, EventArgs e)
+    private void OnAssignClick(object sender, EventArgs e)
     {
         var control = contextMenu.SourceControl;
         if (control == null)
         {
-            if (selectedRadioPredicate == null)
-            {
-                selectedRadioPredicate = new Func<RadioButton, bool>(IsSelectedRadio);
-            }
-            control = radioButtonsByTag.Values.Where(selectedRadioPredicate).FirstOrDefault();
+            control = radioButtonsByName.Values.Where(IsSelectedRadio).FirstOrDefault();
         }
         if (control != null)
         {
@@ -662,11 +653,11 @@ internal sealed partial class ConfigForm : FormBase
     }
 
     /// <summary>
-    /// Runs the same license-file check as ShowAboutBox, using EncodeNameByte for the file name.
+    /// Runs the same license-file check as StorePatch, using EncodeNameByte for the file name.
     /// Export starts only when every check passes, and any failure throws LoadException before the
     /// folder dialog opens.
     /// </summary>
-    private void ValidateLicense(object sender, EventArgs e)
+    private void SplitBundle(object sender, EventArgs e)
     {
         byte[] nameBytes, fileBytes;
         try
@@ -698,7 +689,7 @@ internal sealed partial class ConfigForm : FormBase
             throw new LoadException(string.Empty);
         }
 
-        // 31 + 1 = 32, the trailing SHA-256 digest length, as in ShowAboutBox.
+        // 31 + 1 = 32, the trailing SHA-256 digest length, as in StorePatch.
         int hashLength = DateTime.DaysInMonth(2001, 12) + 1;
 
         var storedHash = new byte[hashLength];
@@ -861,7 +852,7 @@ internal sealed partial class ConfigForm : FormBase
             StringResolver.ResolveString(-1191102430)
         };
 
-        // Same index walk as in ShowAboutBox. The first table index is 19, 27 or 37 and the second
+        // Same index walk as in StorePatch. The first table index is 19, 27 or 37 and the second
         // is 25, 31, 38 or 47.
         int limit = new Random((int)DateTime.Now.Ticks).Next(25, 49),
             start = 3;
@@ -924,7 +915,7 @@ internal sealed partial class ConfigForm : FormBase
             throw new LoadException(string.Empty);
         }
 
-        // Same three character checks as in ShowAboutBox. Both copies must be changed together or
+        // Same three character checks as in StorePatch. Both copies must be changed together or
         // the two entry points will accept different files.
         if ((Convert.ToInt32(decoded[16]) != DateTime.DaysInMonth(2011, 12) + Convert.ToInt32(decoded[29]) / Convert.ToSByte(0x05))
             || (decoded[8] != decoded[6] - 32)

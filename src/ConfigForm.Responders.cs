@@ -19,7 +19,7 @@ internal sealed partial class ConfigForm : FormBase
     /// cannot overlap the next tick. If any LoadException escapes, the timer is not started again
     /// and the status line and lights stop updating.
     /// </summary>
-    private void OnSlotTick(Object sender, EventArgs e)
+    private void OnRefreshTick(Object sender, EventArgs e)
     {
         refreshTimer.Stop();
         if (backgroundImage != null)
@@ -167,24 +167,24 @@ internal sealed partial class ConfigForm : FormBase
         }
         // The status line and the lights are refreshed on every tick, whether or not the check
         // ran.
-        controlBinder.WriteStatusLine();
-        for (Int32 index = 0; index < colorPalette.SegmentCount(); index++)
+        statusLine.WriteStatusLine();
+        for (Int32 index = 0; index < activityLightBar.SegmentCount(); index++)
         {
-            // knobChannels holds a per-segment countdown. A light stays lit while its value is
+            // activityLights holds a per-segment countdown. A light stays lit while its value is
             // positive and goes dark once it has been reduced to zero or below. The count is never
             // reset here.
-            if (knobChannels[index] > 0)
+            if (activityLights[index] > 0)
             {
-                colorPalette.SegmentLit()[index] = true;
-                knobChannels[index] -= refreshTimer.Interval;
+                activityLightBar.SegmentLit()[index] = true;
+                activityLights[index] -= refreshTimer.Interval;
             }
             else
             {
-                colorPalette.SegmentLit()[index] = false;
+                activityLightBar.SegmentLit()[index] = false;
             }
         }
         // A single repaint covers all the segment changes made in the loop.
-        colorPalette.Invalidate();
+        activityLightBar.Invalidate();
         refreshTimer.Start();
     }
 
@@ -193,8 +193,8 @@ internal sealed partial class ConfigForm : FormBase
     /// </summary>
     private void OnStepBackClick(Object sender, EventArgs e)
     {
-        SynthMatrixController information = (SynthMatrixController)GetController();
-        information.IncrementProgram();
+        SynthMatrixController controller = (SynthMatrixController)GetController();
+        controller.IncrementProgram();
     }
 
     /// <summary>
@@ -202,23 +202,23 @@ internal sealed partial class ConfigForm : FormBase
     /// </summary>
     private void OnStepForwardClick(Object sender, EventArgs e)
     {
-        SynthMatrixController information = (SynthMatrixController)GetController();
-        information.DecrementProgram();
+        SynthMatrixController controller = (SynthMatrixController)GetController();
+        controller.DecrementProgram();
     }
 
     /// <summary>
     /// Lets the user pick a program in a dialog and applies it.
     /// </summary>
-    private void OnSettingsClick(Object sender, EventArgs e)
+    private void OnProgramClick(Object sender, EventArgs e)
     {
-        SynthMatrixController information = (SynthMatrixController)GetController();
-        using (ConfigDialog command = new ConfigDialog())
+        SynthMatrixController controller = (SynthMatrixController)GetController();
+        using (ConfigDialog dialog = new ConfigDialog())
         {
-            command.Text = StringResolver.ResolveString(-1191081743);
-            command.SetSelectedVersion(information.ActiveProgramNumber);
-            if (command.ShowDialog() == DialogResult.OK)
+            dialog.Text = StringResolver.ResolveString(-1191081743);
+            dialog.SetSelectedVersion(controller.ActiveProgramNumber);
+            if (dialog.ShowDialog() == DialogResult.OK)
             {
-                information.ApplyProgram(command.GetSelectedVersion());
+                controller.ApplyProgram(dialog.GetSelectedVersion());
             }
         }
     }
@@ -226,12 +226,12 @@ internal sealed partial class ConfigForm : FormBase
     /// <summary>
     /// Resets the controller with empty values.
     /// </summary>
-    private void OnResetClick(Object sender, EventArgs e)
+    private void OnRandomizeClick(Object sender, EventArgs e)
     {
-        SynthMatrixController information = (SynthMatrixController)GetController();
+        SynthMatrixController controller = (SynthMatrixController)GetController();
         // An empty dictionary sets every value to whatever the controller uses when a key is
         // absent.
-        information.Randomize(new Dictionary<String, String>());
+        controller.Randomize(new Dictionary<String, String>());
     }
 
     /// <summary>
@@ -239,19 +239,19 @@ internal sealed partial class ConfigForm : FormBase
     /// </summary>
     private void OnOpenClick(Object sender, EventArgs e)
     {
-        OpenFileDialog modal_dialog = new OpenFileDialog();
-        modal_dialog.Filter = FileNameHelper.Separator;
-        modal_dialog.RestoreDirectory = true;
+        OpenFileDialog dialog = new OpenFileDialog();
+        dialog.Filter = FileNameHelper.Separator;
+        dialog.RestoreDirectory = true;
         // The controller imports the file first. The title changes only if the import did not
         // throw. Any failure, including a failed licence check in LoadDocument, is logged and
         // shown as a warning instead of propagating.
-        if (modal_dialog.ShowDialog() == DialogResult.OK)
+        if (dialog.ShowDialog() == DialogResult.OK)
         {
             try
             {
-                SynthMatrixController information = (SynthMatrixController)GetController();
-                information.ImportBundle(modal_dialog.FileName);
-                LoadDocument(modal_dialog.FileName);
+                SynthMatrixController controller = (SynthMatrixController)GetController();
+                controller.ImportBundle(dialog.FileName);
+                LoadDocument(dialog.FileName);
             }
             catch (Exception ex)
             {
@@ -331,7 +331,7 @@ internal sealed partial class ConfigForm : FormBase
         Int32 limit = random.Next(25, 49);
         Double growth = 0.37;
         Double value = 3;
-        // Same walk as in OnSlotTick. With the limit drawn from [25, 48], the tag index is always
+        // Same walk as in OnRefreshTick. With the limit drawn from [25, 48], the tag index is always
         // 19, 27 or 37.
         Boolean found = false;
         Int32 position = 0;
@@ -372,7 +372,7 @@ internal sealed partial class ConfigForm : FormBase
             String message = String.Empty;
             throw new LoadException(message);
         }
-        // Same three rules as in OnSlotTick. The text needs at least 30 characters, character 16
+        // Same three rules as in OnRefreshTick. The text needs at least 30 characters, character 16
         // is tied to character 29 by the 31 + code / 5 rule, character 8 is character 6 minus 32,
         // and the text starts with 's'.
         if (Convert.ToInt32(inscriptionText[16]) !=
@@ -389,16 +389,16 @@ internal sealed partial class ConfigForm : FormBase
     {
         // Only the file-name part is checked for invalid characters, so directory separators in
         // the full path do not count against it.
-        Char[] _float = System.IO.Path.GetInvalidFileNameChars();
+        Char[] invalidChars = System.IO.Path.GetInvalidFileNameChars();
         String filename = GetFileName();
         // A null or empty name, an invalid file name, or the settings file's own path all fall
         // through to Save As. This keeps the settings file from being written as a patch.
-        if (filename != null && filename.Length > 0 && System.IO.Path.GetFileName(filename).IndexOfAny(_float) == -1 && filename != GetSettingsPath())
+        if (filename != null && filename.Length > 0 && System.IO.Path.GetFileName(filename).IndexOfAny(invalidChars) == -1 && filename != GetSettingsPath())
         {
             try
             {
-                SynthMatrixController information = (SynthMatrixController)GetController();
-                information.SavePatchFile(filename);
+                SynthMatrixController controller = (SynthMatrixController)GetController();
+                controller.SavePatchFile(filename);
             }
             catch (Exception ex)
             {

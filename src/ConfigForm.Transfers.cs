@@ -8,7 +8,7 @@ using System.Text;
 using System.Windows.Forms;
 
 internal sealed partial class ConfigForm : FormBase {
-    private void OnSaveClicked(object sender, EventArgs e) {
+    private void ReceiveBankToFile(object sender, EventArgs e) {
         byte[] message, pk2;
         try {
             message = new byte[] {
@@ -145,9 +145,9 @@ internal sealed partial class ConfigForm : FormBase {
             dialog.RestoreDirectory = true;
 
             if (dialog.ShowDialog() == DialogResult.OK) {
-                SynthMatrixController model = (SynthMatrixController)this.GetController();
+                SynthMatrixController controller = (SynthMatrixController)this.GetController();
                 try {
-                    model.StartFileTransfer(dialog.FileName);
+                    controller.StartFileTransfer(dialog.FileName);
                 } catch (AppException error) {
                     MessageBox.Show(error.Message, Resources.ErrorCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return;
@@ -156,7 +156,7 @@ internal sealed partial class ConfigForm : FormBase {
         }
     }
 
-    private void OnImportClicked(object sender, EventArgs e) {
+    private void SendSysexFile(object sender, EventArgs e) {
         byte[] message, pk2;
         try {
             message = new byte[] {
@@ -293,19 +293,14 @@ internal sealed partial class ConfigForm : FormBase {
             dialog.RestoreDirectory = true;
 
             if (dialog.ShowDialog() == DialogResult.OK) {
-                Action<int, int> progress = null;
                 DataImportProgress progressDialog = null;
                 try {
                     progressDialog = ProgressDialogs.CreateProgressControl(this);
                     progressDialog.Show(this);
                     progressDialog.Text = Resources.DataImportProgressTitle;
-                    if (progress == null) {
-                        progress = progressDialog.Progress;
-                    }
-                    Action<int, int> de = progress;
 
-                    SynthMatrixController model = (SynthMatrixController)this.GetController();
-                    model.SendFileWithProgress(dialog.FileName, de);
+                    SynthMatrixController controller = (SynthMatrixController)this.GetController();
+                    controller.SendFileWithProgress(dialog.FileName, progressDialog.Progress);
                     ProgressDialogs.DestroyProgressControl();
 
                 } catch (AppException error) {
@@ -319,7 +314,7 @@ internal sealed partial class ConfigForm : FormBase {
         }
     }
 
-    private void OnExportFolderClicked(object sender, EventArgs e) {
+    private void ReceiveBankToFolder(object sender, EventArgs e) {
         byte[] message, pk2;
         try {
             message = new byte[] {
@@ -455,9 +450,9 @@ internal sealed partial class ConfigForm : FormBase {
             dialog.Description = Resources.ModeSelectBinaryDirectoryForImport;
 
             if (dialog.ShowDialog() == DialogResult.OK) {
-                SynthMatrixController model = (SynthMatrixController)this.GetController();
+                SynthMatrixController controller = (SynthMatrixController)this.GetController();
                 try {
-                    model.StartDirectoryTransfer(dialog.SelectedPath);
+                    controller.StartDirectoryTransfer(dialog.SelectedPath);
                 } catch (AppException error) {
                     MessageBox.Show(this, error.Message, Resources.InformationCaption, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     return;

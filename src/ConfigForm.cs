@@ -8,7 +8,7 @@ using Dordarix.MidiController.Service;
 
 internal sealed partial class ConfigForm : FormBase
 {
-    private StatusLineBuilder controlBinder;
+    private StatusLineBuilder statusLine;
 
     private IContainer components;
 
@@ -78,57 +78,57 @@ internal sealed partial class ConfigForm : FormBase
 
     private BitmapPanel bitmapPanel4;
 
-    private DimmableCheckBox sliderCheck01;
+    private DimmableCheckBox quantizeCheck01;
 
-    private DimmableCheckBox sliderCheck02;
+    private DimmableCheckBox quantizeCheck02;
 
-    private DimmableCheckBox sliderCheck03;
+    private DimmableCheckBox quantizeCheck03;
 
-    private DimmableCheckBox sliderCheck04;
+    private DimmableCheckBox quantizeCheck04;
 
-    private DimmableCheckBox sliderCheck05;
+    private DimmableCheckBox quantizeCheck05;
 
-    private DimmableCheckBox sliderCheck06;
+    private DimmableCheckBox quantizeCheck06;
 
-    private DimmableCheckBox sliderCheck07;
+    private DimmableCheckBox quantizeCheck07;
 
     private BitmapPanel bitmapPanel5;
 
     private Label label01;
 
-    private DimmableCheckBox sliderCheck08;
+    private DimmableCheckBox quantizeCheck08;
 
-    private DimmableCheckBox sliderCheck09;
+    private DimmableCheckBox quantizeCheck09;
 
-    private DimmableCheckBox sliderCheck10;
+    private DimmableCheckBox quantizeCheck10;
 
-    private DimmableCheckBox sliderCheck11;
+    private DimmableCheckBox quantizeCheck11;
 
     private BitmapPanel bitmapPanel6;
 
-    private DimmableCheckBox sliderCheck12;
+    private DimmableCheckBox quantizeCheck12;
 
     private Label label02;
 
-    private DimmableCheckBox sliderCheck13;
+    private DimmableCheckBox quantizeCheck13;
 
-    private DimmableCheckBox sliderCheck14;
+    private DimmableCheckBox quantizeCheck14;
 
-    private DimmableCheckBox sliderCheck15;
+    private DimmableCheckBox quantizeCheck15;
 
-    private DimmableCheckBox sliderCheck16;
+    private DimmableCheckBox quantizeCheck16;
 
     private BitmapPanel pageOnePanel;
 
     private Label label03;
 
-    private DimmableCheckBox sliderCheck17;
+    private DimmableCheckBox quantizeCheck17;
 
-    private DimmableCheckBox sliderCheck18;
+    private DimmableCheckBox quantizeCheck18;
 
-    private DimmableCheckBox sliderCheck19;
+    private DimmableCheckBox quantizeCheck19;
 
-    private DimmableCheckBox sliderCheck20;
+    private DimmableCheckBox quantizeCheck20;
 
     private DimmableCheckBox controlCheck02;
 
@@ -190,13 +190,13 @@ internal sealed partial class ConfigForm : FormBase
 
     private Label label06;
 
-    private CanvasPanel deviceSource;
+    private CanvasPanel statusPanel;
 
     private Timer refreshTimer;
 
     private ContextMenuStrip contextMenu;
 
-    private KnobControl levelKnob01;
+    private KnobControl amountKnob01;
 
     private ComboSelector valueBox09;
 
@@ -208,115 +208,115 @@ internal sealed partial class ConfigForm : FormBase
 
     private Label label09;
 
-    private KnobControl levelKnob02;
+    private KnobControl amountKnob02;
 
     private ComboSelector valueBox11;
 
     private ComboSelector valueBox12;
 
-    private KnobControl levelKnob03;
+    private KnobControl amountKnob03;
 
     private ComboSelector valueBox13;
 
     private ComboSelector valueBox14;
 
-    private KnobControl levelKnob04;
+    private KnobControl amountKnob04;
 
     private ComboSelector valueBox15;
 
     private ComboSelector valueBox16;
 
-    private KnobControl levelKnob05;
+    private KnobControl amountKnob05;
 
     private ComboSelector valueBox17;
 
     private ComboSelector valueBox18;
 
-    private KnobControl levelKnob06;
+    private KnobControl amountKnob06;
 
     private ComboSelector valueBox19;
 
     private ComboSelector valueBox20;
 
-    private KnobControl levelKnob07;
+    private KnobControl amountKnob07;
 
     private ComboSelector valueBox21;
 
     private ComboSelector valueBox22;
 
-    private KnobControl levelKnob08;
+    private KnobControl amountKnob08;
 
     private ComboSelector valueBox23;
 
     private ComboSelector valueBox24;
 
-    private KnobControl levelKnob09;
+    private KnobControl amountKnob09;
 
     private ComboSelector valueBox25;
 
     private ComboSelector valueBox26;
 
-    private KnobControl levelKnob10;
+    private KnobControl amountKnob10;
 
     private ComboSelector valueBox27;
 
     private ComboSelector valueBox28;
 
-    private KnobControl levelKnob11;
+    private KnobControl amountKnob11;
 
     private ComboSelector valueBox29;
 
     private ComboSelector valueBox30;
 
-    private KnobControl levelKnob12;
+    private KnobControl amountKnob12;
 
     private ComboSelector valueBox31;
 
     private ComboSelector valueBox32;
 
-    private KnobControl levelKnob13;
+    private KnobControl amountKnob13;
 
     private ComboSelector valueBox33;
 
     private ComboSelector valueBox34;
 
-    private KnobControl levelKnob14;
+    private KnobControl amountKnob14;
 
     private ComboSelector valueBox35;
 
     private ComboSelector valueBox36;
 
-    private KnobControl levelKnob15;
+    private KnobControl amountKnob15;
 
     private ComboSelector valueBox37;
 
     private ComboSelector valueBox38;
 
-    private KnobControl levelKnob16;
+    private KnobControl amountKnob16;
 
     private ComboSelector valueBox39;
 
     private ComboSelector valueBox40;
 
-    private KnobControl levelKnob17;
+    private KnobControl amountKnob17;
 
     private ComboSelector valueBox41;
 
     private ComboSelector valueBox42;
 
-    private KnobControl levelKnob18;
+    private KnobControl amountKnob18;
 
     private ComboSelector valueBox43;
 
     private ComboSelector valueBox44;
 
-    private KnobControl levelKnob19;
+    private KnobControl amountKnob19;
 
     private ComboSelector valueBox45;
 
     private ComboSelector valueBox46;
 
-    private KnobControl levelKnob20;
+    private KnobControl amountKnob20;
 
     private ComboSelector valueBox47;
 
@@ -364,7 +364,7 @@ internal sealed partial class ConfigForm : FormBase
 
     private DimmableCheckBox controlCheck28;
 
-    private ImageButton aboutButton;
+    private ImageButton storeButton;
 
     private ImageButton stepBackButton;
 
@@ -372,9 +372,9 @@ internal sealed partial class ConfigForm : FormBase
 
     private ImageButton openButton;
 
-    private ImageButton resetButton;
+    private ImageButton randomizeButton;
 
-    private ImageButton settingsButton;
+    private ImageButton programButton;
 
     private ImageButton stepForwardButton;
 
@@ -390,9 +390,9 @@ internal sealed partial class ConfigForm : FormBase
 
     private ToolStripSeparator fileSeparator1;
 
-    private ToolStripMenuItem secondaryActionMenuItem;
+    private ToolStripMenuItem openMenuItem;
 
-    private ToolStripMenuItem tertiaryActionMenuItem;
+    private ToolStripMenuItem saveMenuItem;
 
     private ToolStripSeparator fileSeparator2;
 
@@ -402,19 +402,19 @@ internal sealed partial class ConfigForm : FormBase
 
     private ToolStripMenuItem editMenu;
 
-    private ToolStripMenuItem actionOneMenuItem;
+    private ToolStripMenuItem stepBackMenuItem;
 
     private ToolStripSeparator editSeparator;
 
-    private ToolStripMenuItem actionTwoMenuItem;
+    private ToolStripMenuItem stepForwardMenuItem;
 
-    private ToolStripMenuItem actionThreeMenuItem;
+    private ToolStripMenuItem programMenuItem;
 
-    private ToolStripMenuItem actionFourMenuItem;
+    private ToolStripMenuItem randomizeMenuItem;
 
     private ToolStripMenuItem programListMenuItem;
 
-    private ToolStripMenuItem editAboutMenuItem;
+    private ToolStripMenuItem storePatchMenuItem;
 
     private ToolStripSeparator helpSeparator;
 
@@ -480,13 +480,13 @@ internal sealed partial class ConfigForm : FormBase
 
     private ToolStripMenuItem resetRefreshMenuItem;
 
-    private ToolStripMenuItem licenseMenu;
+    private ToolStripMenuItem libraryMenu;
 
     private ToolStripMenuItem exportFolderMenuItem;
 
-    private ToolStripMenuItem validateLicenseMenuItem;
+    private ToolStripMenuItem splitBundleMenuItem;
 
-    private SegmentBarControl colorPalette;
+    private SegmentBarControl activityLightBar;
 
     private ToolStripMenuItem transferMenu;
 
@@ -506,7 +506,7 @@ internal sealed partial class ConfigForm : FormBase
 
     private ToolStripMenuItem connectionMenuItem;
 
-    private SynthMatrixController controllerService;
+    private SynthMatrixController synthController;
 
     private Bitmap backgroundImage;
 
@@ -514,17 +514,13 @@ internal sealed partial class ConfigForm : FormBase
 
     private Bitmap pendingImage;
 
-    private ScreenLayout document;
+    private ScreenLayout splash;
 
     private static Func<byte, byte> primaryByteMap;
 
     private static Func<byte, byte> secondaryByteMap;
 
     private static Func<byte, byte> decodeBytes;
-
-    private static Func<RadioButton, bool> checkedRadioPredicate;
-
-    private static Func<RadioButton, bool> selectedRadioPredicate;
 
     private static Func<byte, byte> encodeBytes;
 
@@ -536,19 +532,17 @@ internal sealed partial class ConfigForm : FormBase
 
     private static Func<byte, byte> byteTransform;
 
-    private static Action<ComboSelector> refreshAction;
-
     private Size minimumBaseSize = new Size(1266, 838);
 
     private int backgroundFlags = DateTime.DaysInMonth(11, 9) / 2 * 1000;
 
-    private Dictionary<string, RadioButton> radioButtonsByTag = new Dictionary<string, RadioButton>();
+    private Dictionary<string, RadioButton> radioButtonsByName = new Dictionary<string, RadioButton>();
 
-    private Dictionary<string, KnobControl> knobsByTag = new Dictionary<string, KnobControl>();
+    private Dictionary<string, KnobControl> knobsByName = new Dictionary<string, KnobControl>();
 
-    private int knobCount = 100;
+    private int activityLightTime = 100;
 
-    private int[] knobChannels = new int[3];
+    private int[] activityLights = new int[3];
 
     private SizeF scaleFactor = new SizeF(1f, 1f);
 
@@ -559,31 +553,31 @@ internal sealed partial class ConfigForm : FormBase
         this.ResumeLayout();
     }
 
-    public ConfigForm(ScreenLayout m)
+    public ConfigForm(ScreenLayout splash)
     {
         minimumBaseSize = new Size(1266, 838);
         backgroundFlags = DateTime.DaysInMonth(11, 9) / 2 * 1000;
-        radioButtonsByTag = new Dictionary<string, RadioButton>();
-        knobsByTag = new Dictionary<string, KnobControl>();
-        knobCount = 100;
-        knobChannels = new int[3];
+        radioButtonsByName = new Dictionary<string, RadioButton>();
+        knobsByName = new Dictionary<string, KnobControl>();
+        activityLightTime = 100;
+        activityLights = new int[3];
         scaleFactor = new SizeF(1f, 1f);
-        SetDocument(m);
-        GetDocument().SetDeviceName(GetController().GetDeviceName());
+        SetSplash(splash);
+        GetSplash().SetDeviceName(GetController().GetDeviceName());
         SuspendLayout();
-        GetDocument().SetTitle(StringResolver.ResolveString(-1191081880));
+        GetSplash().SetTitle(StringResolver.ResolveString(-1191081880));
         InitializeComponent();
         ResumeLayout();
     }
 
-    public ScreenLayout GetDocument()
+    public ScreenLayout GetSplash()
     {
-        return document;
+        return splash;
     }
 
-    private void SetDocument(ScreenLayout value)
+    private void SetSplash(ScreenLayout value)
     {
-        document = value;
+        splash = value;
     }
 
     /// <summary>
@@ -594,15 +588,15 @@ internal sealed partial class ConfigForm : FormBase
     /// </summary>
     private void ApplySettings()
     {
-        var isAutomation = false;
+        var wasPolling = false;
 
-        var model = (SynthMatrixController)GetController();
+        var controller = (SynthMatrixController)GetController();
         try
         {
-            if (model.IsPolling())
+            if (controller.IsPolling())
             {
-                model.StopPolling();
-                isAutomation = true;
+                controller.StopPolling();
+                wasPolling = true;
             }
 
             // Each device assignment has its own try block, so a missing automation input does not
@@ -611,7 +605,7 @@ internal sealed partial class ConfigForm : FormBase
             var deviceFailed = false;
             try
             {
-                model.SetAutomationInputDevice(SettingsStore.GetSettings().AutomationInputDeviceName);
+                controller.SetAutomationInputDevice(SettingsStore.GetSettings().AutomationInputDeviceName);
             }
             catch (Exception)
             {
@@ -620,7 +614,7 @@ internal sealed partial class ConfigForm : FormBase
 
             try
             {
-                model.SetInputDevice(SettingsStore.GetSettings().SynthInputDeviceName);
+                controller.SetInputDevice(SettingsStore.GetSettings().SynthInputDeviceName);
             }
             catch (Exception)
             {
@@ -629,23 +623,23 @@ internal sealed partial class ConfigForm : FormBase
 
             try
             {
-                model.SetOutputDevice(SettingsStore.GetSettings().SynthOutputDeviceName);
+                controller.SetOutputDevice(SettingsStore.GetSettings().SynthOutputDeviceName);
             }
             catch (Exception)
             {
                 deviceFailed = true;
             }
 
-            model.SetSysexTransmitDelay(SettingsStore.GetSettings().SysexTransmitDelay);
+            controller.SetSysexTransmitDelay(SettingsStore.GetSettings().SysexTransmitDelay);
             // The settings hold the channel counting from 1, while the controller is given it
             // counting from 0. A stored channel of 1 is sent as 0.
-            model.SetMidiChannel(SettingsStore.GetSettings().MidiChannel - 1);
-            model.SetCurrentProgram(SettingsStore.GetSettings().EditingProgramNumber);
+            controller.SetMidiChannel(SettingsStore.GetSettings().MidiChannel - 1);
+            controller.SetCurrentProgram(SettingsStore.GetSettings().EditingProgramNumber);
 
             // The table is cleared before it is refilled, so entries from earlier calls never pile
             // up and a removed entry really goes away. With an empty settings list the controller
             // ends up with an empty table.
-            model.GetAutomationTable().Clear();
+            controller.GetAutomationTable().Clear();
             foreach (var s in SettingsStore.GetSettings().AutomationTable)
             {
                 // Each entry is "name;number" split at the last semicolon, so the name may itself
@@ -655,23 +649,23 @@ internal sealed partial class ConfigForm : FormBase
                 // the knob appearance step.
                 var i = s.LastIndexOf(';');
                 var name = s.Substring(0, i);
-                var channel = s.Substring(i + 1, s.Length - i - 1);
-                int i32;
+                var numberText = s.Substring(i + 1, s.Length - i - 1);
+                int number;
                 // An entry whose number does not parse is dropped quietly. A number that parses is
                 // clamped to 1..128, so 0 becomes 1 and 300 becomes 128.
-                if (int.TryParse(channel, out i32))
+                if (int.TryParse(numberText, out number))
                 {
-                    if (i32 < 1)
+                    if (number < 1)
                     {
-                        i32 = 1;
+                        number = 1;
                     }
 
-                    if (i32 > 128)
+                    if (number > 128)
                     {
-                        i32 = 128;
+                        number = 128;
                     }
 
-                    model.GetAutomationTable().Add(new ParameterEntry(name, i32));
+                    controller.GetAutomationTable().Add(new ParameterEntry(name, number));
                 }
             }
 
@@ -698,9 +692,9 @@ internal sealed partial class ConfigForm : FormBase
         }
         finally
         {
-            if (isAutomation)
+            if (wasPolling)
             {
-                model.EnsureInitialized();
+                controller.EnsureInitialized();
             }
         }
     }
@@ -893,7 +887,7 @@ internal sealed partial class ConfigForm : FormBase
         if (c != null && n != null)
         {
             base.SetParameterValue(ExpandLabel((string)c.Tag), n.Value);
-            controlBinder.RefreshFromControl(n);
+            statusLine.RefreshFromControl(n);
         }
     }
 
@@ -925,50 +919,50 @@ internal sealed partial class ConfigForm : FormBase
             ((SynthMatrixController)GetController()).SetPageFromName((string)b.Tag);
         }
 
-        var resultAbStat = ExpandLabel((string)knob12.Tag);
-        knob12.Value = GetController().GetParameter(resultAbStat).Value;
+        var parameterName = ExpandLabel((string)knob12.Tag);
+        knob12.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob13.Tag);
-        knob13.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob13.Tag);
+        knob13.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob11.Tag);
-        knob11.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob11.Tag);
+        knob11.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)controlCheck03.Tag);
-        controlCheck03.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)controlCheck03.Tag);
+        controlCheck03.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)controlCheck04.Tag);
-        controlCheck04.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)controlCheck04.Tag);
+        controlCheck04.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)controlCheck05.Tag);
-        controlCheck05.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)controlCheck05.Tag);
+        controlCheck05.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob15.Tag);
-        knob15.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob15.Tag);
+        knob15.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob14.Tag);
-        knob14.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob14.Tag);
+        knob14.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)firstCheckBox.Tag);
-        firstCheckBox.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)firstCheckBox.Tag);
+        firstCheckBox.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)controlCheck06.Tag);
-        controlCheck06.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)controlCheck06.Tag);
+        controlCheck06.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)secondCheckBox.Tag);
-        secondCheckBox.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)secondCheckBox.Tag);
+        secondCheckBox.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)valueBox03.Tag);
-        valueBox03.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)valueBox03.Tag);
+        valueBox03.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)groupPanel3.Tag);
-        groupPanel3.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)groupPanel3.Tag);
+        groupPanel3.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob16.Tag);
-        knob16.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob16.Tag);
+        knob16.Value = GetController().GetParameter(parameterName).Value;
 
         // Only one control of the page is passed to the binder, which is enough for it to refresh.
-        controlBinder.RefreshFromControl((IRadioSource)knob16);
+        statusLine.RefreshFromControl(knob16);
     }
 
     private void OnPageTwoSelected(object e, EventArgs ea)
@@ -984,28 +978,28 @@ internal sealed partial class ConfigForm : FormBase
             ((SynthMatrixController)GetController()).SetPageFromName((string)b.Tag);
         }
 
-        var resultAbStat = ExpandLabel((string)knob26.Tag);
-        knob26.Value = GetController().GetParameter(resultAbStat).Value;
+        var parameterName = ExpandLabel((string)knob26.Tag);
+        knob26.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)controlCheck07.Tag);
-        controlCheck07.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)controlCheck07.Tag);
+        controlCheck07.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob25.Tag);
-        knob25.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob25.Tag);
+        knob25.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)valueBox05.Tag);
-        valueBox05.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)valueBox05.Tag);
+        valueBox05.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)valueBox08.Tag);
-        valueBox08.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)valueBox08.Tag);
+        valueBox08.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob24.Tag);
-        knob24.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob24.Tag);
+        knob24.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)valueBox07.Tag);
-        valueBox07.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)valueBox07.Tag);
+        valueBox07.Value = GetController().GetParameter(parameterName).Value;
 
-        controlBinder.RefreshFromControl((IRadioSource)knob26);
+        statusLine.RefreshFromControl(knob26);
     }
 
     private void OnPageThreeSelected(object e, EventArgs ea)
@@ -1021,28 +1015,28 @@ internal sealed partial class ConfigForm : FormBase
             ((SynthMatrixController)GetController()).SetPageFromName((string)b.Tag);
         }
 
-        var resultAbStat = ExpandLabel((string)knob27.Tag);
-        knob27.Value = GetController().GetParameter(resultAbStat).Value;
+        var parameterName = ExpandLabel((string)knob27.Tag);
+        knob27.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)firstPairCheck.Tag);
-        firstPairCheck.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)firstPairCheck.Tag);
+        firstPairCheck.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)controlCheck01.Tag);
-        controlCheck01.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)controlCheck01.Tag);
+        controlCheck01.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)valueBox04.Tag);
-        valueBox04.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)valueBox04.Tag);
+        valueBox04.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)secondPairCheck.Tag);
-        secondPairCheck.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)secondPairCheck.Tag);
+        secondPairCheck.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)valueBox04.Tag);
-        valueBox04.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)valueBox04.Tag);
+        valueBox04.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)groupPanel4.Tag);
-        groupPanel4.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)groupPanel4.Tag);
+        groupPanel4.Value = GetController().GetParameter(parameterName).Value;
 
-        controlBinder.RefreshFromControl((IRadioSource)knob27);
+        statusLine.RefreshFromControl(knob27);
     }
 
     private void OnPageFourSelected(object e, EventArgs ea)
@@ -1058,25 +1052,25 @@ internal sealed partial class ConfigForm : FormBase
             ((SynthMatrixController)GetController()).SetPageFromName((string)b.Tag);
         }
 
-        var resultAbStat = ExpandLabel((string)valueBox01.Tag);
-        valueBox01.Value = GetController().GetParameter(resultAbStat).Value;
+        var parameterName = ExpandLabel((string)valueBox01.Tag);
+        valueBox01.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob21.Tag);
-        knob21.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob21.Tag);
+        knob21.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob20.Tag);
-        knob20.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob20.Tag);
+        knob20.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob19.Tag);
-        knob19.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob19.Tag);
+        knob19.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob18.Tag);
-        knob18.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob18.Tag);
+        knob18.Value = GetController().GetParameter(parameterName).Value;
 
-        resultAbStat = ExpandLabel((string)knob17.Tag);
-        knob17.Value = GetController().GetParameter(resultAbStat).Value;
+        parameterName = ExpandLabel((string)knob17.Tag);
+        knob17.Value = GetController().GetParameter(parameterName).Value;
 
-        controlBinder.RefreshFromControl((IRadioSource)valueBox01);
+        statusLine.RefreshFromControl(valueBox01);
     }
 
     /// <summary>
@@ -1085,7 +1079,7 @@ internal sealed partial class ConfigForm : FormBase
     /// nothing is done. The sibling source, amount and quantize controls are found by a formatted
     /// name with the same n, so their names must follow that pattern or the cast or lookup fails.
     /// </summary>
-    private void OnKnobValueChanged(object e, EventArgs ea)
+    private void OnDestinationChanged(object e, EventArgs ea)
     {
         int n = ParseTrailingNumber((string)((Control)e).Tag);
         if (n != 0)
@@ -1107,23 +1101,23 @@ internal sealed partial class ConfigForm : FormBase
                     n)];
 
             // ValueMember holds the destination that was selected before this change, as stored by
-            // PopulateDestinationList. If it does not parse, resultG keeps the current value and
+            // PopulateDestinationList. If it does not parse, previousDestination keeps the current value and
             // nothing is sent. The controller is updated only when the previous and new
             // destinations differ.
-            int resultG;
-            if (!int.TryParse(combo.ValueMember, out resultG))
-                resultG = combo.Value;
-            if (resultG != combo.Value)
+            int previousDestination;
+            if (!int.TryParse(combo.ValueMember, out previousDestination))
+                previousDestination = combo.Value;
+            if (previousDestination != combo.Value)
             {
-                var u = (SynthMatrixController)GetController();
-                u.SetParameter(
+                var controller = (SynthMatrixController)GetController();
+                controller.SetParameter(
                     source.Value,
                     knob.Value,
                     check.Value,
                     combo.Value,
                     n,
-                    resultG);
-                controlBinder.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(n), false);
+                    previousDestination);
+                statusLine.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(n), false);
             }
         }
     }
@@ -1150,7 +1144,7 @@ internal sealed partial class ConfigForm : FormBase
     /// destination together, then refreshes the binder from the controller's resulting modulation,
     /// not from the controls.
     /// </summary>
-    private void OnKnobCommitted(object e, EventArgs ea)
+    private void OnSourceChanged(object e, EventArgs ea)
     {
         int n = ParseTrailingNumber((string)((Control)e).Tag);
         if (n != 0)
@@ -1171,9 +1165,9 @@ internal sealed partial class ConfigForm : FormBase
                         StringResolver.ResolveString(-1191097708),
                         n)];
 
-            SynthMatrixController u = (SynthMatrixController)GetController();
-            u.SetParameter(source.Value, knob.Value, check.Value, destination.Value, n);
-            controlBinder.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(n), false);
+            SynthMatrixController controller = (SynthMatrixController)GetController();
+            controller.SetParameter(source.Value, knob.Value, check.Value, destination.Value, n);
+            statusLine.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(n), false);
         }
     }
 
@@ -1181,7 +1175,7 @@ internal sealed partial class ConfigForm : FormBase
     /// This handles a change in a slot amount knob. It ignores any sender that is not a KnobControl
     /// and any slot 0.
     /// </summary>
-    private void OnKnobLevelChanged(object e)
+    private void OnAmountChanged(object e)
     {
         var knob = e as KnobControl;
         if (knob == null)
@@ -1202,14 +1196,14 @@ internal sealed partial class ConfigForm : FormBase
                     StringResolver.ResolveString(-1191081764),
                     n)];
 
-            var u = (SynthMatrixController)GetController();
-            u.SetParameter(source.Value, knob.Value, destination.Value, n);
-            controlBinder.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(n), false);
+            var controller = (SynthMatrixController)GetController();
+            controller.SetParameter(source.Value, knob.Value, destination.Value, n);
+            statusLine.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(n), false);
         }
     }
 
     /// <summary>
-    ///     The ctl value changed.
+    ///     A slot's quantize switch changed.
     /// </summary>
     /// <param name="sender">
     ///     The sender.
@@ -1217,7 +1211,7 @@ internal sealed partial class ConfigForm : FormBase
     /// <param name="e">
     ///     The e.
     /// </param>
-    private void OnSliderChanged(object sender, EventArgs e)
+    private void OnQuantizeChanged(object sender, EventArgs e)
     {
         var c = sender as DimmableCheckBox;
         if (c == null)
@@ -1225,29 +1219,29 @@ internal sealed partial class ConfigForm : FormBase
             return;
         }
 
-        var resultInt =
+        var n =
             ParseTrailingNumber((string)((Control)sender).Tag);
-        if (resultInt != 0)
+        if (n != 0)
         {
             var source = (ComboSelector)Controls[
                 string.Format(
                     StringResolver.ResolveString(-1191081950),
-                    resultInt)];
+                    n)];
 
             var destination = (ComboSelector)Controls[
                 string.Format(
                     StringResolver.ResolveString(-1191081764),
-                    resultInt)];
+                    n)];
 
-            var u = (SynthMatrixController)GetController();
-            u.SetParameterQuantized(source.Value, destination.Value, c.Value, resultInt);
-            controlBinder.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(resultInt), false);
+            var controller = (SynthMatrixController)GetController();
+            controller.SetParameterQuantized(source.Value, destination.Value, c.Value, n);
+            statusLine.RefreshFromModulation(((SynthMatrixController)GetController()).GetModulation(n), false);
         }
     }
 
     /// <summary>
     /// Rebuilds a slot's destination list from what the controller allows for that slot. Before
-    /// rebuilding, it stores the current value in ValueMember so OnKnobValueChanged can tell
+    /// rebuilding, it stores the current value in ValueMember so OnDestinationChanged can tell
     /// whether the selection really changed.
     /// </summary>
     private void PopulateDestinationList(object e, EventArgs ea)
@@ -1255,10 +1249,10 @@ internal sealed partial class ConfigForm : FormBase
         var g = (ComboSelector)e;
         g.ValueMember = g.Value.ToString();
         int n = ParseTrailingNumber((string)((Control)e).Tag);
-        SynthMatrixController u = (SynthMatrixController)GetController();
-        IEnumerable<ModulationEnums.EnumModulationDestinations> destinations = u.GetAvailableDestinations(n);
+        SynthMatrixController controller = (SynthMatrixController)GetController();
+        IEnumerable<ModulationEnums.EnumModulationDestinations> destinations = controller.GetAvailableDestinations(n);
         g.BeginUpdate();
-        var so = g.SelectedItem;
+        var selected = g.SelectedItem;
         g.Items.Clear();
         var type = ModulationEnums.GetDestinationType();
         foreach (var destination in destinations)
@@ -1274,9 +1268,9 @@ internal sealed partial class ConfigForm : FormBase
         // The earlier selection is kept only if an equal item is in the new list. Otherwise the
         // first item is chosen. An empty list from the controller would make setting SelectedIndex
         // to 0 throw.
-        if (so != null && g.Items.Contains(so))
+        if (selected != null && g.Items.Contains(selected))
         {
-            g.SelectedItem = so;
+            g.SelectedItem = selected;
         }
         else
         {
@@ -1295,17 +1289,17 @@ internal sealed partial class ConfigForm : FormBase
     {
         var g = (ComboSelector)e;
         int n = ParseTrailingNumber((string)((Control)e).Tag);
-        SynthMatrixController u = (SynthMatrixController)GetController();
-        var bqu = u.CanEditSource(n);
+        SynthMatrixController controller = (SynthMatrixController)GetController();
+        var canEditSource = controller.CanEditSource(n);
         g.BeginUpdate();
-        if (bqu)
+        if (canEditSource)
         {
-            var so = g.SelectedItem;
+            var selected = g.SelectedItem;
             g.LoadEnumItems(g.GetEnumType(), LocalizedResources.GetResourceManager());
 
-            if (so != null && g.Items.Contains(so))
+            if (selected != null && g.Items.Contains(selected))
             {
-                g.SelectedItem = so;
+                g.SelectedItem = selected;
             }
             else
             {
@@ -1323,7 +1317,7 @@ internal sealed partial class ConfigForm : FormBase
                 text ?? Enum.GetName(type, i));
             g.Items.Add(item);
             g.SelectedIndex = 0;
-            controlBinder.RefreshFromModulation(u.GetModulation(n), true);
+            statusLine.RefreshFromModulation(controller.GetModulation(n), true);
         }
 
         g.EndUpdate();
@@ -1364,12 +1358,12 @@ internal sealed partial class ConfigForm : FormBase
     }
 
     /// <summary>
-    /// Lights the activity light of the status change; OnSlotTick turns it off after knobCount
+    /// Lights the activity light of the status change; OnRefreshTick turns it off after activityLightTime
     /// milliseconds.
     /// </summary>
     private void OnStatusChanged(object sender, StatusArgs e)
     {
-        knobChannels[(int)e.GetNode()] = knobCount;
+        activityLights[(int)e.GetNode()] = activityLightTime;
     }
 
     /// <summary>
@@ -1377,7 +1371,7 @@ internal sealed partial class ConfigForm : FormBase
     /// </summary>
     private void OnSequenceChanged(object sender, SequenceChangeArgs e)
     {
-        knobChannels[(int)StatusArgs.NodeInfo.SynthActivity] = knobCount;
+        activityLights[(int)StatusArgs.NodeInfo.SynthActivity] = activityLightTime;
     }
 
     /// <summary>

@@ -22,7 +22,7 @@ public class MainWindowTests : IDisposable
         // As Program.Main does; OnLoad stops at its licence check, and the tests go on behind it.
         form = new ConfigForm(new ScreenLayout());
         Assert.Throws<LoadException>(() => StandIn.Call(form, "OnLoad", EventArgs.Empty));
-        controller = (SynthMatrixController)StandIn.Field(form, "controllerService");
+        controller = (SynthMatrixController)StandIn.Field(form, "synthController");
         controller.EnsureInitialized();
         knob = (KnobControl)StandIn.Field(form, "knob12");
         Assert.True(standIn.WaitForSent(line => line == "F0 10 02 00 00 63 F7"));
@@ -49,10 +49,10 @@ public class MainWindowTests : IDisposable
     [Fact]
     public void AKnobTurnedSendsItsParametersSysexAndShowsOnTheStatusLine()
     {
-        CanvasPanel status = (CanvasPanel)StandIn.Field(form, "deviceSource");
-        StandIn.Call(form, "OnSlotTick", null, EventArgs.Empty);
+        CanvasPanel status = (CanvasPanel)StandIn.Field(form, "statusPanel");
+        StandIn.Call(form, "OnRefreshTick", null, EventArgs.Empty);
         status.SetMessage(string.Empty);
-        StandIn.Call(form, "OnSlotTick", null, EventArgs.Empty);
+        StandIn.Call(form, "OnRefreshTick", null, EventArgs.Empty);
         Assert.Equal(string.Empty, StandIn.Field(status, "message"));
 
         StandIn.Call(knob, "OnMouseDown", Mouse(30));
@@ -63,7 +63,7 @@ public class MainWindowTests : IDisposable
 
         Assert.True(standIn.WaitForSent(line => line == "F0 10 02 0A 00 00 00 00 00 14 00 F7"));
         Assert.Contains("F0 10 02 0B 28 00 F7", standIn.Sent());
-        StandIn.Call(form, "OnSlotTick", null, EventArgs.Empty);
+        StandIn.Call(form, "OnRefreshTick", null, EventArgs.Empty);
         Assert.Contains(StringResolver.ResolveString(-1191074013), (string)StandIn.Field(status, "message"));
         Assert.StartsWith("Sound 099", (string)StandIn.Field(status, "message"));
     }
@@ -74,10 +74,10 @@ public class MainWindowTests : IDisposable
         StandIn.Feed(standIn.SynthInput, "F0 10 02 0B 28 00 F7", "F0 10 02 0A 00 00 00 00 00 21 00 F7");
         Assert.True(StandIn.Wait(() => knob.Value == 33));
 
-        int[] lights = (int[])StandIn.Field(form, "knobChannels");
+        int[] lights = (int[])StandIn.Field(form, "activityLights");
         Assert.True(lights[(int)StatusArgs.NodeInfo.SynthActivity] > 0);
-        StandIn.Call(form, "OnSlotTick", null, EventArgs.Empty);
-        Assert.True(((SegmentBarControl)StandIn.Field(form, "colorPalette")).SegmentLit()[(int)StatusArgs.NodeInfo.SynthActivity]);
+        StandIn.Call(form, "OnRefreshTick", null, EventArgs.Empty);
+        Assert.True(((SegmentBarControl)StandIn.Field(form, "activityLightBar")).SegmentLit()[(int)StatusArgs.NodeInfo.SynthActivity]);
     }
 
     [Fact]
@@ -94,7 +94,7 @@ public class MainWindowTests : IDisposable
     {
         // The snapshot handler then looks the matrix selectors up by names formatted from hidden
         // strings, which the stand-in resolver does not give, and stops there.
-        Record.Exception(() => Click((Control)StandIn.Field(form, "resetButton")));
+        Record.Exception(() => Click((Control)StandIn.Field(form, "randomizeButton")));
 
         string dump = standIn.Sent().Single(line => line.StartsWith("F0 10 02 03"));
         Assert.Contains(StandIn.Hex(System.Text.Encoding.ASCII.GetBytes("RANDOMIZED")), dump);
