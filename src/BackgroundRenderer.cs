@@ -46,6 +46,6 @@ public static class KnobPalette
     public static readonly Color MainColor = Color.FromArgb(102, 181, 227);
     public static readonly Color HandleStrokeColor = Color.FromArgb(30, 30, 36);
     public static readonly Color HandleBarColor = Color.White;
-    public static readonly Color BackgroundColor = Color.FromArgb(54, 54, 62);
+    public static readonly Color PointerColor = Color.FromArgb(54, 54, 62);
     public static readonly Color HandleColor = Color.FromArgb(77, 77, 85);
 }

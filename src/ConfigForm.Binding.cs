@@ -806,14 +806,14 @@ internal sealed partial class ConfigForm : FormBase
 
     private void OnPresetSnapshot(object sender, PresetSnapshotArgs args)
     {
-        foreach (System.Collections.Generic.KeyValuePair<string, int> parameter in args.GetNames())
+        foreach (System.Collections.Generic.KeyValuePair<string, int> parameter in args.GetValues())
         {
             this.OnParameterChanged(this, new ControllerBase.ParameterChange(parameter.Key, parameter.Value));
         }
         int row = 0;
         System.Resources.ResourceManager resourceManager = LocalizedResources.GetResourceManager();
         System.Collections.Generic.List<ComboSelector> selectors = new System.Collections.Generic.List<ComboSelector>();
-        foreach (IModulationSource modulation in args.GetPages())
+        foreach (IModulationSource modulation in args.GetRows())
         {
             // Modulation rows map in order onto controls whose names end in 1, 2 and so on. More
             // modulations than named rows would give a null control and a NullReferenceException.
@@ -838,19 +838,19 @@ internal sealed partial class ConfigForm : FormBase
 
     private void OnPatchChanged(object sender, PatchChangeArgs args)
     {
-        string amountName = StringResolver.ResolveString(-1191078906) + args.GetIndex().ToString();
-        string quantizeName = StringResolver.ResolveString(-1191078854) + args.GetIndex().ToString();
-        string sourceName = StringResolver.ResolveString(-1191078807) + args.GetIndex().ToString();
-        string destinationName = StringResolver.ResolveString(-1191078890) + args.GetIndex().ToString();
+        string amountName = StringResolver.ResolveString(-1191078906) + args.GetRow().ToString();
+        string quantizeName = StringResolver.ResolveString(-1191078854) + args.GetRow().ToString();
+        string sourceName = StringResolver.ResolveString(-1191078807) + args.GetRow().ToString();
+        string destinationName = StringResolver.ResolveString(-1191078890) + args.GetRow().ToString();
         ControllerBase.ParameterChange change = null;
         switch (args.GetMode())
         {
             case UpdateKind.AmountChanged:
-                change = new ControllerBase.ParameterChange(amountName, args.GetTrack().Amount);
+                change = new ControllerBase.ParameterChange(amountName, args.GetModulation().Amount);
                 this.OnParameterChanged(this, change);
                 break;
             case UpdateKind.DepthChanged:
-                change = new ControllerBase.ParameterChange(quantizeName, args.GetTrack().Quantize);
+                change = new ControllerBase.ParameterChange(quantizeName, args.GetModulation().Quantize);
                 this.OnParameterChanged(this, change);
                 break;
             // When a row is added or its routing changes, both selectors are refilled and its
@@ -864,18 +864,18 @@ internal sealed partial class ConfigForm : FormBase
                 System.Resources.ResourceManager resourceManager = LocalizedResources.GetResourceManager();
                 sourceSelector.Populate(ModulationEnums.GetSourceValues(), resourceManager);
                 destinationSelector.Populate(ModulationEnums.GetDestinationValues(), resourceManager);
-                sourceSelector.Value = (int)args.GetTrack().Source;
-                destinationSelector.Value = (int)args.GetTrack().Destination;
-                change = new ControllerBase.ParameterChange(amountName, args.GetTrack().Amount);
+                sourceSelector.Value = (int)args.GetModulation().Source;
+                destinationSelector.Value = (int)args.GetModulation().Destination;
+                change = new ControllerBase.ParameterChange(amountName, args.GetModulation().Amount);
                 this.OnParameterChanged(this, change);
-                change = new ControllerBase.ParameterChange(quantizeName, args.GetTrack().Quantize);
+                change = new ControllerBase.ParameterChange(quantizeName, args.GetModulation().Quantize);
                 this.OnParameterChanged(this, change);
                 break;
             }
         }
         // The status line is refreshed for every kind of update, including kinds with no case
         // above.
-        this.statusLine.RefreshFromModulation(args.GetTrack(), false);
+        this.statusLine.RefreshFromModulation(args.GetModulation(), false);
     }
 
     private void OnRadioSelection(object sender, RadioSelectionArgs args)

@@ -700,7 +700,7 @@ internal sealed partial class ConfigForm : FormBase
     }
 
     /// <summary>
-    /// Picking modeOptionA makes controlCheck02 dim when disabled, and any other radio clears that. The
+    /// Picking modeOptionA undims controlCheck02, and any other radio dims it. The
     /// group panel always follows whichever radio raised the event.
     /// </summary>
     private void OnModeRadioChanged(object sender, EventArgs e)
@@ -710,11 +710,11 @@ internal sealed partial class ConfigForm : FormBase
         {
             if (b == modeOptionA)
             {
-                controlCheck02.DimWhenDisabled(true);
+                controlCheck02.Undimmed(true);
             }
             else
             {
-                controlCheck02.DimWhenDisabled(false);
+                controlCheck02.Undimmed(false);
             }
 
             groupPanel4.SelectByRadio(b);
@@ -769,7 +769,7 @@ internal sealed partial class ConfigForm : FormBase
     /// <summary>
     /// firstCheckBox and secondCheckBox act as a pair that exclude each other: checking one unchecks the
     /// other. valueBox03 is enabled only while secondCheckBox is checked, and this handler always
-    /// disables it. controlCheck06 dims while either box is checked.
+    /// disables it. controlCheck06 is undimmed only while either box is checked.
     /// </summary>
     private void OnFirstCheckBoxChanged(object sender, EventArgs e)
     {
@@ -779,14 +779,14 @@ internal sealed partial class ConfigForm : FormBase
             // sender still happens last, in OnControlChanged.
             secondCheckBox.Checked = false;
             valueBox03.Enabled = false;
-            controlCheck06.DimWhenDisabled(true);
+            controlCheck06.Undimmed(true);
         }
         else
         {
             valueBox03.Enabled = false;
             if (!secondCheckBox.Checked)
             {
-                controlCheck06.DimWhenDisabled(false);
+                controlCheck06.Undimmed(false);
             }
         }
 
@@ -799,14 +799,14 @@ internal sealed partial class ConfigForm : FormBase
         {
             firstCheckBox.Checked = false;
             valueBox03.Enabled = true;
-            controlCheck06.DimWhenDisabled(true);
+            controlCheck06.Undimmed(true);
         }
         else
         {
             valueBox03.Enabled = false;
             if (!firstCheckBox.Checked)
             {
-                controlCheck06.DimWhenDisabled(false);
+                controlCheck06.Undimmed(false);
             }
         }
 
@@ -833,7 +833,7 @@ internal sealed partial class ConfigForm : FormBase
 
     /// <summary>
     /// This is the same exclusive pair logic for firstPairCheck and secondPairCheck, which gate valueBox04
-    /// and dim controlCheck01.
+    /// and undim controlCheck01.
     /// </summary>
     private void OnFirstPairCheckChanged(object sender, EventArgs e)
     {
@@ -841,14 +841,14 @@ internal sealed partial class ConfigForm : FormBase
         {
             secondPairCheck.Checked = false;
             valueBox04.Enabled = false;
-            controlCheck01.DimWhenDisabled(true);
+            controlCheck01.Undimmed(true);
         }
         else
         {
             valueBox04.Enabled = false;
             if (!secondPairCheck.Checked)
             {
-                controlCheck01.DimWhenDisabled(false);
+                controlCheck01.Undimmed(false);
             }
         }
 
@@ -861,14 +861,14 @@ internal sealed partial class ConfigForm : FormBase
         {
             firstPairCheck.Checked = false;
             valueBox04.Enabled = true;
-            controlCheck01.DimWhenDisabled(true);
+            controlCheck01.Undimmed(true);
         }
         else
         {
             valueBox04.Enabled = false;
             if (!firstPairCheck.Checked)
             {
-                controlCheck01.DimWhenDisabled(false);
+                controlCheck01.Undimmed(false);
             }
         }
 

@@ -14,7 +14,7 @@ public sealed class DimmableCheckBox : CheckBox, IRadioSource
 
         this.DoubleBuffered = true;
 
-        DimmableCheckBox_InitializeComponent();
+        InitializeComponent();
 
         this.backgroundRenderer = new BackgroundRenderer();
 
@@ -34,17 +34,17 @@ public sealed class DimmableCheckBox : CheckBox, IRadioSource
     }
 
     /// <summary>
-    /// Returns true while the box is not dimmed, the opposite of what the name suggests.
+    /// Returns true while the box is not dimmed.
     /// </summary>
-    public bool DimWhenDisabled()
+    public bool Undimmed()
     {
-        return this.enabled;
+        return this.undimmed;
     }
 
-    public void DimWhenDisabled(bool value)
+    public void Undimmed(bool value)
     {
-        this.enabled = value;
-        if (!this.enabled)
+        this.undimmed = value;
+        if (!this.undimmed)
         {
             // An inherited colour raised no change, so it is kept here before it is darkened.
             if (this.foreColorBeforeDisable == Color.Empty)
@@ -72,7 +72,7 @@ public sealed class DimmableCheckBox : CheckBox, IRadioSource
     protected override void OnClick(EventArgs e)
     {
         // Clicks do nothing while dimmed.
-        if (!this.enabled)
+        if (!this.undimmed)
         {
             return;
         }
@@ -139,20 +139,20 @@ public sealed class DimmableCheckBox : CheckBox, IRadioSource
 
     protected override void Dispose(bool disposing)
     {
-        if (disposing && this.component != null)
+        if (disposing && this.components != null)
         {
-            component.Dispose();
+            components.Dispose();
         }
         base.Dispose(disposing);
     }
 
-    private void DimmableCheckBox_InitializeComponent()
+    private void InitializeComponent()
     {
-        this.component = new System.ComponentModel.Container();
+        this.components = new System.ComponentModel.Container();
     }
 
-    private System.ComponentModel.IContainer component;
+    private System.ComponentModel.IContainer components;
     private BackgroundRenderer backgroundRenderer;
-    private bool enabled = true;
+    private bool undimmed = true;
     private Color foreColorBeforeDisable = Color.Empty; 
 }

@@ -60,18 +60,18 @@ public sealed class KnobControl : UserControl, IRadioSource
     int minusOffset;
 
     int newValue = Int32.MinValue;
-    int[] nXfor_values;
+    int[] tickPositions;
 
     bool IsInsideClient;
 
     bool MouseHold = false;
 
-    DragMode theBehaviour;
+    DragMode dragMode;
 
     Color mainColor = KnobPalette.MainColor;
     Color HandleStrokeColor = KnobPalette.HandleStrokeColor;
     Color HandleBarColor = KnobPalette.HandleBarColor;
-    Color BGcolor = KnobPalette.BackgroundColor;
+    Color pointerColor = KnobPalette.PointerColor;
     Color HandleColor = KnobPalette.HandleColor;
 
     Bitmap bmBackBmp;
@@ -179,7 +179,7 @@ public sealed class KnobControl : UserControl, IRadioSource
                 minusOffset = 0;
                 minValue = value;
             }
-            InitNxForValues();
+            InitTickPositions();
         }
     }
 
@@ -208,30 +208,30 @@ public sealed class KnobControl : UserControl, IRadioSource
             {
                 maxValue = value;
             }
-            InitNxForValues();
+            InitTickPositions();
         }
     }
 
-    private bool thereAreMinus()
+    private bool IsSymmetricRange()
     {
         // True only for a range symmetric around zero, which selects the 11-tick layout.
         return Minimum < 0 && Maximum > 0 && Math.Abs(Minimum) == Maximum;
     }
 
-    private void InitNxForValues()
+    private void InitTickPositions()
     {
         // Example for -50..50: step 10 gives ticks -50,-40,-30,-20,-10 then 0,10,20,30,40,50,
         // eleven in all with zero at index 5.
-        if (thereAreMinus())
+        if (IsSymmetricRange())
         {
-            nXfor_values = new int[11];
+            tickPositions = new int[11];
             int numbersCountTillZeroPosition = 5;
             double step = (Math.Abs(Minimum) / (double)numbersCountTillZeroPosition);
             int startposition = Minimum;
             for (int i = 0; i < numbersCountTillZeroPosition; i++)
             {
                 int newposition = startposition + (int)Math.Ceiling(i * step);
-                nXfor_values[i] = newposition;
+                tickPositions[i] = newposition;
             }
 
             double greaterStep = Maximum / (double)numbersCountTillZeroPosition;
@@ -239,20 +239,20 @@ public sealed class KnobControl : UserControl, IRadioSource
             for (int i = 5; i < 11; i++)
             {
                 int newposition = startposition + (int)Math.Ceiling((i - 5) * greaterStep);
-                nXfor_values[i] = newposition > Maximum ? Maximum : newposition;
+                tickPositions[i] = newposition > Maximum ? Maximum : newposition;
             }
         }
         else
         {
             // Ten ticks spread evenly and rounded up, clamped to Maximum. For 0..255 the step is
             // 28.33, giving 0,29,57,85,114,142,170,199,227,255.
-            nXfor_values = new int[10];
-            double step = (Maximum - Minimum) / (double)(nXfor_values.Length - 1);
+            tickPositions = new int[10];
+            double step = (Maximum - Minimum) / (double)(tickPositions.Length - 1);
             int value = Minimum;
-            for (int i = 0; i < nXfor_values.Length; i++)
+            for (int i = 0; i < tickPositions.Length; i++)
             {
                 int newposition = value + (int)Math.Ceiling(i * step);
-                nXfor_values[i] = (newposition > Maximum ? Maximum : newposition);
+                tickPositions[i] = (newposition > Maximum ? Maximum : newposition);
             }
         }
     }
@@ -304,17 +304,17 @@ public sealed class KnobControl : UserControl, IRadioSource
 
     public DragMode Mode()
     {
-        return theBehaviour;
+        return dragMode;
     }
 
     public void Mode(DragMode value)
     {
-        theBehaviour = value;
+        dragMode = value;
     }
 
     public int[] TickPositions()
     {
-        return nXfor_values;
+        return tickPositions;
     }
 
     /// <summary>
@@ -328,11 +328,11 @@ public sealed class KnobControl : UserControl, IRadioSource
         {
             return;
         }
-        if (thereAreMinus() && value.Length != 11)
+        if (IsSymmetricRange() && value.Length != 11)
         {
             return;
         }
-        if (!thereAreMinus() && value.Length != 10)
+        if (!IsSymmetricRange() && value.Length != 10)
         {
             return;
         }
@@ -340,7 +340,7 @@ public sealed class KnobControl : UserControl, IRadioSource
         {
             return;
         }
-        nXfor_values = value;
+        tickPositions = value;
     }
 
     // Sets a new last value to be displayed (user chosen)
@@ -365,12 +365,12 @@ public sealed class KnobControl : UserControl, IRadioSource
 
     public Color PointerColor()
     {
-        return BGcolor;
+        return pointerColor;
     }
 
     public void PointerColor(Color value)
     {
-        BGcolor = value;
+        pointerColor = value;
         this.Refresh();
     }
 
@@ -397,7 +397,7 @@ public sealed class KnobControl : UserControl, IRadioSource
 
         if (ProcessGuard.IsRunningProcess())
         {
-            using (Brush brush_mono = new SolidBrush(BGcolor))
+            using (Brush brush_mono = new SolidBrush(pointerColor))
             {
                 graph.FillRectangle(brush_mono, rclEllipse.X, rclEllipse.Y, rclEllipse.Width, rclEllipse.Height);
             }
@@ -413,23 +413,23 @@ public sealed class KnobControl : UserControl, IRadioSource
 
         using (Brush brushg = new LinearGradientBrush(rclEllipse, EnumNameFormatter.ColorTransparent(this.DialColor(), 70), EnumNameFormatter.ColorShade(this.DialColor(), 70), LinearGradientMode.ForwardDiagonal))
         {
-            using (Pen penede = new Pen(this.MouseHold ? EnumNameFormatter.ColorTransparent(this.BGcolor, 70) : this.BGcolor))
+            using (Pen penArc = new Pen(this.MouseHold ? EnumNameFormatter.ColorTransparent(this.pointerColor, 70) : this.pointerColor))
             {
                 using (Pen penHandleColor = new Pen(this.HandleColor))
                 {
-                    penede.Width = 2;
+                    penArc.Width = 2;
 
                     grfxBkGnd.FillEllipse(brushg, rclEllipse);            // Closed figure, no need for a pen
                     grfxBkGnd.DrawEllipse(penBG, rclEllipse);             // Draw the actual figure (outline)
 
                     // The ring is pushed outward by the pen width so the value arc sits around the
                     // dial rather than on it.
-                    penHandleColor.Width = penede.Width = 3;
+                    penHandleColor.Width = penArc.Width = 3;
                     RectangleF trueEllipse = rclEllipse;
-                    trueEllipse.X -= penede.Width;
-                    trueEllipse.Y -= penede.Width;
-                    trueEllipse.Width += penede.Width * 2;
-                    trueEllipse.Height += penede.Width * 2;
+                    trueEllipse.X -= penArc.Width;
+                    trueEllipse.Y -= penArc.Width;
+                    trueEllipse.Width += penArc.Width * 2;
+                    trueEllipse.Height += penArc.Width * 2;
                     // The 270 degree dial starts at 135 degrees, and the arc runs from zero, or from
                     // the minimum when the range lies above zero. For 0..255 with Value 128 it
                     // spans 270*128/255 = 135 degrees, and the integer division happens before the
@@ -437,7 +437,7 @@ public sealed class KnobControl : UserControl, IRadioSource
                     float sweepangle = 270 * (this.Value - Math.Max(this.Minimum, 0)) / Math.Abs(this.Maximum - this.Minimum);
                     float startAngle = 135 + 270 * ((1 / ((float)(this.Maximum - this.Minimum))) * (-1 * (float)Math.Min(this.Minimum, 0)));
                     grfxBkGnd.DrawEllipse(penHandleColor, trueEllipse);
-                    grfxBkGnd.DrawArc(penede, trueEllipse, startAngle, sweepangle);
+                    grfxBkGnd.DrawArc(penArc, trueEllipse, startAngle, sweepangle);
                 }
             }
         }
@@ -490,14 +490,14 @@ public sealed class KnobControl : UserControl, IRadioSource
             this.Cursor = Cursors.Hand;
             Point p = new Point(e.X, e.Y);
 
-            int new_position = this.NewPosition(p);
+            int newPosition = this.NewPosition(p);
 
             // Raises ValueChanged only when the computed position actually changes, not on every
             // mouse move.
-            if (newValue != new_position)
+            if (newValue != newPosition)
             {
-                newValue = new_position;
-                SetNewValue(new_position);
+                newValue = newPosition;
+                SetNewValue(newPosition);
             }
         }
     }
@@ -529,7 +529,7 @@ public sealed class KnobControl : UserControl, IRadioSource
             {
                 // The last key maps to the eleventh tick, which the 10-tick layout lacks, so it is
                 // ignored there.
-                if (!thereAreMinus() && (e.KeyValue == supportedKeysForValueLabels.Last()))
+                if (!IsSymmetricRange() && (e.KeyValue == supportedKeysForValueLabels.Last()))
                 {
                     return;
                 }
@@ -727,7 +727,7 @@ public sealed class KnobControl : UserControl, IRadioSource
                     newbounds.Height *= vertResolutionScale * vertLocationScale;
                     newbounds.Width *= horzResolutionScale * horzLocationScale;
 
-                    g.DrawImage(targetImage, srcRc, (RectangleF)newbounds, GraphicsUnit.Pixel);
+                    g.DrawImage(targetImage, srcRc, newbounds, GraphicsUnit.Pixel);
                 }
             }
             else

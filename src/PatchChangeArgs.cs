@@ -1,22 +1,22 @@
 using System;
 
 /// <summary>
-/// Event data for a change at one index of a track. The mode starts as None, and handlers may
+/// Event data for a change in one row of the modulation matrix. The mode starts as None, and handlers may
 /// overwrite it through SetMode.
 /// </summary>
 sealed class PatchChangeArgs : EventArgs {
-	int index;
+	int row;
 
-	IModulationSource track;
+	IModulationSource modulation;
 
 	UpdateKind mode = UpdateKind.None;
 
 	PatchChangeArgs() {
 	} // PatchChangeArgs
 
-	internal PatchChangeArgs( IModulationSource track, int index, UpdateKind mode ) {
-		this.index = index;
-		this.track = track;
+	internal PatchChangeArgs( IModulationSource modulation, int row, UpdateKind mode ) {
+		this.row = row;
+		this.modulation = modulation;
 		this.mode = mode;
 	} // PatchChangeArgs
 
@@ -28,13 +28,13 @@ sealed class PatchChangeArgs : EventArgs {
 		this.mode = value;
 	} // SetMode
 
-	internal int GetIndex() {
-		return this.index;
-	} // GetIndex
+	internal int GetRow() {
+		return this.row;
+	} // GetRow
 
-	internal IModulationSource GetTrack() {
-		return this.track;
-	} // GetTrack
+	internal IModulationSource GetModulation() {
+		return this.modulation;
+	} // GetModulation
 
 	internal UpdateKind GetCurrentMode() {
 		return this.mode;

@@ -3,27 +3,27 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 /// <summary>
-/// Event data with a name-to-number map and the page list. Both are stored as given, with no copy
+/// Event data with a name-to-value map and the modulation rows. Both are stored as given, with no copy
 /// made.
 /// </summary>
 sealed class PresetSnapshotArgs : EventArgs {
-	Dictionary<string, int> names;
+	Dictionary<string, int> values;
 
-	ReadOnlyCollection<IModulationSource> pages;
+	ReadOnlyCollection<IModulationSource> rows;
 
 	PresetSnapshotArgs() {
 	} // PresetSnapshotArgs
 
-	internal PresetSnapshotArgs( Dictionary<string, int> names, ReadOnlyCollection<IModulationSource> pages ) {
-		this.names = names;
-		this.pages = pages;
+	internal PresetSnapshotArgs( Dictionary<string, int> values, ReadOnlyCollection<IModulationSource> rows ) {
+		this.values = values;
+		this.rows = rows;
 	} // PresetSnapshotArgs
 
-	public Dictionary<string, int> GetNames() {
-		return this.names;
-	} // GetNames
+	public Dictionary<string, int> GetValues() {
+		return this.values;
+	} // GetValues
 
-	internal ReadOnlyCollection<IModulationSource> GetPages() {
-		return this.pages;
-	} // GetPages
+	internal ReadOnlyCollection<IModulationSource> GetRows() {
+		return this.rows;
+	} // GetRows
 } // PresetSnapshotArgs

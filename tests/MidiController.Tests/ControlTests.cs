@@ -124,10 +124,10 @@ public class ControlTests : IDisposable
         Assert.False(box.Checked);
 
         Color undimmed = box.ForeColor;
-        box.DimWhenDisabled(false);
+        box.Undimmed(false);
         StandIn.Call(box, "OnClick", EventArgs.Empty);
         Assert.False(box.Checked);
-        box.DimWhenDisabled(true);
+        box.Undimmed(true);
         Assert.Equal(undimmed, box.ForeColor);
         StandIn.Call(box, "OnClick", EventArgs.Empty);
         Assert.True(box.Checked);

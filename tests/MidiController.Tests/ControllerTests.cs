@@ -71,7 +71,7 @@ public class ControllerTests : IDisposable
     public void APatchDumpFromTheSynthLoadsTheModelAndRaisesTheSnapshot()
     {
         Dictionary<string, int> snapshot = null;
-        controller.AddModulationChangedHandler((EventHandler<PresetSnapshotArgs>)((s, e) => snapshot = e.GetNames()));
+        controller.AddModulationChangedHandler((EventHandler<PresetSnapshotArgs>)((s, e) => snapshot = e.GetValues()));
 
         StandIn.Feed(standIn.SynthInput, Dump(9, "DUMPED", patch => ((Parameter)patch.GetAllParameters()[EnvelopeParameter]).Value = 42));
 
