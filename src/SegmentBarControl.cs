@@ -15,27 +15,27 @@ public sealed class SegmentBarControl : UserControl
         this.InitializeComponent();
         this.DoubleBuffered = true;
 
-        this.doubleBufferer = new BackgroundRenderer();
+        this.backgroundRenderer = new BackgroundRenderer();
 
         this.SegmentCount(3);
         this.SegmentSize(5);
-        this.OffColor(WhiteCol);
-        this.BorderColor(BlackCol);
+        this.OffColor(DefaultOffColor);
+        this.BorderColor(DefaultBorderColor);
     }
 
-    private static Color NotImportantCol = Color.Red;
-    private static Color WhiteCol = Color.DarkGray;
-    private static Color BlackCol = Color.Black;
+    private static Color DefaultSegmentColor = Color.Red;
+    private static Color DefaultOffColor = Color.DarkGray;
+    private static Color DefaultBorderColor = Color.Black;
 
-    BackgroundRenderer doubleBufferer;
+    BackgroundRenderer backgroundRenderer;
 
-    private int numberOfColors;
-    private List<Color> mySquareColors;          // Colors of particular squares
-    private List<bool> isOutlinedSquare;
+    private int segmentCount;
+    private List<Color> segmentColors;          // Colors of particular squares
+    private List<bool> litSegments;
     private System.ComponentModel.IContainer components;
 
-    private Color mySquareColor;
-    private Color myBorderColor;                  // Square borders color
+    private Color offColor;
+    private Color borderColor;                  // Square borders color
     private int squareWidth;
 
     [System.Diagnostics.DebuggerStepThrough]
@@ -63,7 +63,7 @@ public sealed class SegmentBarControl : UserControl
 
     public int SegmentCount()
     {
-        return this.numberOfColors;
+        return this.segmentCount;
     }
 
     /// <summary>
@@ -78,9 +78,9 @@ public sealed class SegmentBarControl : UserControl
         }
         else
         {
-            this.numberOfColors = value;
-            this.mySquareColors = new List<Color>(Enumerable.Repeat<Color>(NotImportantCol, this.numberOfColors));
-            this.isOutlinedSquare = new List<bool>(Enumerable.Repeat(false, this.numberOfColors));
+            this.segmentCount = value;
+            this.segmentColors = new List<Color>(Enumerable.Repeat<Color>(DefaultSegmentColor, this.segmentCount));
+            this.litSegments = new List<bool>(Enumerable.Repeat(false, this.segmentCount));
             return;
         }
     }
@@ -90,34 +90,34 @@ public sealed class SegmentBarControl : UserControl
     /// </summary>
     public List<Color> SegmentColors()
     {
-        return this.mySquareColors;
+        return this.segmentColors;
     }
 
     public List<bool> SegmentLit()
     {
-        return this.isOutlinedSquare;
+        return this.litSegments;
     }
 
     public Color OffColor()
     {
-        return this.mySquareColor;
+        return this.offColor;
     }
 
     public void OffColor(Color value)
     {
-        this.mySquareColor = value;
+        this.offColor = value;
     }
 
 
     public Color BorderColor()
     {
-        return this.myBorderColor;
+        return this.borderColor;
     }
 
 
     public void BorderColor(Color value)
     {
-        this.myBorderColor = value;
+        this.borderColor = value;
     }
 
 
@@ -136,7 +136,7 @@ public sealed class SegmentBarControl : UserControl
         base.OnVisibleChanged(e);
         // The background snapshot is taken when visibility changes, so a later change under the
         // control is not picked up until then.
-        this.doubleBufferer.RenderBackground(this);
+        this.backgroundRenderer.RenderBackground(this);
     }
 
     protected override void OnPaintBackground(PaintEventArgs pevent)
@@ -146,7 +146,7 @@ public sealed class SegmentBarControl : UserControl
     {
         base.OnPaint(e);
 
-        Bitmap backBmp = this.doubleBufferer.Background();
+        Bitmap backBmp = this.backgroundRenderer.Background();
         if (backBmp != null)
         {
             e.Graphics.DrawImage(backBmp, 0, 0, backBmp.Width, backBmp.Height);

@@ -12,29 +12,29 @@ internal sealed class StatusLineBuilder
 {
     private ControllerBase controller;
 
-    private CanvasPanel programLogger;
+    private CanvasPanel statusPanel;
 
-    private Func<string, string> getStringFromMarker;
+    private Func<string, string> expandLabel;
 
-    private bool requiresSynchronize;
+    private bool writeRequired;
 
-    private bool initAutomatioNLog;
+    private bool clearRequired;
 
-    private IRadioSource uiParameter = null;
+    private IRadioSource changedControl = null;
 
-    private IModulationSource uiParameterModMatrix = null;
+    private IModulationSource changedModulation = null;
 
-    private bool requiresNullNameSelected;
+    private bool showNoSource;
 
     private StatusLineBuilder()
     {
     }
 
-    internal StatusLineBuilder(CanvasPanel programLogger, ControllerBase controller, Func<string, string> getStringFromMarker)
+    internal StatusLineBuilder(CanvasPanel statusPanel, ControllerBase controller, Func<string, string> expandLabel)
     {
-        this.programLogger = programLogger;
+        this.statusPanel = statusPanel;
         this.controller = controller;
-        this.getStringFromMarker = getStringFromMarker;
+        this.expandLabel = expandLabel;
     }
 
     internal void Refresh()
@@ -58,10 +58,10 @@ internal sealed class StatusLineBuilder
     /// </summary>
     private void Refresh(IRadioSource parameter, IModulationSource matrix, bool noneSelected)
     {
-        uiParameter = parameter;
-        uiParameterModMatrix = matrix;
-        requiresNullNameSelected = noneSelected;
-        requiresSynchronize = true;
+        changedControl = parameter;
+        changedModulation = matrix;
+        showNoSource = noneSelected;
+        writeRequired = true;
     }
 
     /// <summary>
@@ -69,8 +69,8 @@ internal sealed class StatusLineBuilder
     /// </summary>
     internal void MarkClearRequired()
     {
-        requiresSynchronize = true;
-        initAutomatioNLog = true;
+        writeRequired = true;
+        clearRequired = true;
     }
 
     /// <summary>
@@ -78,13 +78,13 @@ internal sealed class StatusLineBuilder
     /// </summary>
     internal void WriteStatusLine()
     {
-        if (!requiresSynchronize)
+        if (!writeRequired)
             return;
 
-        if (initAutomatioNLog)
+        if (clearRequired)
         {
-            programLogger.SetMessage(string.Empty);
-            initAutomatioNLog = false;
+            statusPanel.SetMessage(string.Empty);
+            clearRequired = false;
         }
 
         ResourceManager resourceManager = LocalizedResources.GetResourceManager();
@@ -101,22 +101,22 @@ internal sealed class StatusLineBuilder
         string changedParameterName = string.Empty;
         string changedParameterValue = string.Empty;
 
-        if (uiParameter != null)
+        if (changedControl != null)
         {
             string valueText = null;
-            if (uiParameter is DimmableCheckBox)
+            if (changedControl is DimmableCheckBox)
             {
                 // A checkbox value of 1 is shown as "-", and any other value as "+".
-                valueText = uiParameter.Value == 1 ? "-" : "+";
+                valueText = changedControl.Value == 1 ? "-" : "+";
             }
-            else if (uiParameter is ComboSelector)
+            else if (changedControl is ComboSelector)
             {
-                TaggedValue selectedValue = (TaggedValue)((ComboSelector)uiParameter).SelectedItem;
+                TaggedValue selectedValue = (TaggedValue)((ComboSelector)changedControl).SelectedItem;
                 valueText = selectedValue.ToString();
             }
-            else if (uiParameter is GroupPanel)
+            else if (changedControl is GroupPanel)
             {
-                GroupPanel group = (GroupPanel)uiParameter;
+                GroupPanel group = (GroupPanel)changedControl;
                 RadioButton checkedButton = group.Controls.OfType<RadioButton>().Where(button => button.Checked).FirstOrDefault();
                 if (checkedButton != null)
                 {
@@ -125,19 +125,19 @@ internal sealed class StatusLineBuilder
             }
             else
             {
-                int value = uiParameter.Value;
+                int value = changedControl.Value;
                 valueText = value.ToString("D3", CultureInfo.InvariantCulture);
             }
 
             // Falls back to the raw marker text when no localized resource exists for it.
-            string marker = getStringFromMarker((string)((Control)uiParameter).Tag);
+            string marker = expandLabel((string)((Control)changedControl).Tag);
             string localizedText = resourceManager.GetString(marker);
             string changedParameterText = string.IsNullOrEmpty(localizedText) ? marker : localizedText;
             changedParameterName = string.Format(CultureInfo.InvariantCulture, StringResolver.ResolveString(-1191074013), changedParameterText, valueText);
 
             // When name and value do not fit one field, the name goes in the second field and the
             // value in the third.
-            if (changedParameterName.Length > programLogger.LogTextWidth())
+            if (changedParameterName.Length > statusPanel.LogTextWidth())
             {
                 changedParameterName = string.Format(CultureInfo.InvariantCulture, " {0} =", changedParameterText);
                 changedParameterValue = valueText;
@@ -145,52 +145,51 @@ internal sealed class StatusLineBuilder
 
             // Pending sources are cleared once shown, so the next write without a refresh shows
             // only the program.
-            uiParameter = null;
+            changedControl = null;
         }
-        else if (uiParameterModMatrix != null)
+        else if (changedModulation != null)
         {
-            var modMatrixSrcEnum = Enum.GetName(uiParameterModMatrix.Source.GetType(),
-                                        uiParameterModMatrix.Source);
-            var modMatrixSrcEnumName = Enum.GetName(typeof(ModulationEnums.EnumModulationSourcesModMatrix), ModulationEnums.EnumModulationSourcesModMatrix.NONE);
+            var sourceName = Enum.GetName(changedModulation.Source.GetType(),
+                                        changedModulation.Source);
+            var noneName = Enum.GetName(typeof(ModulationEnums.EnumModulationSourcesModMatrix), ModulationEnums.EnumModulationSourcesModMatrix.NONE);
             // Compared by enum name, so a source whose name is NONE takes the no-source path.
-            if (modMatrixSrcEnum != modMatrixSrcEnumName)
+            if (sourceName != noneName)
             {
                changedParameterName = string.Format(CultureInfo.InvariantCulture, " {0}:  {1}  =",
                     EnumNameFormatter.GetEnumValueText(typeof(ModulationEnums.EnumModulationSourcesModMatrix),
-                    (int)uiParameterModMatrix.Source, resourceManager),
+                    (int)changedModulation.Source, resourceManager),
                     EnumNameFormatter.GetEnumValueText(typeof(ModulationEnums.EnumModulationDestinations),
-                    (int)uiParameterModMatrix.Destination, resourceManager)
+                    (int)changedModulation.Destination, resourceManager)
                     );
 
                // The amount is zero-padded to 3 digits. A sign value of 1 is shown as "-".
                changedParameterValue = string.Format(CultureInfo.InvariantCulture, " {0}  {1}",
-                    Math.Abs(uiParameterModMatrix.Amount).ToString("D3"),
-                    uiParameterModMatrix.Amount < 0 ? "-" : "+");
+                    Math.Abs(changedModulation.Amount).ToString("D3"),
+                    changedModulation.Amount < 0 ? "-" : "+");
             }
-            else if (requiresNullNameSelected)
+            else if (showNoSource)
             {
                changedParameterName = string.Format(CultureInfo.InvariantCulture, " No Source");
 
                changedParameterValue = string.Format(CultureInfo.InvariantCulture, " Endpoint: {0}",
                     EnumNameFormatter.GetEnumValueText(typeof(ModulationEnums.EnumModulationDestinations),
-                    (int)uiParameterModMatrix.Destination, resourceManager));
+                    (int)changedModulation.Destination, resourceManager));
 
                // The no-source text appears once per RefreshFromModulation call that requests it.
-               requiresNullNameSelected = false;
+               showNoSource = false;
             }
 
-            uiParameterModMatrix = null;
+            changedModulation = null;
         }
 
-        CanvasPanel logger = this.programLogger;
         string statusFormat = "{0}{1}{2}";
         // Each of the three parts is padded to LogTextWidth, so they fill consecutive fixed-width
         // fields. Text longer than the width is not cut.
-        logger.SetMessage(string.Format(CultureInfo.InvariantCulture, statusFormat,
-           programNumber.PadRight(programLogger.LogTextWidth()),
-           changedParameterName.PadRight(programLogger.LogTextWidth()),
-           changedParameterValue.PadRight(programLogger.LogTextWidth())));
+        statusPanel.SetMessage(string.Format(CultureInfo.InvariantCulture, statusFormat,
+           programNumber.PadRight(statusPanel.LogTextWidth()),
+           changedParameterName.PadRight(statusPanel.LogTextWidth()),
+           changedParameterValue.PadRight(statusPanel.LogTextWidth())));
 
-        requiresSynchronize = false;
+        writeRequired = false;
    }
 }
