@@ -25,10 +25,10 @@ internal sealed partial class ConfigForm : FormBase
         using (var dialog = new ConfigDialog())
         {
             dialog.Text = StringResolver.ResolveString(-1191081817);
-            dialog.SetSelectedVersion(controller.ActiveProgramNumber);
+            dialog.SetSelectedProgram(controller.ActiveProgramNumber);
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                controller.SendPatchSelect(dialog.GetSelectedVersion());
+                controller.SendPatchSelect(dialog.GetSelectedProgram());
             }
         }
 
@@ -348,14 +348,14 @@ internal sealed partial class ConfigForm : FormBase
         try
         {
             var setup = new SetupForm();
-            setup.GetFirstPage().SetPrimaryName(SettingsStore.GetSettings().SynthOutputDeviceName);
-            setup.GetFirstPage().SetTertiaryName(SettingsStore.GetSettings().AutomationInputDeviceName);
-            setup.GetFirstPage().SetSecondaryName(SettingsStore.GetSettings().SynthInputDeviceName);
+            setup.GetFirstPage().SetSynthOutputName(SettingsStore.GetSettings().SynthOutputDeviceName);
+            setup.GetFirstPage().SetAutomationInputName(SettingsStore.GetSettings().AutomationInputDeviceName);
+            setup.GetFirstPage().SetSynthInputName(SettingsStore.GetSettings().SynthInputDeviceName);
             setup.GetFirstPage().SetDelay(SettingsStore.GetSettings().SysexTransmitDelay);
             setup.GetFirstPage().SetChannel(SettingsStore.GetSettings().MidiChannel);
-            setup.GetFirstPage().SetMaxVelocity(SettingsStore.GetSettings().EditingProgramNumber);
+            setup.GetFirstPage().SetProgramNumber(SettingsStore.GetSettings().EditingProgramNumber);
             setup.GetFirstPage().SetLegacyMode(SettingsStore.GetSettings().SynthTypeIsMatrix12);
-            setup.GetFirstPage().SetShowExtra(SettingsStore.GetSettings().SmartAllNotesOff);
+            setup.GetFirstPage().SetSmartAllNotesOff(SettingsStore.GetSettings().SmartAllNotesOff);
             // The automation table is seeded from the controller's current store, not from
             // SettingsStore.AutomationTable. Edits are written back into the settings only on OK.
             foreach (ParameterEntry entry in GetController().GetAutomationTable())
@@ -368,14 +368,14 @@ internal sealed partial class ConfigForm : FormBase
 
             if (setup.ShowDialog() == DialogResult.OK)
             {
-                SettingsStore.GetSettings().SynthOutputDeviceName = setup.GetFirstPage().GetPrimaryName();
-                SettingsStore.GetSettings().AutomationInputDeviceName = setup.GetFirstPage().GetTertiaryName();
-                SettingsStore.GetSettings().SynthInputDeviceName = setup.GetFirstPage().GetSecondaryName();
+                SettingsStore.GetSettings().SynthOutputDeviceName = setup.GetFirstPage().GetSynthOutputName();
+                SettingsStore.GetSettings().AutomationInputDeviceName = setup.GetFirstPage().GetAutomationInputName();
+                SettingsStore.GetSettings().SynthInputDeviceName = setup.GetFirstPage().GetSynthInputName();
                 SettingsStore.GetSettings().SysexTransmitDelay = setup.GetFirstPage().GetDelay();
                 SettingsStore.GetSettings().MidiChannel = setup.GetFirstPage().GetChannel();
-                SettingsStore.GetSettings().EditingProgramNumber = setup.GetFirstPage().GetMaxVelocity();
+                SettingsStore.GetSettings().EditingProgramNumber = setup.GetFirstPage().GetProgramNumber();
                 SettingsStore.GetSettings().SynthTypeIsMatrix12 = setup.GetFirstPage().GetLegacyMode();
-                SettingsStore.GetSettings().SmartAllNotesOff = setup.GetFirstPage().GetShowExtra();
+                SettingsStore.GetSettings().SmartAllNotesOff = setup.GetFirstPage().GetSmartAllNotesOff();
 
                 // The table is cleared and rebuilt so that entries removed in the dialog do not
                 // survive. Each entry is saved as one formatted string combining name and number.

@@ -215,10 +215,10 @@ internal sealed partial class ConfigForm : FormBase
         using (ConfigDialog dialog = new ConfigDialog())
         {
             dialog.Text = StringResolver.ResolveString(-1191081743);
-            dialog.SetSelectedVersion(controller.ActiveProgramNumber);
+            dialog.SetSelectedProgram(controller.ActiveProgramNumber);
             if (dialog.ShowDialog() == DialogResult.OK)
             {
-                controller.ApplyProgram(dialog.GetSelectedVersion());
+                controller.ApplyProgram(dialog.GetSelectedProgram());
             }
         }
     }

@@ -11,18 +11,18 @@ using System.Windows.Forms;
 using Dordarix.MidiController.Service;
 
 public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
-    private string mPrimaryName;
-    private string mSecondaryName;
-    private string mTertiaryName;
+    private string mSynthOutputName;
+    private string mSynthInputName;
+    private string mAutomationInputName;
     private bool mLegacyMode;
     private bool mIsInitialized;
     private IContainer components;
     private RadioButton radioLegacyMode;
     private RadioButton radioStandardMode;
     private Label labelMode;
-    private NumericUpDown numericMaxVelocity;
+    private NumericUpDown numericProgramNumber;
     private ToolTip toolTip;
-    private Label labelMaxVelocity;
+    private Label labelProgramNumber;
     private Label labelChannel;
     private SubItemListView listViewEntries;
     private ColumnHeader columnName;
@@ -33,22 +33,22 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
     private Label labelDelay;
     private GroupBox groupOptions;
     private NumericUpDown numericDelay;
-    private Label labelSecondary;
-    private Label labelPrimary;
-    private Label labelTertiary;
+    private Label labelSynthInput;
+    private Label labelSynthOutput;
+    private Label labelAutomationInput;
     private ComboBox comboNoteEditor;
-    private ComboBox comboTertiary;
+    private ComboBox comboAutomationInput;
     private GroupBox groupDevices;
-    private ComboBox comboSecondary;
-    private ComboBox comboPrimary;
+    private ComboBox comboSynthInput;
+    private ComboBox comboSynthOutput;
     private GroupBox groupEntries;
     private ColorDialog colorDialog;
-    private CheckBox checkShowExtra;
-    private bool mShowExtra;
+    private CheckBox checkSmartAllNotesOff;
+    private bool mSmartAllNotesOff;
     private Color mColor;
     private int mDelay = 30;
     private int mChannel = 1;
-    private int mMaxVelocity = 99;
+    private int mProgramNumber = 99;
     private readonly OrderedDictionary mEntries = new OrderedDictionary();
 
     public MidiMappingPanel() {
@@ -62,36 +62,36 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
 
     private static readonly string ExportFooter = StringResolver.ResolveString(-1191079655);
 
-    public string GetPrimaryName() {
-        return mPrimaryName;
+    public string GetSynthOutputName() {
+        return mSynthOutputName;
     }
 
-    public void SetPrimaryName(string value) {
-        mPrimaryName = value;
+    public void SetSynthOutputName(string value) {
+        mSynthOutputName = value;
     }
 
-    public string GetSecondaryName() {
-        return mSecondaryName;
+    public string GetSynthInputName() {
+        return mSynthInputName;
     }
 
-    public void SetSecondaryName(string value) {
-        mSecondaryName = value;
+    public void SetSynthInputName(string value) {
+        mSynthInputName = value;
     }
 
-    public string GetTertiaryName() {
-        return mTertiaryName;
+    public string GetAutomationInputName() {
+        return mAutomationInputName;
     }
 
-    public void SetTertiaryName(string value) {
-        mTertiaryName = value;
+    public void SetAutomationInputName(string value) {
+        mAutomationInputName = value;
     }
 
-    public bool GetShowExtra() {
-        return mShowExtra;
+    public bool GetSmartAllNotesOff() {
+        return mSmartAllNotesOff;
     }
 
-    public void SetShowExtra(bool value) {
-        mShowExtra = value;
+    public void SetSmartAllNotesOff(bool value) {
+        mSmartAllNotesOff = value;
     }
 
     public int GetDelay() {
@@ -110,12 +110,12 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
         mChannel = value;
     }
 
-    public int GetMaxVelocity() {
-        return mMaxVelocity;
+    public int GetProgramNumber() {
+        return mProgramNumber;
     }
 
-    public void SetMaxVelocity(int value) {
-        mMaxVelocity = value;
+    public void SetProgramNumber(int value) {
+        mProgramNumber = value;
     }
 
     public bool GetLegacyMode() {
@@ -206,28 +206,28 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
     }
 
     public void Initialize() {
-        int primaryIndex = -1;
-        int tertiaryIndex = -1;
-        int secondaryIndex = -1;
+        int synthOutputIndex = -1;
+        int automationInputIndex = -1;
+        int synthInputIndex = -1;
         int controllerCount = ControllerCatalog.GetCount();
         Logger.WriteLine(this, TraceLevel.Verbose, StringResolver.ResolveString(-1191072161) + controllerCount.ToString());
-        comboSecondary.Items.Add(StringResolver.ResolveString(-1191104597));
-        comboTertiary.Items.Add(StringResolver.ResolveString(-1191104597));
+        comboSynthInput.Items.Add(StringResolver.ResolveString(-1191104597));
+        comboAutomationInput.Items.Add(StringResolver.ResolveString(-1191104597));
         for (int controllerIndex = 0; controllerIndex < controllerCount; controllerIndex++) {
             ControllerMessage message = ControllerCatalog.GetMessage(controllerIndex);
             LogController(message, controllerIndex);
             string controllerName = message.Name;
-            comboSecondary.Items.Add(controllerName);
-            comboTertiary.Items.Add(controllerName);
-            if (controllerName.CompareTo(mSecondaryName) == 0) {
-                secondaryIndex = controllerIndex;
+            comboSynthInput.Items.Add(controllerName);
+            comboAutomationInput.Items.Add(controllerName);
+            if (controllerName.CompareTo(mSynthInputName) == 0) {
+                synthInputIndex = controllerIndex;
             }
-            if (controllerName.CompareTo(mTertiaryName) == 0) {
-                tertiaryIndex = controllerIndex;
+            if (controllerName.CompareTo(mAutomationInputName) == 0) {
+                automationInputIndex = controllerIndex;
             }
         }
-        comboSecondary.SelectedIndex = secondaryIndex + 1;
-        comboTertiary.SelectedIndex = tertiaryIndex + 1;
+        comboSynthInput.SelectedIndex = synthInputIndex + 1;
+        comboAutomationInput.SelectedIndex = automationInputIndex + 1;
 
         int mappingCount = MappingCatalog.GetCount();
         Logger.WriteLine(this, TraceLevel.Verbose, StringResolver.ResolveString(-1191072154) + mappingCount.ToString());
@@ -235,12 +235,12 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
             MappingEntry mapping = MappingCatalog.GetEntry(mappingIndex);
             LogMapping(mapping, mappingIndex);
             string mappingName = mapping.Name;
-            comboPrimary.Items.Add(mappingName);
-            if (mappingName.CompareTo(mPrimaryName) == 0) {
-                primaryIndex = mappingIndex;
+            comboSynthOutput.Items.Add(mappingName);
+            if (mappingName.CompareTo(mSynthOutputName) == 0) {
+                synthOutputIndex = mappingIndex;
             }
         }
-        comboPrimary.SelectedIndex = primaryIndex;
+        comboSynthOutput.SelectedIndex = synthOutputIndex;
 
         ResourceManager resources = LocalizedResources.GetResourceManager();
         foreach (DictionaryEntry entry in GetEntries()) {
@@ -258,7 +258,7 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
         }
         comboNoteEditor.SelectedIndexChanged += new EventHandler(OnNoteSelected);
 
-        numericMaxVelocity.Value = GetMaxVelocity();
+        numericProgramNumber.Value = GetProgramNumber();
         numericChannel.Value = GetChannel();
         if (GetLegacyMode()) {
             radioLegacyMode.Checked = true;
@@ -270,26 +270,26 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
         // After the mode, whose handler puts its own delay in the box.
         numericDelay.Value = GetDelay();
         listViewEntries.Columns[1].Width = listViewEntries.Width - listViewEntries.Columns[0].Width - SystemInformation.VerticalScrollBarWidth;
-        checkShowExtra.Checked = GetShowExtra();
+        checkSmartAllNotesOff.Checked = GetSmartAllNotesOff();
         IsInitialized = true;
     }
 
     public void SaveSettings() {
         if (ControllerCatalog.GetCount() > 0) {
-            SetSecondaryName(comboSecondary.Text);
-            SetTertiaryName(comboTertiary.Text);
+            SetSynthInputName(comboSynthInput.Text);
+            SetAutomationInputName(comboAutomationInput.Text);
         }
         if (MappingCatalog.GetCount() > 0) {
-            SetPrimaryName(comboPrimary.Text);
+            SetSynthOutputName(comboSynthOutput.Text);
         }
         foreach (ListViewItem item in listViewEntries.Items) {
             GetEntries()[item.Name] = (int)item.Tag;
         }
         SetDelay((int)numericDelay.Value);
         SetChannel((int)numericChannel.Value);
-        SetMaxVelocity((int)numericMaxVelocity.Value);
+        SetProgramNumber((int)numericProgramNumber.Value);
         SetLegacyMode(radioLegacyMode.Checked);
-        SetShowExtra(checkShowExtra.Checked);
+        SetSmartAllNotesOff(checkSmartAllNotesOff.Checked);
     }
 
     private void OnExportClick(object sender, EventArgs e) {
@@ -336,8 +336,8 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
         radioLegacyMode = new RadioButton();
         radioStandardMode = new RadioButton();
         labelMode = new Label();
-        numericMaxVelocity = new NumericUpDown();
-        labelMaxVelocity = new Label();
+        numericProgramNumber = new NumericUpDown();
+        labelProgramNumber = new Label();
         labelChannel = new Label();
         listViewEntries = new SubItemListView();
         columnName = new ColumnHeader();
@@ -348,19 +348,19 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
         labelDelay = new Label();
         toolTip = new ToolTip(components);
         numericDelay = new NumericUpDown();
-        comboTertiary = new ComboBox();
-        comboSecondary = new ComboBox();
-        comboPrimary = new ComboBox();
-        checkShowExtra = new CheckBox();
+        comboAutomationInput = new ComboBox();
+        comboSynthInput = new ComboBox();
+        comboSynthOutput = new ComboBox();
+        checkSmartAllNotesOff = new CheckBox();
         groupOptions = new GroupBox();
-        labelSecondary = new Label();
-        labelPrimary = new Label();
-        labelTertiary = new Label();
+        labelSynthInput = new Label();
+        labelSynthOutput = new Label();
+        labelAutomationInput = new Label();
         comboNoteEditor = new ComboBox();
         groupDevices = new GroupBox();
         groupEntries = new GroupBox();
         colorDialog = new ColorDialog();
-        ((ISupportInitialize)numericMaxVelocity).BeginInit();
+        ((ISupportInitialize)numericProgramNumber).BeginInit();
         contextMenuEntries.SuspendLayout();
         ((ISupportInitialize)numericChannel).BeginInit();
         ((ISupportInitialize)numericDelay).BeginInit();
@@ -409,27 +409,27 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
         labelMode.TabIndex = 6;
         labelMode.Text = StringResolver.ResolveString(-1191071802);
         //
-        // numericMaxVelocity
+        // numericProgramNumber
         //
-        numericMaxVelocity.Location = new Point(142, 82);
-        numericMaxVelocity.Maximum = new decimal(new int[] { 99, 0, 0, 0 });
-        numericMaxVelocity.Name = StringResolver.ResolveString(-1191071745);
-        numericMaxVelocity.Size = new Size(51, 20);
-        numericMaxVelocity.TabIndex = 3;
-        toolTip.SetToolTip(numericMaxVelocity, StringResolver.ResolveString(-1191071849));
-        numericMaxVelocity.Value = new decimal(new int[] { 99, 0, 0, 0 });
+        numericProgramNumber.Location = new Point(142, 82);
+        numericProgramNumber.Maximum = new decimal(new int[] { 99, 0, 0, 0 });
+        numericProgramNumber.Name = StringResolver.ResolveString(-1191071745);
+        numericProgramNumber.Size = new Size(51, 20);
+        numericProgramNumber.TabIndex = 3;
+        toolTip.SetToolTip(numericProgramNumber, StringResolver.ResolveString(-1191071849));
+        numericProgramNumber.Value = new decimal(new int[] { 99, 0, 0, 0 });
         //
-        // labelMaxVelocity
+        // labelProgramNumber
         //
-        labelMaxVelocity.AutoSize = true;
-        labelMaxVelocity.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
-        labelMaxVelocity.ForeColor = Color.White;
-        labelMaxVelocity.ImeMode = ImeMode.NoControl;
-        labelMaxVelocity.Location = new Point(15, 86);
-        labelMaxVelocity.Name = StringResolver.ResolveString(-1191071839);
-        labelMaxVelocity.Size = new Size(109, 13);
-        labelMaxVelocity.TabIndex = 2;
-        labelMaxVelocity.Text = StringResolver.ResolveString(-1191072682);
+        labelProgramNumber.AutoSize = true;
+        labelProgramNumber.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
+        labelProgramNumber.ForeColor = Color.White;
+        labelProgramNumber.ImeMode = ImeMode.NoControl;
+        labelProgramNumber.Location = new Point(15, 86);
+        labelProgramNumber.Name = StringResolver.ResolveString(-1191071839);
+        labelProgramNumber.Size = new Size(109, 13);
+        labelProgramNumber.TabIndex = 2;
+        labelProgramNumber.Text = StringResolver.ResolveString(-1191072682);
         //
         // labelChannel
         //
@@ -528,66 +528,66 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
         toolTip.SetToolTip(numericDelay, StringResolver.ResolveString(-1191072452));
         numericDelay.Value = new decimal(new int[] { 30, 0, 0, 0 });
         //
-        // comboTertiary
+        // comboAutomationInput
         //
-        comboTertiary.AccessibleDescription = StringResolver.ResolveString(-1191073189);
-        comboTertiary.AccessibleName = StringResolver.ResolveString(-1191073189);
-        comboTertiary.AccessibleRole = AccessibleRole.DropList;
-        comboTertiary.DropDownStyle = ComboBoxStyle.DropDownList;
-        comboTertiary.FormattingEnabled = true;
-        comboTertiary.Location = new Point(163, 82);
-        comboTertiary.Name = StringResolver.ResolveString(-1191073163);
-        comboTertiary.Size = new Size(204, 21);
-        comboTertiary.TabIndex = 5;
-        toolTip.SetToolTip(comboTertiary, StringResolver.ResolveString(-1191073169));
+        comboAutomationInput.AccessibleDescription = StringResolver.ResolveString(-1191073189);
+        comboAutomationInput.AccessibleName = StringResolver.ResolveString(-1191073189);
+        comboAutomationInput.AccessibleRole = AccessibleRole.DropList;
+        comboAutomationInput.DropDownStyle = ComboBoxStyle.DropDownList;
+        comboAutomationInput.FormattingEnabled = true;
+        comboAutomationInput.Location = new Point(163, 82);
+        comboAutomationInput.Name = StringResolver.ResolveString(-1191073163);
+        comboAutomationInput.Size = new Size(204, 21);
+        comboAutomationInput.TabIndex = 5;
+        toolTip.SetToolTip(comboAutomationInput, StringResolver.ResolveString(-1191073169));
         //
-        // comboSecondary
+        // comboSynthInput
         //
-        comboSecondary.AccessibleDescription = StringResolver.ResolveString(-1191073057);
-        comboSecondary.AccessibleName = StringResolver.ResolveString(-1191073057);
-        comboSecondary.AccessibleRole = AccessibleRole.DropList;
-        comboSecondary.DropDownStyle = ComboBoxStyle.DropDownList;
-        comboSecondary.FormattingEnabled = true;
-        comboSecondary.Location = new Point(163, 24);
-        comboSecondary.Name = StringResolver.ResolveString(-1191073034);
-        comboSecondary.Size = new Size(204, 21);
-        comboSecondary.TabIndex = 1;
-        toolTip.SetToolTip(comboSecondary, StringResolver.ResolveString(-1191073129));
+        comboSynthInput.AccessibleDescription = StringResolver.ResolveString(-1191073057);
+        comboSynthInput.AccessibleName = StringResolver.ResolveString(-1191073057);
+        comboSynthInput.AccessibleRole = AccessibleRole.DropList;
+        comboSynthInput.DropDownStyle = ComboBoxStyle.DropDownList;
+        comboSynthInput.FormattingEnabled = true;
+        comboSynthInput.Location = new Point(163, 24);
+        comboSynthInput.Name = StringResolver.ResolveString(-1191073034);
+        comboSynthInput.Size = new Size(204, 21);
+        comboSynthInput.TabIndex = 1;
+        toolTip.SetToolTip(comboSynthInput, StringResolver.ResolveString(-1191073129));
         //
-        // comboPrimary
+        // comboSynthOutput
         //
-        comboPrimary.AccessibleDescription = StringResolver.ResolveString(-1191072949);
-        comboPrimary.AccessibleName = StringResolver.ResolveString(-1191100819);
-        comboPrimary.AccessibleRole = AccessibleRole.DropList;
-        comboPrimary.BackColor = SystemColors.Window;
-        comboPrimary.DropDownStyle = ComboBoxStyle.DropDownList;
-        comboPrimary.FormattingEnabled = true;
-        comboPrimary.Location = new Point(163, 54);
-        comboPrimary.Name = StringResolver.ResolveString(-1191072924);
-        comboPrimary.Size = new Size(204, 21);
-        comboPrimary.TabIndex = 3;
-        toolTip.SetToolTip(comboPrimary, StringResolver.ResolveString(-1191073023));
+        comboSynthOutput.AccessibleDescription = StringResolver.ResolveString(-1191072949);
+        comboSynthOutput.AccessibleName = StringResolver.ResolveString(-1191100819);
+        comboSynthOutput.AccessibleRole = AccessibleRole.DropList;
+        comboSynthOutput.BackColor = SystemColors.Window;
+        comboSynthOutput.DropDownStyle = ComboBoxStyle.DropDownList;
+        comboSynthOutput.FormattingEnabled = true;
+        comboSynthOutput.Location = new Point(163, 54);
+        comboSynthOutput.Name = StringResolver.ResolveString(-1191072924);
+        comboSynthOutput.Size = new Size(204, 21);
+        comboSynthOutput.TabIndex = 3;
+        toolTip.SetToolTip(comboSynthOutput, StringResolver.ResolveString(-1191073023));
         //
-        // checkShowExtra
+        // checkSmartAllNotesOff
         //
-        checkShowExtra.AutoSize = true;
-        checkShowExtra.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
-        checkShowExtra.Location = new Point(211, 26);
-        checkShowExtra.Name = StringResolver.ResolveString(-1191072817);
-        checkShowExtra.Size = new Size(120, 17);
-        checkShowExtra.TabIndex = 9;
-        checkShowExtra.Text = StringResolver.ResolveString(-1191072791);
-        toolTip.SetToolTip(checkShowExtra, StringResolver.ResolveString(-1191072891));
-        checkShowExtra.UseVisualStyleBackColor = true;
+        checkSmartAllNotesOff.AutoSize = true;
+        checkSmartAllNotesOff.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
+        checkSmartAllNotesOff.Location = new Point(211, 26);
+        checkSmartAllNotesOff.Name = StringResolver.ResolveString(-1191072817);
+        checkSmartAllNotesOff.Size = new Size(120, 17);
+        checkSmartAllNotesOff.TabIndex = 9;
+        checkSmartAllNotesOff.Text = StringResolver.ResolveString(-1191072791);
+        toolTip.SetToolTip(checkSmartAllNotesOff, StringResolver.ResolveString(-1191072891));
+        checkSmartAllNotesOff.UseVisualStyleBackColor = true;
         //
         // groupOptions
         //
-        groupOptions.Controls.Add(checkShowExtra);
+        groupOptions.Controls.Add(checkSmartAllNotesOff);
         groupOptions.Controls.Add(radioLegacyMode);
         groupOptions.Controls.Add(radioStandardMode);
         groupOptions.Controls.Add(labelMode);
-        groupOptions.Controls.Add(numericMaxVelocity);
-        groupOptions.Controls.Add(labelMaxVelocity);
+        groupOptions.Controls.Add(numericProgramNumber);
+        groupOptions.Controls.Add(labelProgramNumber);
         groupOptions.Controls.Add(labelChannel);
         groupOptions.Controls.Add(numericChannel);
         groupOptions.Controls.Add(labelDelay);
@@ -602,38 +602,38 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
         groupOptions.Tag = string.Empty;
         groupOptions.Text = StringResolver.ResolveString(-1191073686);
         //
-        // labelSecondary
+        // labelSynthInput
         //
-        labelSecondary.AutoSize = true;
-        labelSecondary.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
-        labelSecondary.ImeMode = ImeMode.NoControl;
-        labelSecondary.Location = new Point(11, 28);
-        labelSecondary.Name = StringResolver.ResolveString(-1191073787);
-        labelSecondary.Size = new Size(129, 13);
-        labelSecondary.TabIndex = 0;
-        labelSecondary.Text = StringResolver.ResolveString(-1191073744);
+        labelSynthInput.AutoSize = true;
+        labelSynthInput.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
+        labelSynthInput.ImeMode = ImeMode.NoControl;
+        labelSynthInput.Location = new Point(11, 28);
+        labelSynthInput.Name = StringResolver.ResolveString(-1191073787);
+        labelSynthInput.Size = new Size(129, 13);
+        labelSynthInput.TabIndex = 0;
+        labelSynthInput.Text = StringResolver.ResolveString(-1191073744);
         //
-        // labelPrimary
+        // labelSynthOutput
         //
-        labelPrimary.AutoSize = true;
-        labelPrimary.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
-        labelPrimary.ImeMode = ImeMode.NoControl;
-        labelPrimary.Location = new Point(11, 58);
-        labelPrimary.Name = StringResolver.ResolveString(-1191076193);
-        labelPrimary.Size = new Size(127, 13);
-        labelPrimary.TabIndex = 2;
-        labelPrimary.Text = StringResolver.ResolveString(-1191073584);
+        labelSynthOutput.AutoSize = true;
+        labelSynthOutput.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
+        labelSynthOutput.ImeMode = ImeMode.NoControl;
+        labelSynthOutput.Location = new Point(11, 58);
+        labelSynthOutput.Name = StringResolver.ResolveString(-1191076193);
+        labelSynthOutput.Size = new Size(127, 13);
+        labelSynthOutput.TabIndex = 2;
+        labelSynthOutput.Text = StringResolver.ResolveString(-1191073584);
         //
-        // labelTertiary
+        // labelAutomationInput
         //
-        labelTertiary.AutoSize = true;
-        labelTertiary.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
-        labelTertiary.ImeMode = ImeMode.NoControl;
-        labelTertiary.Location = new Point(11, 86);
-        labelTertiary.Name = StringResolver.ResolveString(-1191073549);
-        labelTertiary.Size = new Size(130, 13);
-        labelTertiary.TabIndex = 4;
-        labelTertiary.Text = StringResolver.ResolveString(-1191073538);
+        labelAutomationInput.AutoSize = true;
+        labelAutomationInput.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
+        labelAutomationInput.ImeMode = ImeMode.NoControl;
+        labelAutomationInput.Location = new Point(11, 86);
+        labelAutomationInput.Name = StringResolver.ResolveString(-1191073549);
+        labelAutomationInput.Size = new Size(130, 13);
+        labelAutomationInput.TabIndex = 4;
+        labelAutomationInput.Text = StringResolver.ResolveString(-1191073538);
         //
         // comboNoteEditor
         //
@@ -647,12 +647,12 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
         // groupDevices
         //
         groupDevices.BackColor = Color.FromArgb(54, 54, 62);
-        groupDevices.Controls.Add(labelSecondary);
-        groupDevices.Controls.Add(labelTertiary);
-        groupDevices.Controls.Add(labelPrimary);
-        groupDevices.Controls.Add(comboTertiary);
-        groupDevices.Controls.Add(comboSecondary);
-        groupDevices.Controls.Add(comboPrimary);
+        groupDevices.Controls.Add(labelSynthInput);
+        groupDevices.Controls.Add(labelAutomationInput);
+        groupDevices.Controls.Add(labelSynthOutput);
+        groupDevices.Controls.Add(comboAutomationInput);
+        groupDevices.Controls.Add(comboSynthInput);
+        groupDevices.Controls.Add(comboSynthOutput);
         groupDevices.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f, FontStyle.Bold);
         groupDevices.ForeColor = Color.White;
         groupDevices.Location = new Point(0, 3);
@@ -695,7 +695,7 @@ public sealed class MidiMappingPanel : UserControl, ISettingsPanel {
         MinimumSize = new Size(750, 350);
         Name = StringResolver.ResolveString(-1191073411);
         Size = new Size(750, 350);
-        ((ISupportInitialize)numericMaxVelocity).EndInit();
+        ((ISupportInitialize)numericProgramNumber).EndInit();
         contextMenuEntries.ResumeLayout(false);
         ((ISupportInitialize)numericChannel).EndInit();
         ((ISupportInitialize)numericDelay).EndInit();

@@ -24,11 +24,11 @@ static class Program
     {
         // The lock file under the common app-data folder lets only one instance run. It is
         // disposed when Main returns, on every path.
-        using (FileLock app = new FileLock(Application.CommonAppDataPath, StringResolver.ResolveString(-1191097442)))
+        using (FileLock instanceLock = new FileLock(Application.CommonAppDataPath, StringResolver.ResolveString(-1191097442)))
         {
-            if (!app.IsFileInUse())
+            if (!instanceLock.IsFileInUse())
             {
-                app.OpenFile();
+                instanceLock.OpenFile();
 
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
@@ -55,16 +55,16 @@ static class Program
                     {
                         SettingsStore.ResetSettings();
 
-                        app.CommitFile();
+                        instanceLock.CommitFile();
                         return;
                     }
                 }
 
                 // Without the licence file the app stops here. A confirmed install restarts the
                 // process instead.
-                if (!EnsureLicenseFile(app))
+                if (!EnsureLicenseFile(instanceLock))
                 {
-                    app.CommitFile();
+                    instanceLock.CommitFile();
                     return;
                 }
 
@@ -75,11 +75,11 @@ static class Program
 
                 LocalizedResources.ResourceText001();
 
-                Thread thr = new Thread(RunSplash);
-                thr.IsBackground = true;
-                thr.Name = StringResolver.ResolveString(-1191098364);
-                thr.Priority = ThreadPriority.Normal;
-                thr.Start();
+                Thread splashThread = new Thread(RunSplash);
+                splashThread.IsBackground = true;
+                splashThread.Name = StringResolver.ResolveString(-1191098364);
+                splashThread.Priority = ThreadPriority.Normal;
+                splashThread.Start();
 
                 // The main form's loop runs on this thread and receives the splash.
                 Application.Run(new ConfigForm(splash));
@@ -124,10 +124,10 @@ static class Program
 
     static void LogStartupInfo()
     {
-        var ed = Assembly.GetEntryAssembly().GetName();
-        var ei = string.Format(StringResolver.ResolveString(-1191098121), ed.Name, ed.Version.Major, ed.Version.Minor, ed.Version.Build, ed.Version.Revision, LocalizedResources.ResourceText225(), Environment.NewLine);
+        var assemblyName = Assembly.GetEntryAssembly().GetName();
+        var startupInfo = string.Format(StringResolver.ResolveString(-1191098121), assemblyName.Name, assemblyName.Version.Major, assemblyName.Version.Minor, assemblyName.Version.Build, assemblyName.Version.Revision, LocalizedResources.ResourceText225(), Environment.NewLine);
 
-        Logger.WriteLine(ei);
+        Logger.WriteLine(startupInfo);
         Logger.WriteLine(StringResolver.ResolveString(-1191098210) + Logger.Switch.Level);
     }
 
@@ -376,38 +376,38 @@ sealed class ScreenLayout : Form
 }
 
 /// <summary>
-/// Version picker. Its Load handler validates the licence image before the list is filled, and
+/// Program picker. Its Load handler validates the licence image before the list is filled, and
 /// throws LoadException when a check fails.
 /// </summary>
 sealed class ConfigDialog : Form
 {
-    int selectedVersion;
+    int selectedProgram;
     System.ComponentModel.IContainer components;
     Button cancelButton;
     Button okButton;
-    ComboBox versionComboBox;
-    Label versionLabel;
+    ComboBox programComboBox;
+    Label programLabel;
 
     public ConfigDialog()
     {
         InitializeComponent();
     }
 
-    public int GetSelectedVersion()
+    public int GetSelectedProgram()
     {
-        return selectedVersion;
+        return selectedProgram;
     }
 
-    public void SetSelectedVersion(int value)
+    public void SetSelectedProgram(int value)
     {
-        selectedVersion = value;
+        selectedProgram = value;
     }
 
     void OnOkClick(object sender, EventArgs e)
     {
         DialogResult = DialogResult.OK;
         // The unboxing cast relies on the list holding ints, which OnDialogLoad always adds.
-        SetSelectedVersion((int)versionComboBox.SelectedItem);
+        SetSelectedProgram((int)programComboBox.SelectedItem);
         Close();
     }
 
@@ -627,30 +627,30 @@ sealed class ConfigDialog : Form
             throw new LoadException(fp);
         }
 
-        FillVersions();
+        FillPrograms();
     }
 
-    void FillVersions()
+    void FillPrograms()
     {
-        bool id = false;
+        bool selected = false;
 
-        // Fills versions 1 to 99 and preselects the stored version. A stored value outside that
+        // Fills programs 1 to 99 and preselects the stored program. A stored value outside that
         // range falls back to the first item, 1.
-        for (int version = 1; version < 100; version++)
+        for (int program = 1; program < 100; program++)
         {
-            versionComboBox.Items.Add(version);
+            programComboBox.Items.Add(program);
 
-            if (version == GetSelectedVersion())
+            if (program == GetSelectedProgram())
             {
-                versionComboBox.SelectedItem = version;
+                programComboBox.SelectedItem = program;
 
-                id = true;
+                selected = true;
             }
         }
 
-        if (!id)
+        if (!selected)
         {
-            versionComboBox.SelectedIndex = 0;
+            programComboBox.SelectedIndex = 0;
         }
     }
 
@@ -668,8 +668,8 @@ sealed class ConfigDialog : Form
     {
         cancelButton = new Button();
         okButton = new Button();
-        versionComboBox = new ComboBox();
-        versionLabel = new Label();
+        programComboBox = new ComboBox();
+        programLabel = new Label();
         SuspendLayout();
 
         cancelButton.Anchor = AnchorStyles.Right;
@@ -698,27 +698,27 @@ sealed class ConfigDialog : Form
         okButton.UseVisualStyleBackColor = false;
         okButton.Click += new EventHandler(OnOkClick);
 
-        versionComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
-        versionComboBox.FormattingEnabled = true;
-        versionComboBox.Location = new Point(116, 29);
-        versionComboBox.Name = StringResolver.ResolveString(-1191073954);
-        versionComboBox.Size = new Size(121, 21);
-        versionComboBox.TabIndex = 1;
+        programComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+        programComboBox.FormattingEnabled = true;
+        programComboBox.Location = new Point(116, 29);
+        programComboBox.Name = StringResolver.ResolveString(-1191073954);
+        programComboBox.Size = new Size(121, 21);
+        programComboBox.TabIndex = 1;
 
-        versionLabel.AutoSize = true;
-        versionLabel.Location = new Point(13, 32);
-        versionLabel.Name = StringResolver.ResolveString(-1191076631);
-        versionLabel.Size = new Size(90, 13);
-        versionLabel.TabIndex = 0;
-        versionLabel.Text = StringResolver.ResolveString(-1191073928);
+        programLabel.AutoSize = true;
+        programLabel.Location = new Point(13, 32);
+        programLabel.Name = StringResolver.ResolveString(-1191076631);
+        programLabel.Size = new Size(90, 13);
+        programLabel.TabIndex = 0;
+        programLabel.Text = StringResolver.ResolveString(-1191073928);
         AcceptButton = okButton;
         AutoScaleDimensions = new SizeF(6f, 13f);
         AutoScaleMode = AutoScaleMode.Font;
         BackColor = Color.FromArgb(54, 54, 62);
         CancelButton = cancelButton;
         ClientSize = new Size(248, 107);
-        Controls.Add(versionLabel);
-        Controls.Add(versionComboBox);
+        Controls.Add(programLabel);
+        Controls.Add(programComboBox);
         Controls.Add(okButton);
         Controls.Add(cancelButton);
         ForeColor = Color.White;

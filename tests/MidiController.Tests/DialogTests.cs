@@ -21,14 +21,14 @@ public class DialogTests
         using (SetupForm setup = new SetupForm())
         {
             MidiMappingPanel ports = setup.GetFirstPage();
-            ports.SetPrimaryName("Stand-in MIDI Out");
-            ports.SetSecondaryName("Stand-in MIDI In 1");
-            ports.SetTertiaryName("Stand-in MIDI In 2");
+            ports.SetSynthOutputName("Stand-in MIDI Out");
+            ports.SetSynthInputName("Stand-in MIDI In 1");
+            ports.SetAutomationInputName("Stand-in MIDI In 2");
             ports.SetDelay(45);
             ports.SetChannel(3);
-            ports.SetMaxVelocity(17);
+            ports.SetProgramNumber(17);
             ports.SetLegacyMode(true);
-            ports.SetShowExtra(true);
+            ports.SetSmartAllNotesOff(true);
             ports.GetEntries().Add("entry", 12);
             AdvancedPage knobs = setup.GetSecondPage();
             knobs.SetColor(Color.Red);
@@ -42,14 +42,14 @@ public class DialogTests
                 Assert.True(((ISettingsPanel)page).IsInitialized || page is PlaceholderPanel, "initialized");
             }
 
-            Assert.Equal("Stand-in MIDI Out", Get<ComboBox>(ports, "comboPrimary").Text);
-            Assert.Equal("Stand-in MIDI In 1", Get<ComboBox>(ports, "comboSecondary").Text);
+            Assert.Equal("Stand-in MIDI Out", Get<ComboBox>(ports, "comboSynthOutput").Text);
+            Assert.Equal("Stand-in MIDI In 1", Get<ComboBox>(ports, "comboSynthInput").Text);
             Assert.Equal(45, Get<NumericUpDown>(ports, "numericDelay").Value);
             Assert.True(Get<RadioButton>(ports, "radioLegacyMode").Checked, "legacy");
             Assert.Equal("entry", Get<ListView>(ports, "listViewEntries").Items[0].Name);
 
             Assert.False(ports.Visible);
-            Get<ComboBox>(ports, "comboSecondary").SelectedItem = "Stand-in MIDI In 2";
+            Get<ComboBox>(ports, "comboSynthInput").SelectedItem = "Stand-in MIDI In 2";
             Get<NumericUpDown>(ports, "numericChannel").Value = 4;
             StandIn.Call(Get<RadioButton>(ports, "radioStandardMode"), "OnClick", EventArgs.Empty);
             Assert.Equal(30, Get<NumericUpDown>(ports, "numericDelay").Value);
@@ -57,10 +57,10 @@ public class DialogTests
             Get<RadioButton>(knobs, "firstModeRadioButton").Checked = true;
             StandIn.Call(setup, "OkClicked", setup, EventArgs.Empty);
 
-            Assert.Equal("Stand-in MIDI In 2", ports.GetSecondaryName());
+            Assert.Equal("Stand-in MIDI In 2", ports.GetSynthInputName());
             Assert.Equal(100, ports.GetDelay());
             Assert.Equal(4, ports.GetChannel());
-            Assert.Equal(17, ports.GetMaxVelocity());
+            Assert.Equal(17, ports.GetProgramNumber());
             Assert.True(ports.GetLegacyMode(), "legacy");
             Assert.Equal(12, ports.GetEntries()["entry"]);
             Assert.True(knobs.GetFirstModeSelected(), "first mode");
@@ -82,19 +82,19 @@ public class DialogTests
     {
         using (ConfigDialog dialog = new ConfigDialog())
         {
-            dialog.SetSelectedVersion(42);
-            StandIn.Call(dialog, "FillVersions");
-            ComboBox versions = Get<ComboBox>(dialog, "versionComboBox");
-            Assert.Equal(Enumerable.Range(1, 99).Cast<object>(), versions.Items.Cast<object>());
-            Assert.Equal(42, versions.SelectedItem);
+            dialog.SetSelectedProgram(42);
+            StandIn.Call(dialog, "FillPrograms");
+            ComboBox programs = Get<ComboBox>(dialog, "programComboBox");
+            Assert.Equal(Enumerable.Range(1, 99).Cast<object>(), programs.Items.Cast<object>());
+            Assert.Equal(42, programs.SelectedItem);
             StandIn.Call(dialog, "OnOkClick", dialog, EventArgs.Empty);
-            Assert.Equal(42, dialog.GetSelectedVersion());
+            Assert.Equal(42, dialog.GetSelectedProgram());
         }
         using (ConfigDialog dialog = new ConfigDialog())
         {
-            dialog.SetSelectedVersion(150);
-            StandIn.Call(dialog, "FillVersions");
-            Assert.Equal(1, Get<ComboBox>(dialog, "versionComboBox").SelectedItem);
+            dialog.SetSelectedProgram(150);
+            StandIn.Call(dialog, "FillPrograms");
+            Assert.Equal(1, Get<ComboBox>(dialog, "programComboBox").SelectedItem);
         }
     }
 
