@@ -529,7 +529,7 @@ internal sealed partial class ConfigForm : FormBase
         // This processes pending window messages before the screen-size dialog may block.
         System.Windows.Forms.Application.DoEvents();
         this.CheckScreenSize();
-        this.LogImageInfo();
+        this.LogDeviceInfo();
         // The timer is started only after every check has passed. OnShutdown stops it again.
         this.refreshTimer.Start();
         this.Controller.EnsureInitialized();
@@ -589,9 +589,9 @@ internal sealed partial class ConfigForm : FormBase
         }
     }
 
-    private void LogImageInfo()
+    private void LogDeviceInfo()
     {
-        string value = DiagnosticReport.GetImageInfo();
+        string value = DiagnosticReport.GetDeviceInfo();
         Dordarix.MidiController.Service.Logger.WriteLine(this, System.Diagnostics.TraceLevel.Off, System.Environment.NewLine + value);
     }
 

@@ -461,7 +461,7 @@ internal sealed partial class ConfigForm : FormBase
     {
         var dialog = new SaveFileDialog()
         {
-            Filter = FileNameHelper.Separator,
+            Filter = FileNameHelper.FileFilter,
             RestoreDirectory = true,
         };
         if (dialog.ShowDialog() == DialogResult.OK)

@@ -240,7 +240,7 @@ internal sealed partial class ConfigForm : FormBase
     private void OnOpenClick(Object sender, EventArgs e)
     {
         OpenFileDialog dialog = new OpenFileDialog();
-        dialog.Filter = FileNameHelper.Separator;
+        dialog.Filter = FileNameHelper.FileFilter;
         dialog.RestoreDirectory = true;
         // The controller imports the file first. The title changes only if the import did not
         // throw. Any failure, including a failed licence check in LoadDocument, is logged and

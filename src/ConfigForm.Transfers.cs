@@ -140,7 +140,7 @@ internal sealed partial class ConfigForm : FormBase {
             throw new LoadException(errorMessage);
         }
         using (SaveFileDialog dialog = new SaveFileDialog()) {
-            dialog.Filter = FileNameHelper.Separator;
+            dialog.Filter = FileNameHelper.FileFilter;
 
             dialog.RestoreDirectory = true;
 
@@ -288,7 +288,7 @@ internal sealed partial class ConfigForm : FormBase {
             throw new LoadException(errorMessage);
         }
         using (OpenFileDialog dialog = new OpenFileDialog()) {
-            dialog.Filter = FileNameHelper.Separator;
+            dialog.Filter = FileNameHelper.FileFilter;
 
             dialog.RestoreDirectory = true;
 

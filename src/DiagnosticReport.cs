@@ -39,7 +39,7 @@ public static class DiagnosticReport
 
         report.AppendLine(fillLine);
         report.AppendLine(StringResolver.ResolveString(-1191112736));
-        report.AppendLine(GetImageInfo());
+        report.AppendLine(GetDeviceInfo());
 
         return report.ToString();
     }
@@ -180,7 +180,7 @@ public static class DiagnosticReport
     /// Lists each controller message and each mapping entry with its id split into high and low
     /// bytes; a failure stops the list where it is.
     /// </summary>
-    public static string GetImageInfo()
+    public static string GetDeviceInfo()
     {
         StringBuilder sb = new StringBuilder(StringResolver.ResolveString(-1191114213));
 

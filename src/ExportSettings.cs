@@ -10,7 +10,7 @@ internal sealed class ExportSettings  {
     string filePath;
 
     /// <summary>
-    /// PageExporter casts this to Patch when it writes pages.
+    /// The patch whose pages PageExporter writes.
     /// </summary>
     ModMatrixEditor pageSet;
 

@@ -7,7 +7,7 @@ public static class FileNameHelper
 {
     public static string DefaultName = StringResolver.ResolveString(-1191113974);
     public static string DefaultExtension = StringResolver.ResolveString(-1191113932);
-    public static string Separator = StringResolver.ResolveString(-1191113951);
+    public static string FileFilter = StringResolver.ResolveString(-1191113951);
 
     // Replaces invalid path characters in filename, and prevents collisions in the save directory.
     public static string GenerateUniqueFileName(string filename, string fileExtension, string saveDirectory)

@@ -72,15 +72,15 @@ internal sealed class PageExporter  {
 
         // Names are written in this order, and each must exist in the page set's Channel()
         // collection.
-        string[] b = new string[] { StringResolver.ResolveString( -1191101745 ), StringResolver.ResolveString( -1191101697 ), StringResolver.ResolveString( -1191101807 ), StringResolver.ResolveString( -1191101793 ), StringResolver.ResolveString( -1191101770 ), StringResolver.ResolveString( -1191101615 ), StringResolver.ResolveString( -1191101622 ) };
-        this.WritePages( b );
+        string[] names = new string[] { StringResolver.ResolveString( -1191101745 ), StringResolver.ResolveString( -1191101697 ), StringResolver.ResolveString( -1191101807 ), StringResolver.ResolveString( -1191101793 ), StringResolver.ResolveString( -1191101770 ), StringResolver.ResolveString( -1191101615 ), StringResolver.ResolveString( -1191101622 ) };
+        this.WritePages( names );
 
         this.WriteSectionEnd();
     } // WriteSection1
 
-    void WritePageTitle( int c ) {
-        string r = EnumNameFormatter.GetDisplayName( typeof( ModulationEnums.EnumPages ), c, LocalizedResources.GetResourceManager() );
-        this.writer.Write( string.Format( CultureInfo.InvariantCulture, StringResolver.ResolveString( -1191101572 ), r ) );
+    void WritePageTitle( int page ) {
+        string title = EnumNameFormatter.GetDisplayName( typeof( ModulationEnums.EnumPages ), page, LocalizedResources.GetResourceManager() );
+        this.writer.Write( string.Format( CultureInfo.InvariantCulture, StringResolver.ResolveString( -1191101572 ), title ) );
     } // WritePageTitle
 
     void WritePages( string[] pages ) {
@@ -89,9 +89,8 @@ internal sealed class PageExporter  {
         string lastName = pages.Last();
 
         foreach ( string name in pages ) {
-            // The casts throw if the page set is not a Patch or the entry is not an IntParameter.
-            // TryExport catches and logs this.
-            IntParameter page = (IntParameter)( (Patch)this.settings.GetPageSet() ).GetAllParameters()[name];
+            // The cast throws if the entry is not an IntParameter. TryExport catches and logs this.
+            IntParameter page = (IntParameter)this.settings.GetPageSet().GetAllParameters()[name];
             // The invariant culture keeps number formatting the same on every locale.
             this.writer.Write( string.Format( CultureInfo.InvariantCulture, StringResolver.ResolveString( -1191101693 ), page.Name, page.Description(), page.Value, name != lastName ? StringResolver.ResolveString( -1191101640 ) : string.Empty ) );
         }

@@ -5,13 +5,13 @@ using System.Windows.Forms;
 
 public sealed class ValueSliderForm : Form
 {
-    private ControllerBase model;
+    private ControllerBase controller;
     private IContainer components = null;
     private Segment segment;
-    public ValueSliderForm(ControllerBase model)
+    public ValueSliderForm(ControllerBase controller)
     {
         InitializeComponent();
-        this.model = model;
+        this.controller = controller;
     }
     /// <summary>
     /// Both slider events forward the same arguments; only the flag differs, false for value
@@ -19,12 +19,12 @@ public sealed class ValueSliderForm : Form
     /// </summary>
     private void OnSegmentSeqValueChanged(object sender, SegmentEventArgs e)
     {
-        model.SeqChange(false, e);
+        controller.SeqChange(false, e);
     }
 
     private void OnSlideIndexValueChanged(object sender, SegmentEventArgs e)
     {
-        model.SeqChange(true, e);
+        controller.SeqChange(true, e);
     }
     protected override void Dispose(bool disposing)
     {
