@@ -35,7 +35,7 @@ public sealed class EncoderMessage : MessageBuilderBase
     // example, 251 gives -5, which is DFlatMajor.
     sbyte num = (sbyte) message.GetByte(0);
     // Only zero means major. Any nonzero second byte is decoded as minor.
-    if (message.GetByte(1) == (byte) 0)
+    if (message.GetByte(1) == 0)
     {
       // Values outside -7 to 7 match no case, so the previous mode is kept.
       switch (num)
@@ -165,132 +165,132 @@ public sealed class EncoderMessage : MessageBuilderBase
   /// </summary>
   public void Build()
   {
-    byte[] numArray = new byte[2];
+    byte[] data = new byte[2];
     switch (GetMode())
     {
       case EncoderMode.CFlatMajor:
         // 249 is -7 as a byte. Each following case adds one, so there is one flat fewer per step.
-        numArray[0] = (byte) 249;
-        numArray[1] = (byte) 0;
+        data[0] = 249;
+        data[1] = 0;
         break;
       case EncoderMode.GFlatMajor:
-        numArray[0] = (byte) 250;
-        numArray[1] = (byte) 0;
+        data[0] = 250;
+        data[1] = 0;
         break;
       case EncoderMode.DFlatMajor:
-        numArray[0] = (byte) 251;
-        numArray[1] = (byte) 0;
+        data[0] = 251;
+        data[1] = 0;
         break;
       case EncoderMode.AFlatMajor:
-        numArray[0] = (byte) 252;
-        numArray[1] = (byte) 0;
+        data[0] = 252;
+        data[1] = 0;
         break;
       case EncoderMode.EFlatMajor:
-        numArray[0] = (byte) 253;
-        numArray[1] = (byte) 0;
+        data[0] = 253;
+        data[1] = 0;
         break;
       case EncoderMode.BFlatMajor:
-        numArray[0] = (byte) 254;
-        numArray[1] = (byte) 0;
+        data[0] = 254;
+        data[1] = 0;
         break;
       case EncoderMode.FMajor:
-        numArray[0] = (byte) 255;
-        numArray[1] = (byte) 0;
+        data[0] = 255;
+        data[1] = 0;
         break;
       case EncoderMode.CMajor:
-        numArray[0] = (byte) 0;
-        numArray[1] = (byte) 0;
+        data[0] = 0;
+        data[1] = 0;
         break;
       case EncoderMode.GMajor:
-        numArray[0] = (byte) 1;
-        numArray[1] = (byte) 0;
+        data[0] = 1;
+        data[1] = 0;
         break;
       case EncoderMode.DMajor:
-        numArray[0] = (byte) 2;
-        numArray[1] = (byte) 0;
+        data[0] = 2;
+        data[1] = 0;
         break;
       case EncoderMode.AMajor:
-        numArray[0] = (byte) 3;
-        numArray[1] = (byte) 0;
+        data[0] = 3;
+        data[1] = 0;
         break;
       case EncoderMode.EMajor:
-        numArray[0] = (byte) 4;
-        numArray[1] = (byte) 0;
+        data[0] = 4;
+        data[1] = 0;
         break;
       case EncoderMode.BMajor:
-        numArray[0] = (byte) 5;
-        numArray[1] = (byte) 0;
+        data[0] = 5;
+        data[1] = 0;
         break;
       case EncoderMode.FSharpMajor:
-        numArray[0] = (byte) 6;
-        numArray[1] = (byte) 0;
+        data[0] = 6;
+        data[1] = 0;
         break;
       case EncoderMode.CSharpMajor:
-        numArray[0] = (byte) 7;
-        numArray[1] = (byte) 0;
+        data[0] = 7;
+        data[1] = 0;
         break;
       case EncoderMode.AFlatMinor:
-        numArray[0] = (byte) 249;
-        numArray[1] = (byte) 1;
+        data[0] = 249;
+        data[1] = 1;
         break;
       case EncoderMode.EFlatMinor:
-        numArray[0] = (byte) 250;
-        numArray[1] = (byte) 1;
+        data[0] = 250;
+        data[1] = 1;
         break;
       case EncoderMode.BFlatMinor:
-        numArray[0] = (byte) 251;
-        numArray[1] = (byte) 1;
+        data[0] = 251;
+        data[1] = 1;
         break;
       case EncoderMode.FMinor:
-        numArray[0] = (byte) 252;
-        numArray[1] = (byte) 1;
+        data[0] = 252;
+        data[1] = 1;
         break;
       case EncoderMode.CMinor:
-        numArray[0] = (byte) 253;
-        numArray[1] = (byte) 1;
+        data[0] = 253;
+        data[1] = 1;
         break;
       case EncoderMode.GMinor:
-        numArray[0] = (byte) 254;
-        numArray[1] = (byte) 1;
+        data[0] = 254;
+        data[1] = 1;
         break;
       case EncoderMode.DMinor:
-        numArray[0] = (byte) 255;
-        numArray[1] = (byte) 1;
+        data[0] = 255;
+        data[1] = 1;
         break;
       case EncoderMode.AMinor:
-        numArray[0] = (byte) 0;
-        numArray[1] = (byte) 1;
+        data[0] = 0;
+        data[1] = 1;
         break;
       case EncoderMode.EMinor:
-        numArray[0] = (byte) 1;
-        numArray[1] = (byte) 1;
+        data[0] = 1;
+        data[1] = 1;
         break;
       case EncoderMode.BMinor:
-        numArray[0] = (byte) 2;
-        numArray[1] = (byte) 1;
+        data[0] = 2;
+        data[1] = 1;
         break;
       case EncoderMode.FSharpMinor:
-        numArray[0] = (byte) 3;
-        numArray[1] = (byte) 1;
+        data[0] = 3;
+        data[1] = 1;
         break;
       case EncoderMode.CSharpMinor:
-        numArray[0] = (byte) 4;
-        numArray[1] = (byte) 1;
+        data[0] = 4;
+        data[1] = 1;
         break;
       case EncoderMode.GSharpMinor:
-        numArray[0] = (byte) 5;
-        numArray[1] = (byte) 1;
+        data[0] = 5;
+        data[1] = 1;
         break;
       case EncoderMode.DSharpMinor:
-        numArray[0] = (byte) 6;
-        numArray[1] = (byte) 1;
+        data[0] = 6;
+        data[1] = 1;
         break;
       case EncoderMode.ASharpMinor:
-        numArray[0] = (byte) 7;
-        numArray[1] = (byte) 1;
+        data[0] = 7;
+        data[1] = 1;
         break;
     }
     // Replaces any earlier encoded message on every call.
-    message = new MidiMessage(MessageType.KeySignature, numArray);
+    message = new MidiMessage(MessageType.KeySignature, data);
   }
 }
