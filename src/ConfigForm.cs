@@ -1282,8 +1282,8 @@ internal sealed partial class ConfigForm : FormBase
 
     /// <summary>
     /// When the slot's source is editable, the full enum list is loaded and the earlier choice kept
-    /// if it is still present. When it is not editable, the list is cut to the single source value
-    /// 27. The binder is then refreshed with its flag set to true.
+    /// if it is still present. When it is not editable, the list is cut to the single source
+    /// NONE. The binder is then refreshed with its flag set to true.
     /// </summary>
     private void PopulateSourceList(object e, EventArgs ea)
     {
@@ -1310,7 +1310,7 @@ internal sealed partial class ConfigForm : FormBase
         {
             g.Items.Clear();
             var type = ModulationEnums.GetSourceType();
-            var i = 27;
+            var i = (int)ModulationEnums.EnumModulationSourcesModMatrix.NONE;
             var text = EnumNameFormatter.GetDisplayName(type, i, LocalizedResources.GetResourceManager());
             var item = new TaggedValue(
                 i,

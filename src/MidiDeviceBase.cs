@@ -22,9 +22,9 @@ public abstract class MidiDeviceBase : NativeHandleBase {
 	/// The reserved argument is always 0. Any nonzero winmm result code is thrown as ErrorCatalog.
 	/// </summary>
 	public static void Connect( int midiOutHandle, int midiInHandle ) {
-		int num = Connect( midiOutHandle, midiInHandle, 0 );
-		if ( num != 0 ) {
-			throw new ErrorCatalog( num );
+		int result = Connect( midiOutHandle, midiInHandle, 0 );
+		if ( result != 0 ) {
+			throw new ErrorCatalog( result );
 		}
 	} // Connect
 
@@ -32,9 +32,9 @@ public abstract class MidiDeviceBase : NativeHandleBase {
 	/// This follows the same rule as Connect: any nonzero result code is thrown as ErrorCatalog.
 	/// </summary>
 	public static void Disconnect( int midiOutHandle, int midiInHandle ) {
-		int num = Disconnect( midiOutHandle, midiInHandle, 0 );
-		if ( num != 0 ) {
-			throw new ErrorCatalog( num );
+		int result = Disconnect( midiOutHandle, midiInHandle, 0 );
+		if ( result != 0 ) {
+			throw new ErrorCatalog( result );
 		}
 	} // Disconnect
 } // MidiDeviceBase

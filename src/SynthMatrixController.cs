@@ -764,11 +764,11 @@ internal sealed class SynthMatrixController : ControllerBase
     {
         if (IsConnected)
         {
-            // After a program change, the panel is forced to screen 32, page 0, and panelState is
+            // After a program change, the panel is forced to screen MAIN, page 0, and panelState is
             // kept in step so that later page-relative edits resolve correctly.
             Send(new ShortMessage(StatusType.ProgramChange, Model.Channel, prog));
             Thread.Sleep(100);
-            int screenNumber = 32;
+            int screenNumber = (int)ModulationEnums.EnumPages.MAIN;
             int screenPage = 0;
             SendPageSelect(screenNumber, screenPage);
             panelState.SetCurrent(screenNumber, screenPage);
@@ -1327,8 +1327,8 @@ internal sealed class SynthMatrixController : ControllerBase
                             }
                         case ModulationEnums.EnumModulationEditCommands.DELETESOURCE:
                             {
-                                // Deleting sets the source to value 27.
-                                model.ApplySourceChange(27, modulation.Amount, modulation.Quantize, (int)modulation.Destination, row + 1, null);
+                                // Deleting sets the source to NONE.
+                                model.ApplySourceChange((int)ModulationEnums.EnumModulationSourcesModMatrix.NONE, modulation.Amount, modulation.Quantize, (int)modulation.Destination, row + 1, null);
                                 RaisePatchChanged(modulation, row + 1, UpdateKind.SourceChanged);
                                 break;
                             }
