@@ -1,14 +1,14 @@
 using System.Threading;
 
 /// <summary>
-/// An integer parameter addressed by part and group. Its value is written into byte 9 of the patch
+/// An integer parameter addressed by screen number and page. Its value is written into byte 9 of the patch
 /// data.
 /// </summary>
 internal class IntParameter : Parameter
 {
   protected internal SysExBytes patchData;
-  private int part;
-  private int group;
+  private int screenNumber;
+  private int screenPage;
   private SysExBytes sysEx;
   /// <summary>
   /// One lock guards both patchData and Value, so Value and Curve accesses are serialized against
@@ -16,21 +16,21 @@ internal class IntParameter : Parameter
   /// </summary>
   private object parameterLock = new object();
 
-  public IntParameter(string name, int part, int group, int minimum, int maximum, int initialValue, SysExBytes curve, int id, string format = null) : base(name, minimum, maximum, initialValue, curve, id, format)
+  public IntParameter(string name, int screenNumber, int screenPage, int minimum, int maximum, int initialValue, SysExBytes curve, int id, string format = null) : base(name, minimum, maximum, initialValue, curve, id, format)
   {
-    this.part = part;
-    this.group = group;
+    this.screenNumber = screenNumber;
+    this.screenPage = screenPage;
   }
 
   /// <summary>
-  /// Copies part and group only. The cached sysEx starts null, so the clone builds its own message
+  /// Copies screen number and page only. The cached sysEx starts null, so the clone builds its own message
   /// on first use.
   /// </summary>
   protected IntParameter(IntParameter intParameter)
     : base(intParameter)
   {
-    this.part = intParameter.GetPart();
-    this.group = intParameter.GetGroup();
+    this.screenNumber = intParameter.GetScreenNumber();
+    this.screenPage = intParameter.GetScreenPage();
   }
 
   public override SysExBytes Curve
@@ -132,30 +132,30 @@ internal class IntParameter : Parameter
     this.SetValueWithoutSending(System.Math.Max(this.Minimum, System.Math.Min(this.Maximum, value)));
   }
 
-  public int GetPart()
+  public int GetScreenNumber()
   {
-    return this.part;
+    return this.screenNumber;
   }
 
-  public void SetPart(int part)
+  public void SetScreenNumber(int screenNumber)
   {
-    this.part = part;
+    this.screenNumber = screenNumber;
   }
 
-  public int GetGroup()
+  public int GetScreenPage()
   {
-    return this.group;
+    return this.screenPage;
   }
 
-  public void SetGroup(int group)
+  public void SetScreenPage(int screenPage)
   {
-    this.group = group;
+    this.screenPage = screenPage;
   }
 
   /// <summary>
   /// Builds the 7-byte message once, then reuses it. Later calls only rewrite bytes 4 and 5, so
-  /// every holder of the returned object sees the update. For example, part 3 and group 5 give F0
-  /// 10 02 0B 03 05 F7. Part and group must stay in 0–127 to be valid SysEx data bytes.
+  /// every holder of the returned object sees the update. For example, screen 3 and page 5 give F0
+  /// 10 02 0B 03 05 F7. Screen number and page must stay in 0–127 to be valid SysEx data bytes.
   /// </summary>
   public SysExBytes BuildSysEx()
   {
@@ -171,14 +171,14 @@ internal class IntParameter : Parameter
         0,
         247
       };
-      data[4] = (byte) this.GetPart();
-      data[5] = (byte) this.GetGroup();
+      data[4] = (byte) this.GetScreenNumber();
+      data[5] = (byte) this.GetScreenPage();
       this.sysEx = new SysExBytes(data);
     }
     else
     {
-      this.sysEx.SetByte(4, (byte) this.GetPart());
-      this.sysEx.SetByte(5, (byte) this.GetGroup());
+      this.sysEx.SetByte(4, (byte) this.GetScreenNumber());
+      this.sysEx.SetByte(5, (byte) this.GetScreenPage());
     }
     return this.sysEx;
   }

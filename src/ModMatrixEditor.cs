@@ -247,7 +247,7 @@ internal sealed class ModMatrixEditor : Patch
         Renumber();
 
         ModRoutingParameter parameter = rowParameters[row - 1];
-        parameter.SetPart(ModulationEnums.GetPageForDestination(modulation.Destination));
+        parameter.SetScreenNumber(ModulationEnums.GetPageForDestination(modulation.Destination));
         parameter.Curve.SetByte(8, (byte)modulation.Quantize);
         parameter.Curve.SetByte(10, (byte)(modulation.Amount < 0 ? 1 : 0));
         parameter.SetAmount(Math.Abs(modulation.Amount));

@@ -11,7 +11,7 @@ internal sealed class ModRoutingParameter : IntParameter
   private static readonly int commandIndex = 7;
   private static readonly int sourceIndex = 9;
 
-  public ModRoutingParameter(string name, int part, int group, int minimum, int maximum, int initialValue, SysExBytes curve, int id) : base(name, part, group, minimum, maximum, initialValue, curve, id, null)
+  public ModRoutingParameter(string name, int screenNumber, int screenPage, int minimum, int maximum, int initialValue, SysExBytes curve, int id) : base(name, screenNumber, screenPage, minimum, maximum, initialValue, curve, id, null)
   {
     // Starts clean, unlike PatchSlot, which starts dirty.
     this.SetDirty(false);
@@ -48,9 +48,9 @@ internal sealed class ModRoutingParameter : IntParameter
   public override string ToString()
   {
     ModulationEnums.EnumModulationSourcesModMatrix modulationSources = (ModulationEnums.EnumModulationSourcesModMatrix) this.Curve.GetByte(ModRoutingParameter.sourceIndex);
-    // The destination comes from part and group, not from any byte of the curve.
-    ModulationEnums.EnumModulationDestinations modDest = ModulationEnums.GetModDest(this.GetPart(), this.GetGroup());
+    // The destination comes from screen number and page, not from any byte of the curve.
+    ModulationEnums.EnumModulationDestinations modDest = ModulationEnums.GetModDest(this.GetScreenNumber(), this.GetScreenPage());
     ModulationEnums.EnumModulationEditCommands modulationEditCommands = (ModulationEnums.EnumModulationEditCommands) this.Curve.GetByte(ModRoutingParameter.commandIndex);
-    return (modulationEditCommands == ModulationEnums.EnumModulationEditCommands.MESSAGE || modulationEditCommands == ModulationEnums.EnumModulationEditCommands.CHANGESOURCE ? string.Format(StringResolver.ResolveString(-1191103471), System.Enum.GetName(ModulationEnums.GetEnumPagesSource(), (ModulationEnums.EnumPages) this.GetPart()), this.GetGroup(), System.Enum.GetName(ModulationEnums.GetEnumModulationEditCommandsSource(), modulationEditCommands), this.GetAmount(), System.Enum.GetName(ModulationEnums.GetEnumModulationSourcesSource(), modulationSources), System.Enum.GetName(ModulationEnums.GetEnumModulationDestinationsSource(), modDest), this.Value, this.Curve.ToString()) : string.Format(StringResolver.ResolveString(-1191103291), System.Enum.GetName(ModulationEnums.GetEnumPagesSource(), (ModulationEnums.EnumPages) this.GetPart()), this.GetGroup(), System.Enum.GetName(ModulationEnums.GetEnumModulationEditCommandsSource(), modulationEditCommands), this.GetAmount(), System.Enum.GetName(ModulationEnums.GetEnumModulationDestinationsSource(), modDest), this.Value, this.Curve.ToString()));
+    return (modulationEditCommands == ModulationEnums.EnumModulationEditCommands.MESSAGE || modulationEditCommands == ModulationEnums.EnumModulationEditCommands.CHANGESOURCE ? string.Format(StringResolver.ResolveString(-1191103471), System.Enum.GetName(ModulationEnums.GetEnumPagesSource(), (ModulationEnums.EnumPages) this.GetScreenNumber()), this.GetScreenPage(), System.Enum.GetName(ModulationEnums.GetEnumModulationEditCommandsSource(), modulationEditCommands), this.GetAmount(), System.Enum.GetName(ModulationEnums.GetEnumModulationSourcesSource(), modulationSources), System.Enum.GetName(ModulationEnums.GetEnumModulationDestinationsSource(), modDest), this.Value, this.Curve.ToString()) : string.Format(StringResolver.ResolveString(-1191103291), System.Enum.GetName(ModulationEnums.GetEnumPagesSource(), (ModulationEnums.EnumPages) this.GetScreenNumber()), this.GetScreenPage(), System.Enum.GetName(ModulationEnums.GetEnumModulationEditCommandsSource(), modulationEditCommands), this.GetAmount(), System.Enum.GetName(ModulationEnums.GetEnumModulationDestinationsSource(), modDest), this.Value, this.Curve.ToString()));
   }
 }

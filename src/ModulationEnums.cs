@@ -129,9 +129,9 @@ internal static class ModulationEnums
         return (EnumModulationDestinations)Math.Max(index, 0);
     }
 
-    public static EnumModulationDestinations GetModDest(int part, int group)
+    public static EnumModulationDestinations GetModDest(int screenNumber, int screenPage)
     {
-        return GetDestinationForPage(part, group);
+        return GetDestinationForPage(screenNumber, screenPage);
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ using Dordarix.MidiController.Service;
 using Kind = ModulationEnums.ControlKind;
 
 /// <summary>
-/// Tracks the current page group and key, and decides from a fixed rule table which control kinds
+/// Tracks the current screen number and page, and decides from a fixed rule table which control kinds
 /// are allowed there.
 /// </summary>
 internal sealed class PageStateTracker {
@@ -14,9 +14,9 @@ internal sealed class PageStateTracker {
 	/// <summary>
 	/// Both start at -1, which no rule uses, so nothing is allowed until a page is set.
 	/// </summary>
-	int group = -1;
+	int screenNumber = -1;
 
-	int key = -1;
+	int screenPage = -1;
 
 	/// <summary>
 	/// Whether the last SetCurrent moved to another page.
@@ -24,7 +24,7 @@ internal sealed class PageStateTracker {
 	bool changed;
 
 	/// <summary>
-	/// Keyed by (group, key). Tuple compares by value, so a freshly built tuple finds an existing
+	/// Keyed by (screen number, page). Tuple compares by value, so a freshly built tuple finds an existing
 	/// entry.
 	/// </summary>
 	IDictionary<Tuple<int, int>, HashSet<Kind>> rules = new Dictionary<Tuple<int, int>, HashSet<Kind>>();
@@ -35,7 +35,7 @@ internal sealed class PageStateTracker {
 
 	/// <summary>
 	/// Runs once from the constructor, and the table is only read afterwards. Adding the same
-	/// (group, key) twice throws ArgumentException.
+	/// (screen number, page) twice throws ArgumentException.
 	/// </summary>
 	void BuildRules() {
 		this.rules.Add( new Tuple<int, int>( 32, 0 ), new HashSet<Kind> { Kind.Control24, Kind.Control25, Kind.Control27, Kind.Control29 } );
@@ -86,11 +86,11 @@ internal sealed class PageStateTracker {
 		}
 	} // BuildRules
 
-	internal void SetCurrent( int group, int key ) {
+	internal void SetCurrent( int screenNumber, int screenPage ) {
 		lock ( this.sync ) {
-			this.changed = this.group != group || this.key != key;
-			this.group = group;
-			this.key = key;
+			this.changed = this.screenNumber != screenNumber || this.screenPage != screenPage;
+			this.screenNumber = screenNumber;
+			this.screenPage = screenPage;
 		}
 	} // SetCurrent
 
@@ -103,39 +103,39 @@ internal sealed class PageStateTracker {
 	/// <summary>
 	/// Both values are read under one lock, so the pair always comes from the same update.
 	/// </summary>
-	internal void GetCurrent( out int group, out int key ) {
+	internal void GetCurrent( out int screenNumber, out int screenPage ) {
 		lock ( this.sync ) {
-			group = this.group;
-			key = this.key;
+			screenNumber = this.screenNumber;
+			screenPage = this.screenPage;
 		}
 	} // GetCurrent
 
 	/// <summary>
 	/// This read takes no lock; a single int read is atomic.
 	/// </summary>
-	int GetGroup() {
-		return this.group;
-	} // GetGroup
+	int GetScreenNumber() {
+		return this.screenNumber;
+	} // GetScreenNumber
 
-	internal void SetGroup( int group ) {
+	internal void SetScreenNumber( int screenNumber ) {
 		lock ( this.sync ) {
-			this.group = group;
+			this.screenNumber = screenNumber;
 		}
-	} // SetGroup
+	} // SetScreenNumber
 
-	int GetKey() {
-		return this.key;
-	} // GetKey
+	int GetScreenPage() {
+		return this.screenPage;
+	} // GetScreenPage
 
-	internal void SetKey( int key ) {
+	internal void SetScreenPage( int screenPage ) {
 		lock ( this.sync ) {
-			this.key = key;
+			this.screenPage = screenPage;
 		}
-	} // SetKey
+	} // SetScreenPage
 
 	internal bool IsRange40To67() {
-		int current = this.GetGroup();
-		// The range is inclusive and wider than the rule table. Group 45 passes here, yet no rule
+		int current = this.GetScreenNumber();
+		// The range is inclusive and wider than the rule table. Screen 45 passes here, yet no rule
 		// exists for it.
 		bool result = current >= 40 && current <= 67;
 		Logger.WriteLine( this, TraceLevel.Verbose, StringResolver.ResolveString( -1191101487 ) + result.ToString() );
@@ -143,19 +143,19 @@ internal sealed class PageStateTracker {
 	} // IsRange40To67
 
 	internal bool IsRange48To52() {
-		int current = this.GetGroup();
+		int current = this.GetScreenNumber();
 		bool result = current >= 48 && current <= 52;
 		Logger.WriteLine( this, TraceLevel.Verbose, StringResolver.ResolveString( -1191101489 ) + result.ToString() );
 		return result;
 	} // IsRange48To52
 
 	internal bool IsAllowed( Kind kind ) {
-		int currentGroup, currentKey;
-		this.GetCurrent( out currentGroup, out currentKey );
+		int currentScreenNumber, currentScreenPage;
+		this.GetCurrent( out currentScreenNumber, out currentScreenPage );
 		bool result = false;
 		HashSet<Kind> kinds;
-		// A (group, key) pair with no rule, including the initial (-1, -1), allows nothing.
-		if ( this.rules.TryGetValue( new Tuple<int, int>( currentGroup, currentKey ), out kinds ) && kinds.Contains( kind ) ) {
+		// A (screen number, page) pair with no rule, including the initial (-1, -1), allows nothing.
+		if ( this.rules.TryGetValue( new Tuple<int, int>( currentScreenNumber, currentScreenPage ), out kinds ) && kinds.Contains( kind ) ) {
 			result = true;
 		}
 		Logger.WriteLine( this, TraceLevel.Verbose, StringResolver.ResolveString( -1191101471 ) + result.ToString() );
@@ -163,12 +163,12 @@ internal sealed class PageStateTracker {
 	} // IsAllowed
 
 	/// <summary>
-	/// The current page is ignored and only the arguments are checked. Only groups 48 to 52 with
-	/// key 1 and kind value 26 pass.
+	/// The current page is ignored and only the arguments are checked. Only screens 48 to 52 with
+	/// page 1 and kind value 26 pass.
 	/// </summary>
-	internal bool IsAllowedMessage( int group, int key, int kind ) {
-		bool inRange = group >= 48 && group <= 52;
-		bool matches = key == 1 && kind == 26;
+	internal bool IsAllowedMessage( int screenNumber, int screenPage, int kind ) {
+		bool inRange = screenNumber >= 48 && screenNumber <= 52;
+		bool matches = screenPage == 1 && kind == 26;
 		bool result = inRange && matches;
 		Logger.WriteLine( this, TraceLevel.Verbose, StringResolver.ResolveString( -1191101542 ) + result.ToString() );
 		return result;

@@ -1435,7 +1435,7 @@ internal sealed class SynthMatrixController : ControllerBase
     {
         foreach (IntParameter parameter in Model.GetAllParameters().Values)
         {
-            if (parameter.GetPart() == screenNumber && parameter.GetGroup() == screenPage && parameter.GetOffset() == parameterIndex)
+            if (parameter.GetScreenNumber() == screenNumber && parameter.GetScreenPage() == screenPage && parameter.GetOffset() == parameterIndex)
                 return parameter;
         }
 
@@ -1693,10 +1693,10 @@ internal sealed class SynthMatrixController : ControllerBase
                         panelState.GetCurrent(out screenNumber, out screenPage);
 
                         IntParameter intParameter = (IntParameter)pending;
-                        if (screenNumber != intParameter.GetPart() || screenPage != intParameter.GetGroup())
+                        if (screenNumber != intParameter.GetScreenNumber() || screenPage != intParameter.GetScreenPage())
                         {
                             Send(intParameter.BuildSysEx());
-                            panelState.SetCurrent(intParameter.GetPart(), intParameter.GetGroup());
+                            panelState.SetCurrent(intParameter.GetScreenNumber(), intParameter.GetScreenPage());
                             Thread.Sleep(SysexThrottleDelay);
                         }
 

@@ -101,7 +101,7 @@ public class ModelTests
         // The row's routing parameter carries the edit to the synth: its page, source and amount.
         ModRoutingParameter routing = (ModRoutingParameter)patch.GetAllParameters()["modmatrix2"];
         Assert.True(routing.IsDirty());
-        Assert.Equal(40, routing.GetPart());
+        Assert.Equal(40, routing.GetScreenNumber());
         Assert.Equal(63, routing.GetAmount());
         Assert.Equal(2, routing.Value);
         Assert.Equal(new[] { "modmatrix1", "modmatrix2", "modmatrix3", "modmatrix4", "modmatrix5", "modmatrix6" }, changes.Select(c => c.Name).ToArray());
