@@ -55,11 +55,11 @@ internal sealed partial class ConfigForm : FormBase
         }
     }
 
-    private void ApplyColor(System.Drawing.Color color, bool isActive)
+    private void ApplyColor(System.Drawing.Color color, bool isLinear)
     {
         ConfigForm.ColorApplier applier = new ConfigForm.ColorApplier();
         applier.Color = color;
-        applier.IsActive = isActive;
+        applier.IsLinear = isLinear;
         System.Linq.Enumerable.ToList<System.Windows.Forms.RadioButton>(this.radioButtonsByName.Values).ForEach(new System.Action<System.Windows.Forms.RadioButton>(applier.Apply));
         System.Linq.Enumerable.ToList<KnobControl>(this.knobsByName.Values).ForEach(new System.Action<KnobControl>(applier.Apply));
     }

@@ -734,7 +734,7 @@ internal sealed partial class ConfigForm : FormBase
     /// Every change is written to the parameter first. Only for valueBox07 does the chosen LFO
     /// shape then enable or disable valueBox08 and label06, and they are enabled only for SAMPLE.
     /// </summary>
-    private void OnWaveShapeChanged(object sender, EventArgs e)
+    private void OnSelectorChanged(object sender, EventArgs e)
     {
         var cb = sender as ComboBox;
         if (cb == null)
@@ -1376,13 +1376,13 @@ internal sealed partial class ConfigForm : FormBase
 
     /// <summary>
     /// Applies the knob colour to the page buttons and the knobs, and the knobs' movement: vertical
-    /// when active, rotational otherwise.
+    /// when linear, rotational otherwise.
     /// </summary>
     private sealed class ColorApplier
     {
         public Color Color;
 
-        public bool IsActive;
+        public bool IsLinear;
 
         public void Apply(RadioButton button)
         {
@@ -1393,7 +1393,7 @@ internal sealed partial class ConfigForm : FormBase
         public void Apply(KnobControl knob)
         {
             knob.PointerColor(Color);
-            knob.Mode(IsActive ? DragMode.Linear : DragMode.Circular);
+            knob.Mode(IsLinear ? DragMode.Linear : DragMode.Circular);
             knob.Refresh();
         }
     }
