@@ -8,16 +8,16 @@ using System.Windows.Forms;
 /// </summary>
 public sealed class AdvancedPage : UserControl, ISettingsPanel
 {
-    bool applied;
+    bool initialized;
     System.ComponentModel.IContainer components;
     KnobControl knob;
     ColorDialog colorDialog;
     GroupBox modeGroupBox;
     Button colorButton;
-    RadioButton secondModeRadioButton;
-    RadioButton firstModeRadioButton;
+    RadioButton rotationalRadioButton;
+    RadioButton linearRadioButton;
     Color color;
-    bool firstModeSelected;
+    bool linearMovement;
 
     public AdvancedPage()
     {
@@ -30,25 +30,25 @@ public sealed class AdvancedPage : UserControl, ISettingsPanel
     public void Initialize()
     {
         knob.PointerColor(GetColor());
-        firstModeRadioButton.Checked = GetFirstModeSelected();
-        secondModeRadioButton.Checked = !GetFirstModeSelected();
+        linearRadioButton.Checked = GetLinearMovement();
+        rotationalRadioButton.Checked = !GetLinearMovement();
 
-        applied = true;
+        initialized = true;
     }
 
     /// <summary>
-    /// Any mode other than Linear is stored as the second mode.
+    /// Any mode other than Linear is stored as rotational.
     /// </summary>
     public void SaveSettings()
     {
         SetColor(knob.PointerColor());
-        SetFirstModeSelected(knob.Mode() == DragMode.Linear);
+        SetLinearMovement(knob.Mode() == DragMode.Linear);
     }
 
     public bool IsInitialized
     {
-        get { return applied; }
-        private set { applied = value; }
+        get { return initialized; }
+        private set { initialized = value; }
     }
 
     /// <summary>
@@ -60,9 +60,9 @@ public sealed class AdvancedPage : UserControl, ISettingsPanel
 
     public void SetColor(Color value) { color = value; }
 
-    public bool GetFirstModeSelected() { return firstModeSelected; }
+    public bool GetLinearMovement() { return linearMovement; }
 
-    public void SetFirstModeSelected(bool value) { firstModeSelected = value; }
+    public void SetLinearMovement(bool value) { linearMovement = value; }
 
     void OnColorButtonClick(object sender, EventArgs e)
     {
@@ -79,12 +79,12 @@ public sealed class AdvancedPage : UserControl, ISettingsPanel
     }
 
     /// <summary>
-    /// Only the first button's event is wired, so unchecking it is read as the second mode being
-    /// chosen.
+    /// Only the linear button's event is wired, so unchecking it is read as the rotational mode
+    /// being chosen.
     /// </summary>
-    void OnFirstModeCheckedChanged(object sender, EventArgs e)
+    void OnLinearCheckedChanged(object sender, EventArgs e)
     {
-        if (firstModeRadioButton.Checked)
+        if (linearRadioButton.Checked)
         {
             knob.Mode(DragMode.Linear);
         }
@@ -111,8 +111,8 @@ public sealed class AdvancedPage : UserControl, ISettingsPanel
         knob = new KnobControl();
         colorDialog = new ColorDialog();
         modeGroupBox = new GroupBox();
-        secondModeRadioButton = new RadioButton();
-        firstModeRadioButton = new RadioButton();
+        rotationalRadioButton = new RadioButton();
+        linearRadioButton = new RadioButton();
         colorButton = new Button();
         modeGroupBox.SuspendLayout();
         SuspendLayout();
@@ -127,8 +127,8 @@ public sealed class AdvancedPage : UserControl, ISettingsPanel
         knob.TabIndex = 0;
         knob.Value = 127;
         modeGroupBox.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-        modeGroupBox.Controls.Add(secondModeRadioButton);
-        modeGroupBox.Controls.Add(firstModeRadioButton);
+        modeGroupBox.Controls.Add(rotationalRadioButton);
+        modeGroupBox.Controls.Add(linearRadioButton);
         modeGroupBox.Controls.Add(colorButton);
         modeGroupBox.Controls.Add(knob);
         modeGroupBox.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f, FontStyle.Bold);
@@ -140,25 +140,25 @@ public sealed class AdvancedPage : UserControl, ISettingsPanel
         modeGroupBox.TabStop = false;
         modeGroupBox.Tag = string.Empty;
         modeGroupBox.Text = StringResolver.ResolveString(-1191074220);
-        secondModeRadioButton.AutoSize = true;
-        secondModeRadioButton.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
-        secondModeRadioButton.Location = new Point(240, 32);
-        secondModeRadioButton.Name = StringResolver.ResolveString(-1191074240);
-        secondModeRadioButton.Size = new Size(111, 17);
-        secondModeRadioButton.TabIndex = 3;
-        secondModeRadioButton.TabStop = true;
-        secondModeRadioButton.Text = StringResolver.ResolveString(-1191074185);
-        secondModeRadioButton.UseVisualStyleBackColor = true;
-        firstModeRadioButton.AutoSize = true;
-        firstModeRadioButton.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
-        firstModeRadioButton.Location = new Point(132, 32);
-        firstModeRadioButton.Name = StringResolver.ResolveString(-1191074193);
-        firstModeRadioButton.Size = new Size(102, 17);
-        firstModeRadioButton.TabIndex = 2;
-        firstModeRadioButton.TabStop = true;
-        firstModeRadioButton.Text = StringResolver.ResolveString(-1191074304);
-        firstModeRadioButton.UseVisualStyleBackColor = true;
-        firstModeRadioButton.CheckedChanged += new EventHandler(OnFirstModeCheckedChanged);
+        rotationalRadioButton.AutoSize = true;
+        rotationalRadioButton.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
+        rotationalRadioButton.Location = new Point(240, 32);
+        rotationalRadioButton.Name = StringResolver.ResolveString(-1191074240);
+        rotationalRadioButton.Size = new Size(111, 17);
+        rotationalRadioButton.TabIndex = 3;
+        rotationalRadioButton.TabStop = true;
+        rotationalRadioButton.Text = StringResolver.ResolveString(-1191074185);
+        rotationalRadioButton.UseVisualStyleBackColor = true;
+        linearRadioButton.AutoSize = true;
+        linearRadioButton.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);
+        linearRadioButton.Location = new Point(132, 32);
+        linearRadioButton.Name = StringResolver.ResolveString(-1191074193);
+        linearRadioButton.Size = new Size(102, 17);
+        linearRadioButton.TabIndex = 2;
+        linearRadioButton.TabStop = true;
+        linearRadioButton.Text = StringResolver.ResolveString(-1191074304);
+        linearRadioButton.UseVisualStyleBackColor = true;
+        linearRadioButton.CheckedChanged += new EventHandler(OnLinearCheckedChanged);
         colorButton.BackColor = SystemColors.Control;
         colorButton.FlatStyle = FlatStyle.Flat;
         colorButton.Font = new Font(StringResolver.ResolveString(-1191080942), 8.25f);

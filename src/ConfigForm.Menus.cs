@@ -364,7 +364,7 @@ internal sealed partial class ConfigForm : FormBase
             }
 
             setup.GetSecondPage().SetColor(Color.FromArgb(SettingsStore.GetSettings().KnobLedBorderColor));
-            setup.GetSecondPage().SetFirstModeSelected(SettingsStore.GetSettings().KnobMovementIsLinear);
+            setup.GetSecondPage().SetLinearMovement(SettingsStore.GetSettings().KnobMovementIsLinear);
 
             if (setup.ShowDialog() == DialogResult.OK)
             {
@@ -389,7 +389,7 @@ internal sealed partial class ConfigForm : FormBase
                 // The colour is stored as a packed ARGB int and turned back into a colour through
                 // Color.FromArgb when the dialog opens.
                 SettingsStore.GetSettings().KnobLedBorderColor = setup.GetSecondPage().GetColor().ToArgb();
-                SettingsStore.GetSettings().KnobMovementIsLinear = setup.GetSecondPage().GetFirstModeSelected();
+                SettingsStore.GetSettings().KnobMovementIsLinear = setup.GetSecondPage().GetLinearMovement();
                 SettingsStore.SaveSettings(SettingsStore.GetSettings());
                 changed = true;
             }

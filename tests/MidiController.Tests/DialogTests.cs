@@ -32,7 +32,7 @@ public class DialogTests
             ports.GetEntries().Add("entry", 12);
             AdvancedPage knobs = setup.GetSecondPage();
             knobs.SetColor(Color.Red);
-            knobs.SetFirstModeSelected(false);
+            knobs.SetLinearMovement(false);
             setup.Show();
 
             foreach (UserControl page in new UserControl[] { ports, knobs, setup.GetThirdPage(), knobs })
@@ -54,7 +54,7 @@ public class DialogTests
             StandIn.Call(Get<RadioButton>(ports, "radioStandardMode"), "OnClick", EventArgs.Empty);
             Assert.Equal(30, Get<NumericUpDown>(ports, "numericDelay").Value);
             Get<RadioButton>(ports, "radioLegacyMode").Checked = true;
-            Get<RadioButton>(knobs, "firstModeRadioButton").Checked = true;
+            Get<RadioButton>(knobs, "linearRadioButton").Checked = true;
             StandIn.Call(setup, "OkClicked", setup, EventArgs.Empty);
 
             Assert.Equal("Stand-in MIDI In 2", ports.GetSynthInputName());
@@ -63,7 +63,7 @@ public class DialogTests
             Assert.Equal(17, ports.GetProgramNumber());
             Assert.True(ports.GetLegacyMode(), "legacy");
             Assert.Equal(12, ports.GetEntries()["entry"]);
-            Assert.True(knobs.GetFirstModeSelected(), "first mode");
+            Assert.True(knobs.GetLinearMovement(), "linear movement");
             Assert.Equal(Color.Red.ToArgb(), knobs.GetColor().ToArgb());
         }
     }
