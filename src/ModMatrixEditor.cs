@@ -325,7 +325,7 @@ internal sealed class ModMatrixEditor : Patch
     /// <summary>
     /// The name a patch dump is filed under: its program number and its name.
     /// </summary>
-    public static string FormatSysEx(byte[] dump)
+    public static string GetFilingName(byte[] dump)
     {
         string name = ReadName(dump);
         int program = dump[PatchData.HeaderSignature.Length + 1];

@@ -43,7 +43,7 @@ public sealed class BundleReader : PatchReader
             {
                 ModMatrixEditor patch = new ModMatrixEditor();
                 patch.LoadFromBytes(reader.Current);
-                patches.Add(new Tuple<string, Patch>(ModMatrixEditor.FormatSysEx(reader.Current), patch));
+                patches.Add(new Tuple<string, Patch>(ModMatrixEditor.GetFilingName(reader.Current), patch));
             }
         }
         return patches;

@@ -135,8 +135,8 @@ public static class SettingsStore
             // The reader rejects DTDs and resolves no external resources, so only plain XML is
             // accepted.
             XmlReaderSettings readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
-            using (FileStream FileStreamReader = new FileStream(System.IO.Path.Combine(Application.CommonAppDataPath, SettingsFileName), FileMode.Open))
-            using (XmlReader xmlReader = XmlReader.Create(FileStreamReader, readerSettings))
+            using (FileStream stream = new FileStream(System.IO.Path.Combine(Application.CommonAppDataPath, SettingsFileName), FileMode.Open))
+            using (XmlReader xmlReader = XmlReader.Create(stream, readerSettings))
             {
                 allUsersSettings = (AllUsersSettings)xmlSerializer.Deserialize(xmlReader);
             }

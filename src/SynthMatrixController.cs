@@ -1239,7 +1239,7 @@ internal sealed class SynthMatrixController : ControllerBase
         if (isPatchDump)
         {
             byte[] data = message.GetBytes();
-            transferState.Patches.Add(new Tuple<string, byte[]>(ModMatrixEditor.FormatSysEx(data), data));
+            transferState.Patches.Add(new Tuple<string, byte[]>(ModMatrixEditor.GetFilingName(data), data));
 
             // A library import ends after 100 patches, and each one is written to its own uniquely
             // named file.
